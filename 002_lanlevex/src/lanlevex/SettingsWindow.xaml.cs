@@ -1,0 +1,38 @@
+using System;
+using ninja;
+
+namespace lanlevex
+{
+	public partial class SettingsWindow
+	{
+		/// <summary>
+		/// Window hosting the settings control; the title follows the current language and the
+		/// control's close request closes the window.
+		/// </summary>
+		public SettingsWindow()
+		{
+			InitializeComponent();
+			Loaded += SettingsWindow_Loaded;
+		}
+
+		private void SettingsWindow_Loaded(object sender, System.Windows.RoutedEventArgs e)
+		{
+			Details.OnClose += Details_OnClose;
+			Title = LanguageEngine.Instance.Get("Header_Settings");
+			// Subscribed on the singleton and never removed, so the engine keeps this window
+			// reachable after it closes.
+			LanguageEngine.Instance.OnLanguageChanged += Instance_OnLanguageChanged;
+			Details.Load();
+		}
+
+		private void Instance_OnLanguageChanged(object sender, LanguageEngine.LanguageChangedEventArgs e)
+		{
+			Title = LanguageEngine.Instance.Get("Header_Settings");
+		}
+
+		private void Details_OnClose(object sender, EventArgs e)
+		{
+			Close();
+		}
+	}
+}

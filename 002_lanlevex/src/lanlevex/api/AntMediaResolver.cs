@@ -1,0 +1,419 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ant.download.api;
+using ant.youtube;
+using easy.vpn.BO;
+
+namespace lanlevex.api
+{
+    /// <summary>
+    /// Turns a page link into downloadable media entries by running the extraction tool, probing
+    /// sizes where it reports none. Resolve swallows any exception silently while ResolveSafe logs
+    /// it; both return an empty list instead of throwing.
+    /// </summary>
+    public sealed class AntMediaResolver
+    {
+        public sealed class AntMediaResolverCallbackArgs : EventArgs
+        {
+            private bool cancelled;
+
+            public bool IsCancelled()
+            {
+                return cancelled;
+            }
+
+            public void SetCancelled(bool value)
+            {
+                cancelled = value;
+            }
+        }
+
+        /// <summary>
+        /// Content lengths keyed by download URL, shared across all resolves. A failed probe is
+        /// stored as null, so a URL that could not be sized is never probed again during the
+        /// process lifetime.
+        /// </summary>
+        private static Dictionary<string, long?> lengthCache = new Dictionary<string, long?>();
+        private static object lengthCacheLock = new object();
+
+        /// <summary>
+        /// Returns a sorted list of entries, or an empty list on a non-success status or any
+        /// exception. Only a Success status produces entries.
+        /// </summary>
+        public static List<AntMediaEntry> Resolve(string URL, bool flatList, string firstArgument, string secondArgument, EventHandler<AntMediaResolverCallbackArgs> callback)
+        {
+            try
+            {
+                List<AntMediaEntry> list = null;
+                YoutubeDL.YoutubeResult result = RunYoutubeDL(URL, firstArgument, secondArgument, callback);
+                // Only Success returns here; every other status falls through to the empty-list
+                // path below, after a level 3 log line naming the status.
+                switch (result.bzr())
+                {
+                    case YoutubeDL.ResultStatus.Success:
+                        return BuildEntries(result, flatList, URL, callback);
+                    case YoutubeDL.ResultStatus.Warning:
+                        DiagnosticsInfo.dgp().ago(Misc.cvu(global::ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(StringTable.vw(-1412741909)), URL), 3, null);
+                        break;
+                    case YoutubeDL.ResultStatus.NotSupported:
+                        DiagnosticsInfo.dgp().ago(Misc.cvu(global::ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(StringTable.vw(-1412741947)), URL), 3, null);
+                        break;
+                    case YoutubeDL.ResultStatus.Error:
+                        DiagnosticsInfo.dgp().ago(Misc.cvu(global::ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(StringTable.vw(-1412741923)), URL), 3, null);
+                        break;
+                }
+                // list is never assigned in this method, so every non-success status reaches this
+                // branch and returns an empty list.
+                if (list == null || list.Count == 0)
+                {
+                    DiagnosticsInfo.dgp().ago(Misc.cvu(global::ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(StringTable.vw(-1412744393)), URL), 1, null);
+                    return new List<AntMediaEntry>();
+                }
+                // Not reached while list stays null above.
+                return (from x in list
+                        orderby x.Title, x.Resolution, x.Extension
+                        select x).ToList();
+            }
+            catch (Exception)
+            {
+                return new List<AntMediaEntry>();
+            }
+        }
+
+        /// <summary>
+        /// Configures one extraction run with a 60000 timeout value and the caller's progress
+        /// callback, applies the proxy settings, then runs it synchronously on the calling thread.
+        /// </summary>
+        private static YoutubeDL.YoutubeResult RunYoutubeDL(string URL, string firstArgument, string secondArgument, EventHandler<AntMediaResolverCallbackArgs> callback)
+        {
+            YoutubeDL youtubeDL = new YoutubeDL();
+            youtubeDL.byj(60000);
+            EventHandler<YoutubeDL.je> value = delegate(object a, YoutubeDL.je b)
+            {
+                // Each progress tick hands the caller a fresh args object, so a cancel flag the
+                // caller sets on it is not read back here.
+                if (callback != null)
+                {
+                    callback(a, new AntMediaResolverCallbackArgs());
+                }
+            };
+            youtubeDL.byj(value);
+            youtubeDL.byj(YoutubeDL.byj());
+            ProxyConfiguration proxy = Singleton<AntConfigManager>.GetInstance().ProxyConfig2();
+            // With no proxy configuration, no proxy call is made and the tool's own default
+            // applies.
+            if (proxy != null)
+            {
+                switch (proxy.ProxyType)
+                {
+                    case ProxyConfiguration.ProxyType.Disabled:
+                        // Disabled passes an empty string while UseIE passes null; the two values
+                        // are kept distinct so the tool can tell an explicit no-proxy from a
+                        // system proxy.
+                        youtubeDL.byk(string.Empty);
+                        break;
+                    case ProxyConfiguration.ProxyType.UseIE:
+                        youtubeDL.byk(null);
+                        break;
+                    case ProxyConfiguration.ProxyType.HTTP:
+                        // A null or empty username selects the address and port format; otherwise
+                        // credentials are included in the proxy string.
+                        if (proxy.Username == null || proxy.Username.Length <= 0)
+                        {
+                            youtubeDL.byk(string.Format(StringTable.vw(-1412744338), proxy.Address, proxy.Port));
+                        }
+                        else
+                        {
+                            youtubeDL.byk(string.Format(StringTable.vw(-1412744429), proxy.Address, proxy.Port, proxy.Username, proxy.sm()));
+                        }
+                        break;
+                }
+            }
+            DiagnosticsInfo.dgp().ago(Misc.cvu(global::ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(StringTable.vw(-1412744379)), URL), 1, null);
+            YoutubeDL.YoutubeResult result = youtubeDL.byj(URL, firstArgument, secondArgument);
+            return result;
+        }
+
+        /// <summary>
+        /// Same flow as Resolve, except an exception is written to the diagnostics log before the
+        /// empty list is returned.
+        /// </summary>
+        public static List<AntMediaEntry> ResolveSafe(string URL, bool flatList, string firstArgument, string secondArgument, EventHandler<AntMediaResolverCallbackArgs> callback)
+        {
+            try
+            {
+                List<AntMediaEntry> list = null;
+                YoutubeDL.YoutubeResult result = RunYoutubeDL(URL, firstArgument, secondArgument, callback);
+                switch (result.bzr())
+                {
+                    case YoutubeDL.ResultStatus.Success:
+                        return BuildEntries(result, flatList, URL, callback);
+                    case YoutubeDL.ResultStatus.Warning:
+                        DiagnosticsInfo.dgp().ago(Misc.cvu(global::ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(StringTable.vw(-1412741909)), URL), 3, null);
+                        break;
+                    case YoutubeDL.ResultStatus.NotSupported:
+                        DiagnosticsInfo.dgp().ago(Misc.cvu(global::ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(StringTable.vw(-1412741947)), URL), 3, null);
+                        break;
+                    case YoutubeDL.ResultStatus.Error:
+                        DiagnosticsInfo.dgp().ago(Misc.cvu(global::ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(StringTable.vw(-1412741923)), URL), 3, null);
+                        break;
+                }
+                if (list == null || list.Count == 0)
+                {
+                    DiagnosticsInfo.dgp().ago(Misc.cvu(global::ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(StringTable.vw(-1412744393)), URL), 1, null);
+                    return new List<AntMediaEntry>();
+                }
+                return (from x in list
+                        orderby x.Title, x.Resolution, x.Extension
+                        select x).ToList();
+            }
+            catch (Exception ex)
+            {
+                DiagnosticsInfo.dgp().ago(ex.ToString(), 1, null);
+                return new List<AntMediaEntry>();
+            }
+        }
+
+        /// <summary>
+        /// In tree mode, each media item becomes a parent entry with its formats as children. In
+        /// flat mode, formats are listed directly and one entry per item is marked default. All
+        /// entries of one item share a fresh MediaGuid so they can be regrouped later.
+        /// </summary>
+        private static List<AntMediaEntry> BuildEntries(YoutubeDL.YoutubeResult result, bool flatList, string URL, EventHandler<AntMediaResolverCallbackArgs> callback)
+        {
+            List<AntMediaEntry> list = new List<AntMediaEntry>();
+            foreach (YoutubeDL.MediaItem item in result.Media)
+            {
+                YoutubeDL.MediaItem media = item;
+                AntMediaEntry antMediaEntry = null;
+                string mediaGuid = System.Guid.NewGuid().ToString();
+                if (!flatList)
+                {
+                    string text = string.Format(StringTable.vw(-1412727710), media.dac, media.dae);
+                    text = Misc.cvz(text);
+                    long? num = null;
+                    if (media.dai != null)
+                    {
+                        // The parent size comes from the format whose URL equals the item's main
+                        // URL; a network probe is made only when that is missing or not positive.
+                        YoutubeDL.FormatResult defaultFormat = (from x in media.dai
+                                                                where x.dak != null
+                                                                select x).FirstOrDefault(delegate(YoutubeDL.FormatResult x)
+                        {
+                            return x.dak == media.dad;
+                        });
+                        if (defaultFormat != null)
+                        {
+                            num = defaultFormat.das;
+                        }
+                    }
+                    if (media.dad != null && (!num.HasValue || num <= 0))
+                    {
+                        num = GetContentLength(media.dad, URL, callback);
+                    }
+                    antMediaEntry = new AntMediaEntry
+                    {
+                        Filename = text,
+                        Resolution = (media.czw ?? 0),
+                        DownloadUrl = media.dad,
+                        IsDefault = true,
+                        Title = media.dac,
+                        Extension = media.dae,
+                        MediaGuid = mediaGuid,
+                        Length = (num.HasValue ? num.Value : 0L)
+                    };
+                    // An item with no separate formats lists itself as its only child, so
+                    // consumers can always pick from Children.
+                    if (media.dai == null || media.dai.Count == 0)
+                    {
+                        antMediaEntry.Children.Add(antMediaEntry);
+                    }
+                    list.Add(antMediaEntry);
+                }
+                if (media.dai != null)
+                {
+                    foreach (YoutubeDL.FormatResult item2 in media.dai)
+                    {
+                        // Formats without a URL, or whose URL lacks the expected prefix, are
+                        // dropped.
+                        if (item2.dak == null || !item2.dak.ToLower().StartsWith(StringTable.vw(-1412744354)))
+                        {
+                            continue;
+                        }
+                        string Filename = string.Format(StringTable.vw(-1412727710), media.dac, item2.dan);
+                        Filename = Misc.cvz(Filename);
+                        bool videoOnly = item2.dap != null && (item2.dap == StringTable.vw(-1412744277));
+                        bool audioOnly = item2.daq != null && (item2.daq == StringTable.vw(-1412744277));
+                        bool flag = false;
+                        if (item2.dat != null && item2.dat.ToLower().Contains(StringTable.vw(-1412744268)))
+                        {
+                            flag = true;
+                        }
+                        // Video-only streams are skipped after classification, so no entry is ever
+                        // produced with VideoOnly true.
+                        if (videoOnly)
+                        {
+                            continue;
+                        }
+                        int audioBitrate = 0;
+                        if (item2.dar != null)
+                        {
+                            // An unparsable bitrate leaves audioBitrate at 0.
+                            int.TryParse(item2.dar, out audioBitrate);
+                        }
+                        AntMediaEntry antMediaEntry2 = new AntMediaEntry
+                        {
+                            Filename = Filename,
+                            Resolution = (item2.dal ?? 0),
+                            DownloadUrl = item2.dak,
+                            VideoOnly = videoOnly,
+                            AudioOnly = audioOnly,
+                            AudioBitrate = audioBitrate,
+                            Extension = item2.dan,
+                            Title = media.dac,
+                            MediaGuid = mediaGuid,
+                            Is3D = flag
+                        };
+                        // A reported size of 0 is treated as unknown and probed, just like a
+                        // missing size; a failed probe gives 0.
+                        long? num2 = item2.das;
+                        if (num2.HasValue)
+                        {
+                            num2 = item2.das;
+                            if (num2 != 0)
+                            {
+                                antMediaEntry2.Length = item2.das.Value;
+                            }
+                            else
+                            {
+                                antMediaEntry2.Length = GetContentLength(antMediaEntry2.DownloadUrl, URL, callback) ?? 0;
+                            }
+                        }
+                        else
+                        {
+                            antMediaEntry2.Length = GetContentLength(antMediaEntry2.DownloadUrl, URL, callback) ?? 0;
+                        }
+                        // antMediaEntry is non-null only in tree mode, so formats go under the
+                        // parent there and straight into the list in flat mode.
+                        if (antMediaEntry != null)
+                        {
+                            antMediaEntry.Children.Add(antMediaEntry2);
+                        }
+                        else
+                        {
+                            list.Add(antMediaEntry2);
+                        }
+                    }
+                }
+                if (!flatList)
+                {
+                    continue;
+                }
+                // Flat mode: if a format already carries the main URL it is flagged default;
+                // otherwise the main URL is added as its own default entry without a probed
+                // length.
+                if (media.dad != null)
+                {
+                    AntMediaEntry antMediaEntry3 = list.FirstOrDefault((AntMediaEntry x) => x.DownloadUrl == media.dad);
+                    if (antMediaEntry3 != null)
+                    {
+                        antMediaEntry3.IsDefault = true;
+                        continue;
+                    }
+                    string Filename2 = string.Format(StringTable.vw(-1412727710), media.dac, media.dae);
+                    Filename2 = Misc.cvz(Filename2);
+                    list.Add(new AntMediaEntry
+                    {
+                        Filename = Filename2,
+                        Resolution = (media.czw ?? 0),
+                        DownloadUrl = media.dad,
+                        IsDefault = true,
+                        Title = media.dac,
+                        Extension = media.dae,
+                        MediaGuid = mediaGuid
+                    });
+                }
+                else if (list.Count > 0)
+                {
+                    // With no main URL, the first list entry is made default, which may belong to
+                    // an earlier media item.
+                    list[0].IsDefault = true;
+                }
+            }
+            list = (from x in list
+                    orderby x.Title, x.Resolution, x.Extension
+                    select x).ToList();
+            return list;
+        }
+
+        /// <summary>
+        /// URL is the file to size; URL2 is the page link sent as the referer. The cache is checked
+        /// and filled under a lock, but the probe itself runs outside it, so two threads may probe
+        /// the same URL and the first result stored wins.
+        /// </summary>
+        private static long? GetContentLength(string URL, string URL2, EventHandler<AntMediaResolverCallbackArgs> callback)
+        {
+            try
+            {
+                lock (lengthCacheLock)
+                {
+                    if (lengthCache.ContainsKey(URL))
+                    {
+                        return lengthCache[URL];
+                    }
+                }
+                DownloadRecord record = ProbeDownload(URL, URL2, callback);
+                long? num = null;
+                // Non-positive sizes are cached as null rather than as zero.
+                if (record != null && record.Info != null && record.Info.dou() > 0)
+                {
+                    num = record.Info.dou();
+                }
+                lock (lengthCacheLock)
+                {
+                    if (!lengthCache.ContainsKey(URL))
+                    {
+                        lengthCache.Add(URL, num);
+                    }
+                    return num;
+                }
+            }
+            catch (Exception ex)
+            {
+                DiagnosticsInfo.dgp().ago(StringTable.vw(-1412744257) + ex.ToString(), ex);
+            }
+            return null;
+        }
+
+        private static DownloadRecord ProbeDownload(string url, string referer, EventHandler<AntMediaResolverCallbackArgs> callback)
+        {
+            DownloadRecord record = Downloader.nq(url, string.Empty, string.Empty, referer, null, delegate(object a, Downloader.ar b)
+            {
+                if (callback != null)
+                {
+                    callback(a, new AntMediaResolverCallbackArgs());
+                }
+            });
+            return record;
+        }
+
+        /// <summary>
+        /// For audio targets (WMA, MP3), prefers audio-only children, then the highest bitrate. For
+        /// other formats, or with one child or fewer, returns the parent unchanged; quality is not
+        /// consulted.
+        /// </summary>
+        public static AntMediaEntry PickBestEntry(AntMediaEntry entry, MediaFormat format, int quality)
+        {
+            if (entry.Children.Count <= 1)
+            {
+                return entry;
+            }
+            if (format == MediaFormat.WMA || format == MediaFormat.MP3)
+            {
+                return entry.Children.OrderByDescending((AntMediaEntry x) => x.AudioOnly).ThenByDescending((AntMediaEntry x) => x.AudioBitrate).FirstOrDefault();
+            }
+            return entry;
+        }
+    }
+}
