@@ -37,7 +37,7 @@ namespace download
             try
             {
                 var fileInfo = new List<FtpListItem>();
-                string ftpHost = "203.0.113.10";
+                string ftpHost = Properties.Settings.Default.FtpHost;
                 string username = "<ftp-user>";
                 string password = "<ftp-password>";
                 using (var ftpClient = new FtpClient(ftpHost, new NetworkCredential(username, password)))
@@ -54,6 +54,7 @@ namespace download
                     catch (Exception ex)
                     {
                         Console.WriteLine("Error uploading file: " + ex.Message);
+                        throw;
                     }
                 }
                 List<string> Cfilelst = fileInfo.Select(s => s.FullName).ToList();
@@ -79,7 +80,7 @@ namespace download
         string furl = "";
         private void DownloadFile()
         {
-            string ftpHost = "203.0.113.10";
+            string ftpHost = Properties.Settings.Default.FtpHost;
             string username = "<ftp-user>";
             string password = "<ftp-password>";
             using (var ftpClient = new FtpClient(ftpHost, new NetworkCredential(username, password)))
