@@ -77,6 +77,11 @@ namespace lanlevex
             Log(msg, 2, ex);
         }
 
+        public void Log(string msg, lanlevex.BO.LoggingType.LogLevel level, Exception ex = null)
+        {
+            Log(msg, (int)level, ex);
+        }
+
         public void Log(string msg, int colorIndex = 1, Exception ex = null)
         {   
             // With no dispatcher, nothing is recorded, neither on screen nor in the file.

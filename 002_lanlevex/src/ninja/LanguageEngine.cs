@@ -427,7 +427,7 @@ namespace ninja
 		/// <returns>null on failure or language data for this file</returns>
 		protected LanguageFile LoadLanguageFile(string fileName)
 		{
-			return JsonStorage.afu<LanguageFile>(fileName);
+			return global::lanlevex.BO.FileExtensions.LoadConfig<LanguageFile>(fileName);
 
 		}
 
@@ -590,10 +590,10 @@ namespace ninja
 				// The file name is the bare guid with no extension. DeleteLanguage and
 				// LoadFromFolder rely on this.
 				string fn = Path.Combine(this.GetLanguageFolder(), ld.Guid);
-				JsonStorage.afu(fn, ld);
+				global::lanlevex.BO.FileExtensions.SaveConfig(fn, ld);
 			}
 			catch (Exception ex) {
-				DiagnosticsInfo.dgp().ago(String.Format("Failed to save language. Err = {0}", ex.Message), 3, null);
+				global::lanlevex.LoggingBO.Instance.Log(String.Format("Failed to save language. Err = {0}", ex.Message), 3, null);
 			}
 		}
 		

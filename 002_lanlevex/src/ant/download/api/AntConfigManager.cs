@@ -5,6 +5,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using AddMode = ant.download.BO.enums.DefaultAddDownloadMode;
+using ContextAction = ant.download.BO.enums.DoubleClickActionEnum;
+using PromptAction = ant.download.BO.enums.DownloadExistsActionEnum;
+using RestartChoice = ant.download.BO.enums.ChecksumFailOptionsEnum;
+using RateLimit = ant.download.api.AntMaxDownloadRate;
+using GridColumn = ant.download.api.AntListColumnConfig;
+using KeyBinding = lanlevex.api.KeyPressConfig;
+using ProxyConfiguration = ant.download.api.AntProxyEntry;
 
 
 namespace ant.download.api
@@ -43,7 +51,7 @@ namespace ant.download.api
 
         public static string SettingsFilePath()
         {
-            return System.IO.Path.Combine(AppDataPaths.GetUserFolder(), StringTable.Get(-1412728539));
+            return System.IO.Path.Combine(AntHelpers.UserDataFolder, StringTable.Get(-1412728539));
         }
 
         /// <summary>
@@ -547,7 +555,7 @@ namespace ant.download.api
 
                     // If the load throws, this assignment does not happen and the previous
                     // settings object stays in place.
-                    this.settings = JsonStorage.Load<AntConfigManager.ConfigData>(SettingsFilePath());
+                    this.settings = global::lanlevex.BO.FileExtensions.LoadConfig<AntConfigManager.ConfigData>(SettingsFilePath());
 
                     // A null result, which the check allows for, gives a fully defaulted
                     // ConfigData.
@@ -634,7 +642,7 @@ namespace ant.download.api
 
             if (this.settings.BrowsersEnabled == null)
             {
-                this.settings.BrowsersEnabled = new Dictionary<Browsers.BrowserKind, Boolean>();
+                this.settings.BrowsersEnabled = new Dictionary<BrowserEnum, Boolean>();
 
 
             }
@@ -841,7 +849,7 @@ namespace ant.download.api
         {
             lock (syncRoot)
             {
-                JsonStorage.Save(SettingsFilePath(), this.settings);
+                global::lanlevex.BO.FileExtensions.SaveConfig(SettingsFilePath(), this.settings);
             }
         }
 
@@ -922,7 +930,7 @@ namespace ant.download.api
         /// A browser that is missing from the dictionary counts as enabled. Only a null dictionary
         /// makes every answer false.
         /// </summary>
-        public bool IsBrowserEnabled(Browsers.BrowserKind browser)
+        public bool IsBrowserEnabled(BrowserEnum browser)
         {
             lock (syncRoot)
             {
@@ -968,7 +976,7 @@ namespace ant.download.api
         /// Assumes BrowsersEnabled is not null, which LoadSettings ensures through
         /// CheckBrowserConfig.
         /// </summary>
-        public void SetBrowserEnabled(Browsers.BrowserKind browser, bool isEnabled)
+        public void SetBrowserEnabled(BrowserEnum browser, bool isEnabled)
         {
             lock (syncRoot)
             {
@@ -1495,7 +1503,7 @@ namespace ant.download.api
 
             private int connectionTimeoutRetry;
 
-            private Dictionary<Browsers.BrowserKind, bool> browsersEnabled;
+            private Dictionary<BrowserEnum, bool> browsersEnabled;
 
             private ContextAction doubleClickAction;
 
@@ -1713,7 +1721,7 @@ namespace ant.download.api
                     }
                     catch (Exception ex)
                     {
-                        DiagnosticsInfo.GetDefault().Log(ninja.LanguageEngine.GetInstance().Translate("Could not create Ant Download Save Folder, Defaulting to Executing Path."), 1, ex);
+                        global::lanlevex.LoggingBO.Instance.Log(ninja.LanguageEngine.GetInstance().TranslationByKey("Could not create Ant Download Save Folder, Defaulting to Executing Path."), 1, ex);
                     }
 
 
@@ -1933,7 +1941,7 @@ namespace ant.download.api
             }
 
 
-            public Dictionary<Browsers.BrowserKind, bool> BrowsersEnabled
+            public Dictionary<BrowserEnum, bool> BrowsersEnabled
             {
                 get
                 {
@@ -2615,6 +2623,16 @@ namespace ant.download.api
                 {
                     this.top = value;
                 }
+            }
+
+            /// <summary>
+            /// Raises a width or height below that of a fresh rectangle back to it.
+            /// </summary>
+            public void MakeSureSizeIsAtLeastDefault()
+            {
+                WindowRect defaults = new WindowRect();
+                if (this.width < defaults.width) this.width = defaults.width;
+                if (this.height < defaults.height) this.height = defaults.height;
             }
         }
 
