@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using App.Views;
+using BrowserKind = lanlevex.api.BrowserEnum;
 
 namespace lanlevex.api
 {
@@ -73,7 +74,7 @@ namespace lanlevex.api
                 BrowserInfo browserInfo = GetKnownBrowsers().FirstOrDefault((BrowserInfo x) => !targetBrowser.HasValue || x.Browser == targetBrowser.Value);
                 if (browserInfo != null)
                 {
-                    string fileName = el.dga(browserInfo.GetArguments());
+                    string fileName = WindowsAppPaths.Get(browserInfo.GetArguments());
                     if (fileName != null)
                     {
                         Process.Start(fileName, url);

@@ -94,11 +94,13 @@ namespace easy.vpn.BO
                 || host.EndsWith("." + domain.TrimStart('.'), StringComparison.OrdinalIgnoreCase);
         }
 
+        /// <summary>True when s is the keyword of a filter list ("mp3", ".mp3" and "*.mp3" all match "mp3");
+        /// a part of a keyword does not match ("rar" is not "ra").</summary>
         public static bool StringContains(string s, string keyword)
         {
             if (s == null || keyword == null)
                 return false;
-            return s.IndexOf(keyword, StringComparison.OrdinalIgnoreCase) >= 0;
+            return s.Equals(keyword.TrimStart('*', '.'), StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>True for an absolute http, https or ftp address.</summary>
@@ -215,6 +217,12 @@ namespace easy.vpn.BO
             var items = list.ToLowerInvariant().Split(new[] { ' ', ',', ';', '\r', '\n', '\t' }, StringSplitOptions.RemoveEmptyEntries)
                 .Select(clean).Where(s => s.Length > 0).Distinct();
             return string.Join(" ", items);
+        }
+
+        /// <summary>The install id kept in the settings.</summary>
+        public static string GetUniqueClientIdForInstall()
+        {
+            return AntSingleton<AntConfigManager>.Instance.AppVersion2();
         }
 
         public static bool IsAutoStart()

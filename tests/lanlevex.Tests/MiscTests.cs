@@ -1,0 +1,55 @@
+using easy.vpn.BO;
+using Xunit;
+
+namespace lanlevex.Tests
+{
+    public class MiscTests
+    {
+        [Theory]
+        [InlineData("http://example.com/file.zip", true)]
+        [InlineData("https://example.com", true)]
+        [InlineData("ftp://files.example.com/a", true)]
+        [InlineData("mailto:someone@example.com", false)]
+        [InlineData("example.com/file.zip", false)]
+        [InlineData("", false)]
+        public void IsValidUrl(string url, bool valid)
+        {
+            Assert.Equal(valid, Misc.IsValidUrl(url));
+        }
+
+        [Theory]
+        [InlineData(" example.com/a.zip ", true, "http://example.com/a.zip")]
+        [InlineData("https://example.com/a", true, "https://example.com/a")]
+        [InlineData("not a url", false, "not a url")]
+        public void GetValidUrlAddsSchemeOnlyWhenResultIsValid(string input, bool valid, string result)
+        {
+            Assert.Equal(valid, Misc.GetValidUrl(ref input));
+            Assert.Equal(result, input);
+        }
+
+        [Theory]
+        [InlineData("see https://example.com/a.zip now", "https://example.com/a.zip")]
+        [InlineData("no link here", "")]
+        public void GetUrlFindsFirstLinkInText(string text, string url)
+        {
+            Assert.Equal(url, Misc.GetUrl(text));
+        }
+
+        [Theory]
+        [InlineData("*.MP3, .zip;exe zip", "mp3 zip exe")]
+        [InlineData("http://www.Example.com/path ftp.site.org", "example.com ftp.site.org")]
+        public void ListsAreCleaned(string input, string cleaned)
+        {
+            Assert.Equal(cleaned, input.Contains("/") ? Misc.CleanWebsites(input) : Misc.CleanExtensions(input));
+        }
+
+        [Theory]
+        [InlineData("a:b.txt", true)]
+        [InlineData("a?.txt", true)]
+        [InlineData("plain name.txt", false)]
+        public void InvalidFilenameChars(string name, bool invalid)
+        {
+            Assert.Equal(invalid, Misc.HasInvalidSystemFilenameChars(name));
+        }
+    }
+}
