@@ -24,8 +24,6 @@ namespace ant.download
         public AntConfirmWindow()
         {
             InitializeComponent();
-            // Starts fully transparent; nothing shown here sets the opacity back.
-            this.Opacity = 0.00;
             Loaded += AntConfirmWindow_Loaded;
         }
 
@@ -92,7 +90,7 @@ namespace ant.download
 
         private object LanguageResolveCallback(System.Globalization.CultureInfo culture, System.Globalization.CultureInfo uiCulture, object parameter)
         {
-            return ninja.LanguageEngine.Instance.Get(parameter as string);
+            return ninja.LanguageEngine.GetInstance().TranslationByKey(parameter as string);
         }
     }
 }

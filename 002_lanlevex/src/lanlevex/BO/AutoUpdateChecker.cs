@@ -59,7 +59,7 @@ namespace lanlevex.BO
                 };
 
                 // Offer beta upgrade?
-                if (AntConfigManager.Instance.OfferBetaUpgrades && updateInfo.betaRelease > updateInfo.stableRelease && updateInfo.betaVersion > currentBetaVersion)
+                if (AntConfigManager.GetInstance().OfferBetaUpgrades3() && updateInfo.betaRelease > updateInfo.stableRelease && updateInfo.betaVersion > currentBetaVersion)
                 {
                     UpdateInformation = new VersionInfo()
                     {
@@ -75,7 +75,7 @@ namespace lanlevex.BO
             }
             catch (Exception exc)
             {
-                LoggingBO.Instance.Log(string.Format("{1} ({0})", exc.Message, LanguageEngine.Instance.Get("Log_AutoUpdateCheckFailed")), 3, exc);
+                LoggingBO.Instance.Log(string.Format("{1} ({0})", exc.Message, LanguageEngine.GetInstance().TranslationByKey("Log_AutoUpdateCheckFailed")), 3, exc);
                 return null;
             }
         }

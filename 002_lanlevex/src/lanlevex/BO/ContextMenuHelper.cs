@@ -19,7 +19,7 @@ namespace lanlevex.BO
             MenuItem menuItem = null;
             items.Clear();
             menuItem = new MenuItem();
-            menuItem.Header = Misc.cvu(global::ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(StringTable.vw(-1412743839)));
+            menuItem.Header = Misc.Format(global::ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412743839)));
             menuItem.Click += delegate
             {
                 selectCallback(0);
