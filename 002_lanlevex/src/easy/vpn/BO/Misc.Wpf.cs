@@ -28,14 +28,23 @@ namespace easy.vpn.BO
         }
 
         /// <summary>Lets the text box take digits only (typed or pasted).</summary>
+        /// <remarks>Named handlers, no lambdas: lambdas of a partial class share one generated class, and WPF
+        /// delegate types in it would keep the other Misc members from loading where WPF is absent.</remarks>
         public static void SetupTextAsNumeric(TextBox textBox)
         {
-            textBox.PreviewTextInput += (s, e) => e.Handled = !IsDigits(e.Text);
-            DataObject.AddPastingHandler(textBox, (s, e) =>
-            {
-                if (!e.DataObject.GetDataPresent(typeof(string)) || !IsDigits((string)e.DataObject.GetData(typeof(string))))
-                    e.CancelCommand();
-            });
+            textBox.PreviewTextInput += NumericTextInput;
+            DataObject.AddPastingHandler(textBox, NumericPasting);
+        }
+
+        static void NumericTextInput(object sender, TextCompositionEventArgs e)
+        {
+            e.Handled = !IsDigits(e.Text);
+        }
+
+        static void NumericPasting(object sender, DataObjectPastingEventArgs e)
+        {
+            if (!e.DataObject.GetDataPresent(typeof(string)) || !IsDigits((string)e.DataObject.GetData(typeof(string))))
+                e.CancelCommand();
         }
 
         static bool IsDigits(string text)
