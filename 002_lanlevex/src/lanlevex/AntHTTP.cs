@@ -359,7 +359,7 @@ namespace lanlevex
                 }
 
                 PRINT(string.Format("Sending {0}", url));
-                var cookieCon = CookieHelper.GetCookies(_formsAuthContainer);
+                var cookieCon = _formsAuthContainer.List();
 
                 foreach (Cookie c in cookieCon)
                 {
@@ -381,7 +381,7 @@ namespace lanlevex
 
                     if (Uri.TryCreate(url, UriKind.Absolute, out uri))
                     {
-                        CookieHelper.SetCookies(_formsAuthContainer, _requestHeaders[HttpRequestHeader.Cookie.ToString()], uri.Host);
+                        _formsAuthContainer.SetFromHeader(_requestHeaders[HttpRequestHeader.Cookie.ToString()], uri.Host);
                     }
                 }
 
