@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Collections.Generic;
+using ant.download.BO.enums;
 
 namespace ant.download.api
 {
@@ -10,7 +11,7 @@ namespace ant.download.api
     /// queued, cancelled and complete are separate fields, and nothing here keeps them mutually
     /// exclusive.
     /// </summary>
-    public sealed class AntDownloadEntry {
+    public sealed partial class AntDownloadEntry {
         ///<summary>Enumeration for chunk download states.</summary>
         public enum ChunkState {
             Pending = 0,
@@ -27,7 +28,7 @@ namespace ant.download.api
         public AntDownloadEntry() {
             SetRateSamples(new List<RateSample>());
             Chunks = new List<Chunk>();
-            SetHashAlgorithm(HashType.md5);
+            SetHashAlgorithm(ChecksumAlgoEnum.md5);
         }
 
         private AntDownloadProcess.it sessionInfo;
@@ -213,13 +214,13 @@ namespace ant.download.api
             cookies = value;
         }
 
-        private HashType hashAlgorithm;
+        private ChecksumAlgoEnum hashAlgorithm;
 
-        public HashType GetHashAlgorithm() {
+        public ChecksumAlgoEnum GetHashAlgorithm() {
             return hashAlgorithm;
         }
 
-        public void SetHashAlgorithm(HashType value) {
+        public void SetHashAlgorithm(ChecksumAlgoEnum value) {
             hashAlgorithm = value;
         }
 
@@ -418,13 +419,13 @@ namespace ant.download.api
                 set { downloadRate = value; }
             }
 
-            private m sampleTimer;
+            private System.Diagnostics.Stopwatch sampleTimer;
         }
 
         /// <summary>
         /// Class for chunk info.
         /// </summary>
-        public sealed class Chunk {
+        public sealed partial class Chunk {
             ///<summary>this chunk's current state</summary>
             private ChunkState state;
 

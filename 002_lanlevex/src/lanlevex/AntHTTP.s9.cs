@@ -1,0 +1,84 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+
+namespace lanlevex
+{
+    /// <summary>
+    /// Members of the response records that AntHTTP fills and the download engine reads.
+    /// </summary>
+    public sealed partial class AntHTTP
+    {
+        public enum UriScheme { FTP, HTTP, UNKNOWN }
+
+        /// <summary>
+        /// The cookie helpers AntHTTP calls, on top of CookieContainerExtension.
+        /// </summary>
+        static class CookieHelper
+        {
+            public static IEnumerable<Cookie> GetCookies(CookieContainer container)
+            {
+                try { return container.List(); }
+                catch (Exception) { return new List<Cookie>(); }
+            }
+
+            public static void SetCookies(CookieContainer container, string header, string host)
+            {
+                // "a=1; b=2" is split into cookies for the host; SetCookies itself takes commas.
+                foreach (var part in header.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    var kv = part.Split(new[] { '=' }, 2);
+                    if (kv.Length == 2 && kv[0].Trim().Length > 0)
+                        container.Add(new Cookie(kv[0].Trim(), kv[1].Trim(), "/", host));
+                }
+            }
+        }
+
+        public sealed partial class ResponseInfo
+        {
+            public void SetContentLength(long length) { _contentLength = length; }
+            public long GetContentLength() { return _contentLength; }
+            public void SetHeaders(Dictionary<String, String> headers) { _headers = headers; }
+            public Dictionary<String, String> GetHeaders() { return _headers; }
+            public void SetStatusCode(HttpStatusCode code) { _statusCode = code; }
+            public HttpStatusCode GetStatusCode() { return _statusCode; }
+        }
+
+        public sealed partial class DownloadInfo
+        {
+            public enum ErrorKind { OK, HTTP, CONNECTION_FAILED, UNKNOWN }
+            public enum TransferMode { NONE, DIGEST }
+
+            public void SetError(ErrorKind kind) { responseError = kind; success = kind == ErrorKind.OK; }
+            public ErrorKind GetError() { return responseError; }
+            public bool IsSuccess() { return success; }
+            public void SetHttpStatusCode(HttpStatusCode? code) { httpStatusCode = code; }
+            public HttpStatusCode? GetHttpStatusCode() { return httpStatusCode; }
+            public void SetFtpStatusCode(FtpStatusCode? code) { ftpStatusCode = code; }
+            public FtpStatusCode? GetFtpStatusCode() { return ftpStatusCode; }
+            public void SetErrorMessage(string message) { strErrorMessage = message; }
+            public string GetErrorMessage() { return strErrorMessage; }
+            public void SetSize(long value) { size = value; }
+            public long GetSize() { return size; }
+            public void SetServesSegments(bool value) { servesSegments = value; }
+            public bool IsServesSegments() { return servesSegments; }
+            private bool differentSession, noCache;
+            private string statusDescription, fileName;
+
+            public void SetDifferentSession(bool value) { differentSession = value; }
+            public void SetStatusDescription(string value) { statusDescription = value; }
+            public string GetStatusDescription() { return statusDescription; }
+            public void SetNoCache(bool value) { noCache = value; }
+            public void SetContentType(string value) { contentType = value; }
+            public string GetContentType() { return contentType; }
+            public void SetTransferMode(TransferMode mode) { transferMode = mode; }
+            public void SetFileName(string name) { fileName = name; }
+            public string GetFileName() { return fileName; }
+            public void SetCookies(List<Cookie> list) { cookies = list; }
+            public List<Cookie> GetCookies() { return cookies; }
+            public void SetLastModified(DateTime? value) { lastModified = value; }
+            public DateTime? GetLastModified() { return lastModified; }
+        }
+    }
+}
