@@ -130,6 +130,8 @@ namespace lanlevex.api
 
 				FileInfo info = new FileInfo(filename);
 
+				bool cancelled = false;
+
 				// FileShare.ReadWrite does not block other handles from reading or writing the
 				// file during the passes.
 				using (FileStream stream = new FileStream(filename, FileMode.Open, 
@@ -150,13 +152,14 @@ namespace lanlevex.api
 						_currentFileSize = 0;
 
 						if (CallOnProgress()) {
+							cancelled = true;
 							break;
 						}
 					}
 
 				}
-				// A run cancelled mid-pass still reaches this deletion.
-				if (DeleteOnComplete) {
+				// A cancelled run keeps the file.
+				if (DeleteOnComplete && !cancelled) {
 					File.Delete(filename);
 				}
 
@@ -243,9 +246,9 @@ namespace lanlevex.api
                 //For each pass, fill the file with random bytes.
                 int readSize = 10240;
                 var randomData = new byte[readSize];
-                // Whole 10240-byte blocks are written while i is below length + 10240. A
-                // 15000-byte length therefore writes 3 blocks, 30720 bytes.
-                for (long i = 0; i < length + readSize; i += readSize)
+                // Blocks of 10240 bytes, the last one cut to the file's length: a 15000-byte
+                // file gets 10240 + 4760 bytes.
+                for (long i = 0; i < length; i += readSize)
                 {
                     // i always steps by 10240, so the remainder is 0 and every block gets fresh
                     // random bytes.
@@ -266,7 +269,7 @@ namespace lanlevex.api
                         }
                     }
 
-                    fileStream.Write(randomData, 0, randomData.Length);
+                    fileStream.Write(randomData, 0, (int)Math.Min(readSize, length - i));
 
                 }
             }

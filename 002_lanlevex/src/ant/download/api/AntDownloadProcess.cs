@@ -184,7 +184,7 @@ namespace ant.download.api
             for (int attempt = 0; !_stop && !_fatal; attempt++)
             {
                 string failure = FetchOnce(chunk);
-                if (failure == null) return;
+                if (failure == null || _stop) return;
                 if (_fatal || attempt >= policy.MaxRetries)
                 {
                     _error = _error ?? failure;
@@ -251,7 +251,12 @@ namespace ant.download.api
                 while (!_stop)
                 {
                     http.BeginReading();
-                    if (!evt.WaitOne(_manager.TimeoutMilliseconds)) return "Timed out reading data";
+                    var readUntil = DateTime.UtcNow.AddMilliseconds(_manager.TimeoutMilliseconds);
+                    while (!evt.WaitOne(50))
+                    {
+                        if (_stop) return null;
+                        if (DateTime.UtcNow > readUntil) return "Timed out reading data";
+                    }
                     var data = http.GetData() ?? new byte[0];
                     int off = (int)Math.Min(skip, data.Length);
                     skip -= off;

@@ -1,0 +1,280 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Threading;
+using ant.download.api;
+using lanlevex.api;
+using lanlevex.BO;
+using Xunit;
+
+namespace lanlevex.Tests
+{
+    /// <summary>A file server on 127.0.0.1 that serves byte ranges or not, and counts requests.</summary>
+    sealed class FileServer : IDisposable
+    {
+        readonly HttpListener listener = new HttpListener();
+        public readonly byte[] Data;
+        public readonly bool Ranges;
+        public int DelayPer16K;
+        public readonly List<long> RequestStarts = new List<long>();
+        public readonly string Url;
+
+        public FileServer(int size, bool ranges)
+        {
+            Data = new byte[size];
+            new Random(size).NextBytes(Data);
+            Ranges = ranges;
+            Url = "http://127.0.0.1:" + FreePort() + "/";
+            listener.Prefixes.Add(Url);
+            listener.Start();
+            new Thread(Serve) { IsBackground = true }.Start();
+        }
+
+        public static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        void Serve()
+        {
+            while (listener.IsListening)
+            {
+                HttpListenerContext c;
+                try { c = listener.GetContext(); } catch (Exception) { return; }
+                ThreadPool.QueueUserWorkItem(_ => Answer(c));
+            }
+        }
+
+        void Answer(HttpListenerContext c)
+        {
+            try
+            {
+                var res = c.Response;
+                if (!c.Request.Url.AbsolutePath.EndsWith(".bin")) { res.StatusCode = 404; res.Close(); return; }
+                long from = 0, to = Data.Length - 1;
+                var range = c.Request.Headers["Range"];
+                if (Ranges)
+                {
+                    res.AddHeader("Accept-Ranges", "bytes");
+                    if (range != null)
+                    {
+                        var p = range.Substring(6).Split('-');
+                        from = long.Parse(p[0]);
+                        if (p[1].Length > 0) to = long.Parse(p[1]);
+                        res.StatusCode = 206;
+                        res.AddHeader("Content-Range", string.Format("bytes {0}-{1}/{2}", from, to, Data.Length));
+                    }
+                }
+                lock (RequestStarts) RequestStarts.Add(from);
+                res.ContentLength64 = to - from + 1;
+                for (long i = from; i <= to; i += 16384)
+                {
+                    res.OutputStream.Write(Data, (int)i, (int)Math.Min(16384, to - i + 1));
+                    if (DelayPer16K > 0) Thread.Sleep(DelayPer16K);
+                }
+                res.Close();
+            }
+            catch (Exception) { }
+        }
+
+        public void Dispose() { listener.Close(); }
+    }
+
+    public class EngineTests : IDisposable
+    {
+        readonly string dir = Path.Combine(Path.GetTempPath(), "lvx-engine-" + Guid.NewGuid().ToString("N"));
+        readonly AntDownloadManager manager;
+
+        public EngineTests()
+        {
+            Directory.CreateDirectory(dir);
+            manager = new AntDownloadManager(dir) { MaxConnections = 4, MaxDownloads = 3, TimeoutMilliseconds = 5000 };
+        }
+
+        public void Dispose()
+        {
+            manager.Dispose();
+            try { Directory.Delete(dir, true); } catch (IOException) { }
+        }
+
+        static string Md5(byte[] data)
+        {
+            using (var md5 = MD5.Create()) return BitConverter.ToString(md5.ComputeHash(data)).Replace("-", "").ToLower();
+        }
+
+        /// <summary>Checks the URL and adds it, as AddDownloadControl does.</summary>
+        string Add(string url, string name, string md5 = null, bool paused = false, string queue = null)
+        {
+            var stub = AntDownloadInfo.GetInfoAsync(url, null, null, null, null, (s, a) => { });
+            return manager.AddDownload(new AntNewDownloadInfo
+            {
+                Url = stub.Info.Location, DestFolder = dir, DestFilename = name, Md5 = md5, Paused = paused, QueueGuid = queue,
+                CanResume = stub.Info.CanResume, Length = stub.Info.LengthBytes, MaxDownloadRate = new AntMaxDownloadRate()
+            });
+        }
+
+        AntDownloadEntry WaitEnd(string guid)
+        {
+            var until = DateTime.UtcNow.AddSeconds(20);
+            AntDownloadEntry e;
+            while (!((e = manager.Get(guid)).Completed || e.Error != null) || e.IsDownloading)
+            {
+                Assert.True(DateTime.UtcNow < until, "download did not end");
+                Thread.Sleep(50);
+            }
+            return e;
+        }
+
+        [Theory]
+        [InlineData(true, true)]
+        [InlineData(false, false)]
+        public void DownloadCompletesWithRightBytesAndChecksChecksum(bool ranges, bool md5Right)
+        {
+            using (var server = new FileServer(700000, ranges))
+            {
+                var guid = Add(server.Url + "f.bin", "f.bin", md5Right ? Md5(server.Data) : "0123456789abcdef0123456789abcdef");
+                var e = WaitEnd(guid);
+                Assert.True(e.Completed);
+                Assert.Equal(server.Data, File.ReadAllBytes(Path.Combine(dir, "f.bin")));
+                Assert.Equal(md5Right, e.Verified);
+                Assert.Equal(md5Right, e.Error == null);
+                // GetInfoAsync's request plus the download's: four ranges, or one whole-file request.
+                Assert.Equal(ranges ? 5 : 2, server.RequestStarts.Count);
+                Assert.Equal(ranges ? 4 : 1, e.Chunks.Count);
+            }
+        }
+
+        [Fact]
+        public void PauseAndResumeGoOnFromWhereTheyStopped()
+        {
+            using (var server = new FileServer(600000, true) { DelayPer16K = 30 })
+            {
+                manager.MaxConnections = 1;
+                var guid = Add(server.Url + "p.bin", "p.bin");
+                while (manager.Get(guid).BytesDone < 100000) Thread.Sleep(20);
+                manager.TogglePause(guid, null);
+                var e = manager.Get(guid);
+                Assert.True(e.Paused);
+                Assert.False(e.IsDownloading);
+                long done = e.BytesDone;
+                Thread.Sleep(300);
+                Assert.Equal(done, manager.Get(guid).BytesDone);
+                server.DelayPer16K = 0;
+                manager.TogglePause(guid, false);
+                e = WaitEnd(guid);
+                Assert.True(e.Completed);
+                Assert.Equal(server.Data, File.ReadAllBytes(Path.Combine(dir, "p.bin")));
+                Assert.Equal(done, server.RequestStarts.Last());
+            }
+        }
+
+        [Fact]
+        public void RestartDownloadsTheFileAgain()
+        {
+            using (var server = new FileServer(200000, true))
+            {
+                var guid = Add(server.Url + "r.bin", "r.bin");
+                WaitEnd(guid);
+                int requests = server.RequestStarts.Count;
+                manager.Restart(guid);
+                var e = WaitEnd(guid);
+                Assert.True(e.Completed);
+                Assert.True(server.RequestStarts.Count > requests);
+                Assert.Equal(server.Data, File.ReadAllBytes(Path.Combine(dir, "r.bin")));
+            }
+        }
+
+        [Theory]
+        [InlineData("missing.txt", AntDownloadStub.AntDownloadHeaderStatus.HttpError)]
+        [InlineData(null, AntDownloadStub.AntDownloadHeaderStatus.ConnectionFailed)]
+        public void NotFoundAndRefusedEndInError(string path, AntDownloadStub.AntDownloadHeaderStatus status)
+        {
+            using (var server = new FileServer(1000, true))
+            {
+                var url = path == null ? "http://127.0.0.1:" + FileServer.FreePort() + "/x.bin" : server.Url + path;
+                Assert.Equal(status, AntDownloadInfo.GetInfoAsync(url, null, null, null, null, null).Status);
+                var e = WaitEnd(Add(url, "e.bin"));
+                Assert.False(e.Completed);
+                Assert.NotNull(e.Error);
+                Assert.False(File.Exists(Path.Combine(dir, "e.bin")));
+            }
+        }
+
+        [Fact]
+        public void QueueRunsOneAtATimeThenAsksForShutdown()
+        {
+            using (var server = new FileServer(300000, true) { DelayPer16K = 10 })
+            {
+                manager.MaxDownloads = 1;
+                var q = new AntQueueInfo { Name = "night", StartAtStartup = true, ShutdownWhenFinished = true, ShutdownType = SystemShutdownType.Hibernate };
+                manager.AddUpdateQueue(q);
+                AntDownloadManager.ShutdownRequestEventArgs asked = null;
+                manager.OnShutdownRequested += (s, a) => asked = a;
+                var first = Add(server.Url + "1.bin", "1.bin", queue: q.Guid);
+                var second = Add(server.Url + "2.bin", "2.bin", queue: q.Guid);
+                for (int i = 0; i < 400 && !manager.Get(second).Completed; i++)
+                {
+                    Assert.True(manager.List(true).Count(d => d.IsDownloading) <= 1);
+                    Assert.True(!manager.Get(second).IsDownloading || manager.Get(first).Completed);
+                    Thread.Sleep(50);
+                }
+                Assert.True(WaitEnd(second).Completed);
+                for (int i = 0; i < 40 && asked == null; i++) Thread.Sleep(50);
+                Assert.Equal(SystemShutdownType.Hibernate, asked.ShutdownType);
+            }
+        }
+
+        [Fact]
+        public void ListAndQueuesSurviveReload()
+        {
+            var q = new AntQueueInfo { Name = "later", StopAtEnabled = true, StopAtTime = new TimeSpan(6, 30, 0) };
+            manager.AddUpdateQueue(q);
+            var guid = manager.AddDownload(new AntNewDownloadInfo
+            {
+                Url = "http://127.0.0.1:1/a.zip", DestFolder = dir, DestFilename = "a.zip", Paused = true, QueueGuid = q.Guid,
+                Md5 = "abc", MaxDownloadRate = new AntMaxDownloadRate { Enabled = true, Rate = 50 }
+            });
+            manager.MoveTop(guid);
+            manager.Dispose();
+
+            using (var reloaded = new AntDownloadManager(dir))
+            {
+                var e = reloaded.Get(guid);
+                Assert.Equal("http://127.0.0.1:1/a.zip", e.Source);
+                Assert.Equal(Path.Combine(dir, "a.zip"), e.Destination);
+                Assert.True(e.Paused && e.MaxDownloadRateEnabled);
+                Assert.Equal(50, e.MaxDownloadRateKbps);
+                Assert.Equal(q.Guid, e.QueueGuid);
+                Assert.Equal(new TimeSpan(6, 30, 0), reloaded.ListQueues().Single(x => x.Guid == q.Guid).StopAtTime);
+            }
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ShredderOverwritesAndDeletesUnlessCancelled(bool cancel)
+        {
+            var path = Path.Combine(dir, "secret.txt");
+            var data = new byte[15000];
+            File.WriteAllBytes(path, data);
+            var shredder = new NinjaFileShredder { DeleteOnComplete = false };
+            shredder.Shred(path, 1);
+            var shredded = File.ReadAllBytes(path);
+            Assert.Equal(data.Length, shredded.Length);
+            Assert.NotEqual(data, shredded);
+
+            shredder = new NinjaFileShredder();
+            shredder.OnProgress += (s, a) => a.Cancel = cancel;
+            shredder.Shred(path, 2);
+            Assert.Equal(cancel, File.Exists(path));
+        }
+    }
+}
