@@ -1,6 +1,7 @@
 using System;
 using System.Security.Cryptography;
 using System.IO;
+using ant.download.BO.enums;
 
 namespace lanlevex.api
 {
