@@ -171,7 +171,7 @@ namespace lanlevex
 
                     // The clipboard is only used when no StartUrl was supplied. A non-empty
                     // StartUrl set below would replace it anyway.
-                    if (AntSingleton<AntConfigManager>.Instance.AutoFillDownloadFromClipboard)
+                    if (AntSingleton<AntConfigManager>.Instance.AutoFillDownloadFromClipboard3())
                     {
                         if (StartUrl == null || StartUrl.Length == 0)
                         {
@@ -334,7 +334,7 @@ namespace lanlevex
                 return true;
             }
 
-            ShowConfirm(LanguageEngine.Instance.Get("Message_Error"), LanguageEngine.Instance.Get("AddDownload_EnterUrl"), AntConfirmWindow.AntConfirmMode.OK);
+            ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Error"), LanguageEngine.GetInstance().TranslationByKey("AddDownload_EnterUrl"), AntConfirmWindow.AntConfirmMode.OK);
             return false;
         }
 
@@ -347,15 +347,15 @@ namespace lanlevex
         protected void CheckDownload(string url, string un, string pw, string referer, Func<AntDownloadStub, bool> onFinish)
         {
             var progressController = this.GetParentMetroWindow().ShowProgressAsync(
-                LanguageEngine.Instance.Get("Misc_PleaseWait"),
-                LanguageEngine.Instance.Get("AddDownload_Checking"), false);
+                LanguageEngine.GetInstance().TranslationByKey("Misc_PleaseWait"),
+                LanguageEngine.GetInstance().TranslationByKey("AddDownload_Checking"), false);
 
             AntDownloadStub downloadInfo = null;
 
             progressController.ContinueWith(p =>
                 {
                     var controller = p.Result;
-                    controller.SetCancelText(LanguageEngine.Instance.Get("Button_Cancel"));
+                    controller.SetCancelText(LanguageEngine.GetInstance().TranslationByKey("Button_Cancel"));
 
                     try
                     {
@@ -428,7 +428,7 @@ namespace lanlevex
                         this.Dispatcher.BeginInvoke(
                             new Action(delegate
                             {
-                                ShowConfirm(LanguageEngine.Instance.Get("Message_Error"), LanguageEngine.Instance.Get("Error_Unknown"), AntConfirmWindow.AntConfirmMode.OK);
+                                ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Error"), LanguageEngine.GetInstance().TranslationByKey("Error_Unknown"), AntConfirmWindow.AntConfirmMode.OK);
                             }
                         )
                     );
@@ -513,7 +513,7 @@ namespace lanlevex
 
                     // confirmText is built for every status but only shown when the status is not
                     // OK. On that path the user may add the download anyway.
-                    var confirmText = String.Format("{0}\n\n{1}", downloadInfo.ErrorText, LanguageEngine.Instance.Get("AddDownload_ConfirmWithError"));
+                    var confirmText = String.Format("{0}\n\n{1}", downloadInfo.ErrorText, LanguageEngine.GetInstance().TranslationByKey("AddDownload_ConfirmWithError"));
                     switch (downloadInfo.Status)
                     {
                         case AntDownloadStub.AntDownloadHeaderStatus.OK:
@@ -522,9 +522,9 @@ namespace lanlevex
 
                         default:
 
-                            LoggingBO.Instance.Log(String.Format("{2} {0}, {1}", url, downloadInfo.ErrorText, LanguageEngine.Instance.Get("Error_Download")), LogBO.LogType.CriticalError, null);
+                            LoggingBO.Instance.Log(String.Format("{2} {0}, {1}", url, downloadInfo.ErrorText, LanguageEngine.GetInstance().TranslationByKey("Error_Download")), lanlevex.BO.LoggingType.LogLevel.CriticalError, null);
 
-                            if (ShowConfirm(LanguageEngine.Instance.Get("Message_Error"), confirmText, AntConfirmWindow.AntConfirmMode.YesNo))
+                            if (ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Error"), confirmText, AntConfirmWindow.AntConfirmMode.YesNo))
                             {
                                 ShowAddDownloadContinue(downloadInfo, quickAdd);
                             }
@@ -613,12 +613,12 @@ namespace lanlevex
             // adding. The message lists the characters Windows rejects in file names.
             if (Misc.HasInvalidSystemFilenameChars(destFilename))
             {
-                ShowConfirm(LanguageEngine.Instance.Get("Message_Error"), LanguageEngine.Instance.Get("AddDownload_DestInvalidChars") + " (\\,/,:,*,?,\",<,>,|)", AntConfirmWindow.AntConfirmMode.OK);
+                ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Error"), LanguageEngine.GetInstance().TranslationByKey("AddDownload_DestInvalidChars") + " (\\,/,:,*,?,\",<,>,|)", AntConfirmWindow.AntConfirmMode.OK);
                 return false;
             }
 
             // Check dest exist
-            if (File.Exists(System.IO.Path.Combine(destFolder, destFilename)) && !ShowConfirm(LanguageEngine.Instance.Get("Message_Confirm"), LanguageEngine.Instance.Get("AddDownload_DestExistsConfirm"), AntConfirmWindow.AntConfirmMode.YesNo))
+            if (File.Exists(System.IO.Path.Combine(destFolder, destFilename)) && !ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Confirm"), LanguageEngine.GetInstance().TranslationByKey("AddDownload_DestExistsConfirm"), AntConfirmWindow.AntConfirmMode.YesNo))
             {
                 return false;
             }
@@ -672,14 +672,14 @@ namespace lanlevex
             // Validation
             if (!Misc.IsValidUrl(url))
             {
-                ShowConfirm(LanguageEngine.Instance.Get("Message_Error"), LanguageEngine.Instance.Get("Download_EnterUrl"), AntConfirmWindow.AntConfirmMode.OK);
+                ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Error"), LanguageEngine.GetInstance().TranslationByKey("Download_EnterUrl"), AntConfirmWindow.AntConfirmMode.OK);
                 return false;
             }
 
             // destFilename is assumed non-null here. An empty name is refused with a warning.
             if (destFilename.Length == 0)
             {
-                ShowConfirm(LanguageEngine.Instance.Get("Message_Warning"), LanguageEngine.Instance.Get("Download_EnterDest"), AntConfirmWindow.AntConfirmMode.OK);
+                ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Warning"), LanguageEngine.GetInstance().TranslationByKey("Download_EnterDest"), AntConfirmWindow.AntConfirmMode.OK);
                 return false;
             }
 
@@ -687,7 +687,7 @@ namespace lanlevex
             // data through.
             if (EditDownload_DownloadRate.Enabled && EditDownload_DownloadRate.DownloadRate == 0)
             {
-                ShowConfirm(LanguageEngine.Instance.Get("Message_Warning"), LanguageEngine.Instance.Get("Settings_RateError"), AntConfirmWindow.AntConfirmMode.OK);
+                ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Warning"), LanguageEngine.GetInstance().TranslationByKey("Settings_RateError"), AntConfirmWindow.AntConfirmMode.OK);
                 return false;
             }
 
@@ -728,7 +728,7 @@ namespace lanlevex
 
             if (mode)
             {
-                SetTitle(LanguageEngine.Instance.Get("Header_DownloadDetails"));
+                SetTitle(LanguageEngine.GetInstance().TranslationByKey("Header_DownloadDetails"));
                 
                 // Insert at top and Start paused only apply to new downloads, so they are hidden
                 // when editing.
@@ -741,7 +741,7 @@ namespace lanlevex
             }
             else
             {
-                SetTitle(LanguageEngine.Instance.Get("Header_AddDownload"));
+                SetTitle(LanguageEngine.GetInstance().TranslationByKey("Header_AddDownload"));
                 
                 EditDownload_InsertDownloadAtTop.Visibility = Visibility.Visible;
                 EditDownload_StartPaused.Visibility = Visibility.Visible;
@@ -778,7 +778,7 @@ namespace lanlevex
         private void Queue_OnDelete(object sender, DownloadQueueControl.DownloadQueueEventArgs args)
         {
             // Confirm
-            if (!ShowConfirm(LanguageEngine.Instance.Get("Message_Error"), LanguageEngine.Instance.Get("EditQueue_ConfirmDelete"), AntConfirmWindow.AntConfirmMode.YesNo))
+            if (!ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Error"), LanguageEngine.GetInstance().TranslationByKey("EditQueue_ConfirmDelete"), AntConfirmWindow.AntConfirmMode.YesNo))
             {
                 return;
             }
@@ -831,7 +831,7 @@ namespace lanlevex
             // Not valid
             if (loginBox == null || url == null || host == null || host.Length == 0)
             {
-                this.ShowConfirm(LanguageEngine.Instance.Get("Message_Error"), LanguageEngine.Instance.Get("EditLogin_EnterUrl"), AntConfirmWindow.AntConfirmMode.OK);
+                this.ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Error"), LanguageEngine.GetInstance().TranslationByKey("EditLogin_EnterUrl"), AntConfirmWindow.AntConfirmMode.OK);
                 return false;
             }
 
@@ -871,7 +871,7 @@ namespace lanlevex
 
             // A category whose domain rule matches the URL is preselected on both SaveTo controls.
             // With no match, the current selection is kept.
-            string matchedCat = AntSingleton<AntConfigManager>.Instance.MatchCategoryToDomain(textBox.Text);
+            string matchedCat = AntSingleton<AntConfigManager>.Instance.GuidForUrl(textBox.Text);
             if (matchedCat != null && matchedCat.Length > 0)
             {
                 EditDownload_SaveTo.Reload(matchedCat);
@@ -888,7 +888,7 @@ namespace lanlevex
 
         protected void OnEditSaveLocation(object sender, SaveLocationsControl.SaveLocationsEventArgs args)
         {
-            var entry = AntSingleton<AntConfigManager>.Instance.SaveLocations.FirstOrDefault(
+            var entry = AntSingleton<AntConfigManager>.Instance.SaveLocationCopies().FirstOrDefault(
                 delegate(AntConfigManager.SaveLocation p)
                 {
                     return p.Guid == args.Guid;
@@ -902,7 +902,7 @@ namespace lanlevex
 
         protected void OnDeleteSaveLocation(object sender, SaveLocationsControl.SaveLocationsEventArgs args)
         {
-            if (!ShowConfirm(LanguageEngine.Instance.Get("Message_Confirm"), LanguageEngine.Instance.Get("EditCategory_ConfirmDelete"), AntConfirmWindow.AntConfirmMode.YesNo))
+            if (!ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Confirm"), LanguageEngine.GetInstance().TranslationByKey("EditCategory_ConfirmDelete"), AntConfirmWindow.AntConfirmMode.YesNo))
                 return;
 
             // Deleting a location refreshes the SaveTo combos on both screens.
@@ -968,8 +968,8 @@ namespace lanlevex
             // downloaded. At 0% the rename goes through silently.
             if (newDestination != editEntry.Destination && editEntry.PercentComplete != 0)
             {
-                var confirm = String.Format("{0}\n\n{1}", LanguageEngine.Instance.Get("Download_ChangeFilename"), LanguageEngine.Instance.Get("Message_AskConfirm"));
-                bool result = ShowConfirm(LanguageEngine.Instance.Get("Message_Warning"), confirm, AntConfirmWindow.AntConfirmMode.YesNo);
+                var confirm = String.Format("{0}\n\n{1}", LanguageEngine.GetInstance().TranslationByKey("Download_ChangeFilename"), LanguageEngine.GetInstance().TranslationByKey("Message_AskConfirm"));
+                bool result = ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Warning"), confirm, AntConfirmWindow.AntConfirmMode.YesNo);
                 if (!result)
                 {
                     return;

@@ -48,7 +48,7 @@ namespace lanlevex
 
         private object LocalizationCallback(System.Globalization.CultureInfo culture, System.Globalization.CultureInfo uiCulture, object parameter)
         {
-            return LanguageEngine.GetInstance().StringByValue(parameter as string);
+            return LanguageEngine.GetInstance().TranslationByKey(parameter as string);
         }
 
         private void OnLoaded(object sender, RoutedEventArgs e)
@@ -118,7 +118,7 @@ namespace lanlevex
             var logins = Singleton<AntLoginManager>.GetInstance().GetLogins().OrderBy(i => i.Domain).ToList();
             // Index 0 is a placeholder holding only the localized "no account" text as Domain.
             // DomainBox_SelectionChanged treats index 0 as choosing no account.
-            logins.Insert(0, new AntLoginManager.AntLoginDetails { Domain = LanguageEngine.GetInstance().StringByValue("antlogin.noantlogin") });
+            logins.Insert(0, new AntLoginManager.AntLoginDetails { Domain = LanguageEngine.GetInstance().TranslationByKey("antlogin.noantlogin") });
 
             DomainBox.ItemsSource = logins;
 

@@ -53,19 +53,19 @@ namespace lanlevex
         {
             if (Category_Name.Text == string.Empty)
             {
-                ShowConfirm(LanguageEngine.Instance.Get("Message_Confirm"), LanguageEngine.Instance.Get("EditCategory_EnterName"), AntConfirmWindow.AntConfirmMode.OK);
+                ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Confirm"), LanguageEngine.GetInstance().TranslationByKey("EditCategory_EnterName"), AntConfirmWindow.AntConfirmMode.OK);
                 return;
             }
 
             if (Category_SaveToFolder.Text == String.Empty)
             {
-                ShowConfirm(LanguageEngine.Instance.Get("Message_Confirm"), LanguageEngine.Instance.Get("EditCategory_EnterLocation"), AntConfirmWindow.AntConfirmMode.OK);
+                ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Confirm"), LanguageEngine.GetInstance().TranslationByKey("EditCategory_EnterLocation"), AntConfirmWindow.AntConfirmMode.OK);
                 return;
             }
 
             // Saved straight to the configuration manager with the guid given to Load, so this
             // updates the loaded category; OnSave only notifies afterwards.
-            AntSingleton<AntConfigManager>.Instance.UpdateSaveLocation(new AntConfigManager.SaveLocation
+            AntSingleton<AntConfigManager>.Instance.AddOrUpdateSaveLocation(new AntConfigManager.SaveLocation
                                                                               {
                                                                                   Guid = _editLocationGuid,
                                                                                   Domains = Category_Domains.Text,

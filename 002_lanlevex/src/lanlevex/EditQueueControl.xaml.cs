@@ -26,6 +26,7 @@ namespace lanlevex {
 		/// </summary>
 		protected string _editQueueGuid = string.Empty;
 		protected bool _editQueueIsAdd;
+		private SystemShutdownType _shutdownType = SystemShutdownType.Shutdown;
 
 		public EditQueueControl() {
 			
@@ -54,11 +55,11 @@ namespace lanlevex {
 		/// </summary>
 		private void ConfirmEditQueue_Click(object sender, EventArgs e) {
 			if (this.Queue_Name.Text.Length == 0) {
-				ShowConfirm(LanguageEngine.Instance.Get("Message_Error"), LanguageEngine.Instance.Get("EditQueue_NameDesc"), AntConfirmWindow.AntConfirmMode.OK);
+				ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Error"), LanguageEngine.GetInstance().TranslationByKey("EditQueue_NameDesc"), AntConfirmWindow.AntConfirmMode.OK);
 				return;
 			}
 			if (Queue_DownloadRate.Enabled && Queue_DownloadRate.DownloadRate == 0) {
-				ShowConfirm(LanguageEngine.Instance.Get("Message_Error"), LanguageEngine.Instance.Get("Settings_RateError"), AntConfirmWindow.AntConfirmMode.OK);
+				ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Error"), LanguageEngine.GetInstance().TranslationByKey("Settings_RateError"), AntConfirmWindow.AntConfirmMode.OK);
 				return;
 			}
 			AntQueueInfo i = new AntQueueInfo() {
@@ -130,7 +131,7 @@ namespace lanlevex {
 			EditQueue_RunFileWhenDone_File.Text = (info == null) ? "" : info.RunFile;
 
 			EditQueue_ShutdownWhenDone.IsChecked = (info == null) ? false : info.ShutdownWhenFinished;
-			EditQueue_ShutdownType.SelectedValue = (info == null) ? SystemShutdownType.Shutdown : info.ShutdownType;
+			EditQueue_ShutdownType.SelectedValue = _shutdownType = (info == null) ? SystemShutdownType.Shutdown : info.ShutdownType;
 			EditQueue_ShutdownForceClose.IsChecked = (info == null) ? false : info.ForceProcesses;
 
 			Queue_Schedule.SetFromQueue(info);
@@ -150,13 +151,13 @@ namespace lanlevex {
 				string tn = string.Empty;
 				switch (t) {
 					case SystemShutdownType.Shutdown:
-						tn = LanguageEngine.Instance.Get("EditQueue_Shutdown_ShutDown");
+						tn = LanguageEngine.GetInstance().TranslationByKey("EditQueue_Shutdown_ShutDown");
 						break;
 					case SystemShutdownType.Hibernate:
-						tn = LanguageEngine.Instance.Get("EditQueue_Shutdown_Hibernate");
+						tn = LanguageEngine.GetInstance().TranslationByKey("EditQueue_Shutdown_Hibernate");
 						break;
 					case SystemShutdownType.Sleep:
-						tn = LanguageEngine.Instance.Get("EditQueue_Shutdown_Sleep");
+						tn = LanguageEngine.GetInstance().TranslationByKey("EditQueue_Shutdown_Sleep");
 						break;
 				}
 				EditQueue_ShutdownType.Items.Add(new ComboBoxItem() {
@@ -165,9 +166,9 @@ namespace lanlevex {
 				});
 			}
 
-			// Preselects Shutdown; if it is not an available type, nothing is selected and the
-			// cast on save would fail.
-			EditQueue_ShutdownType.SelectedValue = SystemShutdownType.Shutdown;
+			// Preselects the type Load set (Shutdown by default); if it is not an available type,
+			// nothing is selected and the cast on save would fail.
+			EditQueue_ShutdownType.SelectedValue = _shutdownType;
 			// With one type there is no choice to offer, so the combo is hidden while still
 			// holding that value.
 			if (l.Count == 1)

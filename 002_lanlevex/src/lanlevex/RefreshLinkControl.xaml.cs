@@ -70,7 +70,7 @@ namespace lanlevex
 
             // A url passed in from outside (not typed by the user) is applied only after a Yes;
             // declining clears the guard and leaves the address box unchanged.
-            if ((url != null && url.Length > 0) && !ShowConfirm(LanguageEngine.Instance.Get("Message_Confirm"), LanguageEngine.Instance.Get("Refresh_Confirm"), AntConfirmWindow.AntConfirmMode.YesNo))
+            if ((url != null && url.Length > 0) && !ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Confirm"), LanguageEngine.GetInstance().TranslationByKey("Refresh_Confirm"), AntConfirmWindow.AntConfirmMode.YesNo))
             {
                 _inConfirmRefresh = false;
                 return;
@@ -89,7 +89,7 @@ namespace lanlevex
             // one, so both paths are checked the same way.
             if (!Misc.IsValidUrl(this.RefreshLink_Address.Text))
             {
-                ShowConfirm(LanguageEngine.Instance.Get("Message_Error"), LanguageEngine.Instance.Get("Refresh_EnterUrl"), AntConfirmWindow.AntConfirmMode.OK);
+                ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Error"), LanguageEngine.GetInstance().TranslationByKey("Refresh_EnterUrl"), AntConfirmWindow.AntConfirmMode.OK);
                 _inConfirmRefresh = false;
                 return;
             }
@@ -109,7 +109,7 @@ namespace lanlevex
                     // the control open.
                     if (downloadInfo.Info.LengthBytes != EditingEntry.Length)
                     {
-                        bool bYes = ShowConfirm(LanguageEngine.Instance.Get("Message_Confirm"), LanguageEngine.Instance.Get("Refresh_SizeDifferent"), AntConfirmWindow.AntConfirmMode.YesNo);
+                        bool bYes = ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Confirm"), LanguageEngine.GetInstance().TranslationByKey("Refresh_SizeDifferent"), AntConfirmWindow.AntConfirmMode.YesNo);
                         if (!bYes)
                             return false;
                     }

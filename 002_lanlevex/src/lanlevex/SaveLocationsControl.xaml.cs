@@ -266,7 +266,7 @@ namespace lanlevex
             {
                 list.Insert(0, new AntConfigManager.SaveLocation
                 {
-                    Name = LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(StringTable.vw(-1412749192)),
+                    Name = LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412749192)),
                     Location = string.Empty,
                     Guid = null
                 });
@@ -361,7 +361,7 @@ namespace lanlevex
 
         private object Localize(System.Globalization.CultureInfo culture, System.Globalization.CultureInfo uiCulture, object key)
         {
-            return global::ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(key as string);
+            return global::ninja.LanguageEngine.GetInstance().TranslationByKey(key as string);
         }
 
         [System.Diagnostics.DebuggerNonUserCodeAttribute()]

@@ -24,10 +24,11 @@ namespace lanlevex
 			Timeout = new TimeSpan(0, 0, 2, 0);
 			InitializeComponent();
 			Loaded += ShutdownSystemWarningWindow_Loaded;
+			Closed += delegate { _timer.Stop(); };
 		}
 		private void ShutdownSystemWarningWindow_Loaded(object sender, System.Windows.RoutedEventArgs e)
 		{
-			Title = LanguageEngine.Instance.Get("Shutdown_Header"); 
+			Title = LanguageEngine.GetInstance().TranslationByKey("Shutdown_Header"); 
 			_timer.Tick += timer_tick;
 			// 50 ms ticks keep the progress bar smooth; the remaining time is recomputed from the
 			// clock, so late ticks don't drift.
