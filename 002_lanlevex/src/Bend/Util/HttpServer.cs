@@ -42,16 +42,16 @@ namespace Bend.Util {
             while (!ExitServer) {
 				try {
 
-                    // Defaults to the first localhost address; a configured ip that fails to parse
-                    // leaves ip as the zero value TryParse sets.
+                    // Defaults to the first localhost address, also for a configured ip that fails to parse.
                     IPAddress ip = Dns.GetHostEntry("localhost").AddressList[0];
-                    if (this.ip != null && this.ip.Length > 0) {
-                        IPAddress.TryParse(this.ip, out ip);
+                    IPAddress parsed;
+                    if (this.ip != null && this.ip.Length > 0 && IPAddress.TryParse(this.ip, out parsed)) {
+                        ip = parsed;
                     }
 
                     // The start message is logged only on the first attempt, not on every retry.
                     if(!firstPass) {
-                        LoggingBO.Instance.Log(String.Format("{2} ({0}:{1})", ip, port ,LanguageEngine.Instance.Get("Log_StartingExtensionService")), 1, null);
+                        LoggingBO.Instance.Log(String.Format("{2} ({0}:{1})", ip, port ,LanguageEngine.GetInstance().TranslationByKey("Log_StartingExtensionService")), 1, null);
 
                     }
 
@@ -79,11 +79,17 @@ namespace Bend.Util {
 					}
 				} catch (Exception ex) {
 					if (lastOut != ex.Message) {
-						LoggingBO.Instance.Log(String.Format("{1} ({0})", ex.Message, LanguageEngine.Instance.Get("Log_HttpServerFailedStart")), 3, ex);
+						LoggingBO.Instance.Log(String.Format("{1} ({0})", ex.Message, LanguageEngine.GetInstance().TranslationByKey("Log_HttpServerFailedStart")), 3, ex);
                         lastOut = ex.Message;
 					}
                     
 					Thread.Sleep(100);
+				} finally {
+					// Frees the port, so a retry or a later start can bind it again.
+					if (listener != null) {
+						listener.Stop();
+						listener = null;
+					}
 				}
 			}
 		}

@@ -19,6 +19,7 @@ namespace lanlevex.BO
 
         public override void handleGETRequest(HttpProcessor p)
         {
+            p.writeSuccess();
             p.outputStream.WriteLine(string.Format("Ninja Download Manager browser listening service ({0})", Misc.AppVersionFull));
         }
 
@@ -56,6 +57,7 @@ namespace lanlevex.BO
                 try
                 {
                     AntDownloadResponse resp = new AntDownloadResponse() { Success = false };
+                    p.writeFailure();
                     p.outputStream.WriteLine(JsonConvert.SerializeObject(resp));
                 }
                 catch { }

@@ -68,7 +68,7 @@ namespace lanlevex.BO {
                 _thread.Start();
 				
 			} catch (Exception ex) {
-				LoggingBO.Instance.Log(global::ninja.LanguageEngine.Instance.Get("Log_HttpServerFailedStart"), 3, ex);
+				LoggingBO.Instance.Log(global::ninja.LanguageEngine.GetInstance().TranslationByKey("Log_HttpServerFailedStart"), 3, ex);
                 return;
 			}
 		}
