@@ -7,12 +7,7 @@ using System.Linq;
 using System.Net;
 using System.Windows;
 using draveNo;
-using draveNo.WindowsOS;
-using draveNo.api;
 using ant.download.api;
-using ant.download.interfaces;
-using ant.download.pcl;
-using ant.download.pcl.api;
 using easy.vpn.BO;
 using MahApps.Metro;
 using Microsoft.Shell;
@@ -46,7 +41,7 @@ namespace draveNo
                 {
                     // An existing config file leaves autostart and the browser hook as they are,
                     // so the user's earlier choices are not overwritten.
-                    if(!File.Exists(AntConfigManager.ConfigPath))
+                    if(!File.Exists(AntConfigManager.SettingsFilePath()))
                     {
                         Misc.SetAutoStart("lanlevex", Misc.AutoStartPath);
                         LanleVexIE.SetEnabled(true);
