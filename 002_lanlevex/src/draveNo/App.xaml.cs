@@ -327,7 +327,7 @@ namespace draveNo
         /// </summary>
         object LanguageResolveCallback(CultureInfo culture, CultureInfo uiCulture, object parameter)
         {
-            return LanguageEngine.Instance.Get(parameter as string);
+            return LanguageEngine.GetInstance().TranslationByKey(parameter as string);
         }
 
         #region ISingleInstanceApp Members
