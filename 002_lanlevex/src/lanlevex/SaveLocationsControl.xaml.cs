@@ -77,7 +77,7 @@ namespace lanlevex
 
         internal StackPanel detailsPanel;
 
-        internal PathEditor pathEditor;
+        internal AntBrowseBox pathEditor;
 
         private bool contentLoaded;
 
@@ -331,7 +331,7 @@ namespace lanlevex
             {
                 if (saveLocation.Location != null && saveLocation.Location.Length > 0)
                 {
-                    this.pathEditor.aiz(saveLocation.Location);
+                    this.pathEditor.Text = saveLocation.Location;
                 }
                 if (this.locationSelected != null)
                 {
@@ -355,7 +355,7 @@ namespace lanlevex
             {
                 return;
             }
-            saveLocation.Location = this.pathEditor.dgv();
+            saveLocation.Location = this.pathEditor.Text;
             Singleton<AntConfigManager>.GetInstance().AddOrUpdateSaveLocation(saveLocation);
         }
 
@@ -414,7 +414,7 @@ namespace lanlevex
                     this.detailsPanel = ((System.Windows.Controls.StackPanel)(target));
                     return;
                 case 7:
-                    this.pathEditor = ((PathEditor)(target));
+                    this.pathEditor = ((AntBrowseBox)(target));
                     return;
                 default:
                     this.contentLoaded = true;
