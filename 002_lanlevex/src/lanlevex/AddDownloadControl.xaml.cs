@@ -18,6 +18,7 @@ using lanlevex.api;
 using MahApps.Metro.Controls;
 using MahApps.Metro.Controls.Dialogs;
 using easy.vpn.BO;
+using ant.download.BO.enums;
 
 namespace lanlevex
 {
@@ -84,8 +85,8 @@ namespace lanlevex
             AddDownload_Queue.ReloadCurrent();
             EditDownload_Queue.ReloadCurrent();
 
-            AddDownload_Login.ReloadLogins(GetHost(AddDownload_Url.Text));
-            EditDownload_Login.ReloadLogins(GetHost(EditDownload_Url.Text));
+            AddDownload_Login.LoadDomains(GetHost(AddDownload_Url.Text));
+            EditDownload_Login.LoadDomains(GetHost(EditDownload_Url.Text));
 
             EditDownload_SaveTo.ReloadCurrent();
             AddDownload_SaveTo.ReloadCurrent();
@@ -151,15 +152,15 @@ namespace lanlevex
 
                     // Clear textboxes
                     AddDownload_Url.Text = "";
-                    AddDownload_Login.Username.Text = string.Empty;
-                    AddDownload_Login.Password.Password = string.Empty;
-                    AddDownload_Login.UseAuthCheck.IsChecked = false;
+                    AddDownload_Login.UsernameBox.Text = string.Empty;
+                    AddDownload_Login.PasswordInput.Password = string.Empty;
+                    AddDownload_Login.RememberMe.IsChecked = false;
 
                     // Select default queue
                     AddDownload_Queue.Reload(string.Empty);
 
                     AddDownload_Referer.Text = Referer;
-                    AddDownload_Login.ReloadLogins("");
+                    AddDownload_Login.LoadDomains("");
                     // A Referer passed in the headers overrides the Referer property. It is moved
                     // to the textbox and removed from the extra headers, so it is sent only
                     // through the referer argument.
@@ -183,7 +184,7 @@ namespace lanlevex
                         }
                     }
 
-                    if (StartUrl != string.Empty)
+                    if (StartUrl != null && StartUrl != string.Empty)
                     {
                         AddDownload_Url.Text = StartUrl;
                     }
@@ -252,13 +253,13 @@ namespace lanlevex
 
             // Main download details
             EditDownload_Url.Text = download.Source;
-            EditDownload_Login.Username.Text = download.Username;
-            EditDownload_Login.Password.Password = download.Password;
+            EditDownload_Login.UsernameBox.Text = download.Username;
+            EditDownload_Login.PasswordInput.Password = download.Password;
             EditDownload_Referer.Text = download.Referer;
             EditDownload_Queue.Reload(download.QueueGuid);
 
             // Login details
-            EditDownload_Login.UseAuthCheck.IsChecked = (download.Username != null && download.Username.Length > 0);
+            EditDownload_Login.RememberMe.IsChecked = (download.Username != null && download.Username.Length > 0);
 
             // Start download settings
             EditDownload_InsertDownloadAtTop.IsChecked = false;
@@ -650,7 +651,7 @@ namespace lanlevex
                         Rate = this.EditDownload_DownloadRate.DownloadRate
                     },
 
-                IsMedia = _isMedia,
+                IsMedia = IsMedia,
                 ChecksumAlgo = checksumAlgo
             };
 
@@ -719,8 +720,8 @@ namespace lanlevex
         /// </summary>
         public void SetEditMode(bool mode, bool canEdit)
         {
-            AddDownload_Login.ReloadLogins("");
-            EditDownload_Login.ReloadLogins("");
+            AddDownload_Login.LoadDomains("");
+            EditDownload_Login.LoadDomains("");
 
             InDownloadEditMode = mode;
             AddDownloadTab.SelectedIndex = 0;
@@ -758,7 +759,7 @@ namespace lanlevex
 
         private void AddDownload_Url_TextChanged(object sender, TextChangedEventArgs e)
         {
-            AddDownload_Login.SetFromUrl(AddDownload_Url.Text);
+            AddDownload_Login.SelectDomain(GetHost(AddDownload_Url.Text));
         }
 
         private void Queue_OnAdd(object sender, DownloadQueueControl.DownloadQueueEventArgs args)
@@ -822,7 +823,7 @@ namespace lanlevex
         {
             // The result becomes GrayOutSaveButton. It is true only after the login was stored for
             // the URL's host.
-            if (!loginBox.UseAuthCheck.IsChecked.Value) return false;
+            if (!loginBox.RememberMe.IsChecked.Value) return false;
 
             Misc.GetValidUrl(ref url);
 
@@ -844,14 +845,14 @@ namespace lanlevex
             return true;
         }
 
-        protected void AddDownload_OnSaveLogin(object sender, AntLoginBox.OnSaveLoginEventArgs args)
+        protected void AddDownload_OnSaveLogin(object sender, AntLoginBox.CredentialRequestArgs args)
         {
-            args.GrayOutSaveButton = SaveLogin(AddDownload_Url.Text, AddDownload_Login);
+            args.SuppressLoginRequest(SaveLogin(AddDownload_Url.Text, AddDownload_Login));
         }
 
-        protected void EditDownload_OnSaveLogin(object sender, AntLoginBox.OnSaveLoginEventArgs args)
+        protected void EditDownload_OnSaveLogin(object sender, AntLoginBox.CredentialRequestArgs args)
         {
-            args.GrayOutSaveButton = SaveLogin(EditDownload_Url.Text, EditDownload_Login);
+            args.SuppressLoginRequest(SaveLogin(EditDownload_Url.Text, EditDownload_Login));
         }
 
         /// <summary>
@@ -879,14 +880,14 @@ namespace lanlevex
             }
         }
 
-        protected void OnAddSaveLocation(object sender, SaveLocationsControl.SaveLocationsEventArgs args)
+        protected void OnAddSaveLocation(object sender, SaveLocationsControl.SaveLocationEventArgs args)
         {
             MainWindow.ReturnWindow = this.GetParentMetroWindow();
             MainWindow.ActivateWindow();
             MainWindow.OpenEditLocation(null);
         }
 
-        protected void OnEditSaveLocation(object sender, SaveLocationsControl.SaveLocationsEventArgs args)
+        protected void OnEditSaveLocation(object sender, SaveLocationsControl.SaveLocationEventArgs args)
         {
             var entry = AntSingleton<AntConfigManager>.Instance.SaveLocationCopies().FirstOrDefault(
                 delegate(AntConfigManager.SaveLocation p)
@@ -900,7 +901,7 @@ namespace lanlevex
             MainWindow.OpenEditLocation(entry);
         }
 
-        protected void OnDeleteSaveLocation(object sender, SaveLocationsControl.SaveLocationsEventArgs args)
+        protected void OnDeleteSaveLocation(object sender, SaveLocationsControl.SaveLocationEventArgs args)
         {
             if (!ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Confirm"), LanguageEngine.GetInstance().TranslationByKey("EditCategory_ConfirmDelete"), AntConfirmWindow.AntConfirmMode.YesNo))
                 return;
