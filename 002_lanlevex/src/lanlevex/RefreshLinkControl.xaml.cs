@@ -49,7 +49,7 @@ namespace lanlevex
             // An empty or null Referer falls back to the original Source address.
             var url = (EditingEntry.Referer != null && EditingEntry.Referer.Length > 0) ? EditingEntry.Referer : EditingEntry.Source;
 
-            BrowserInfo.LaunchUrl(url);
+            BrowserInfo.OpenWithBrowser(url, null, true);
         }
 
         protected void CancelRefreshLink_Click(object sender, EventArgs e)
@@ -96,6 +96,9 @@ namespace lanlevex
 
             var username = EditingEntry.Username;
             var password = EditingEntry.Password;
+            // Without a referer from the caller the entry keeps its own.
+            if (referer == null || referer.Length == 0)
+                referer = EditingEntry.Referer;
 
             var parent = this.GetParentMetroWindow();
 
