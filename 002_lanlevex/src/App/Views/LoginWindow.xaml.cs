@@ -19,21 +19,21 @@ namespace App.Views
         private void OnUnloaded(object sender, RoutedEventArgs e)
         {
             // Unsubscribes so the engine keeps no reference to this window after unload.
-            ninja.LanguageEngine.dqu().cym(new EventHandler<ninja.LanguageEngine.LanguageChangedArgs>(OnLanguageChanged));
+            ninja.LanguageEngine.GetInstance().RemoveLanguageChanged(new EventHandler<ninja.LanguageEngine.LanguageChangedArgs>(OnLanguageChanged));
         }
 
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
             // Subscribes on load and pairs with the unsubscribe in OnUnloaded, so a reload does
             // not leave a duplicate handler.
-            ninja.LanguageEngine.dqu().cyl(new EventHandler<ninja.LanguageEngine.LanguageChangedArgs>(OnLanguageChanged));
+            ninja.LanguageEngine.GetInstance().AddLanguageChanged(new EventHandler<ninja.LanguageEngine.LanguageChangedArgs>(OnLanguageChanged));
 
-            this.Title = ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe("Login");
-            this.LoginPanel.dhe();
+            this.Title = ninja.LanguageEngine.GetInstance().TranslationByKey("Login");
+            this.LoginPanel.Reload();
         }
 		 private void OnLanguageChanged(object sender, ninja.LanguageEngine.LanguageChangedArgs e)
         {
-            this.Title = ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe("Login");
+            this.Title = ninja.LanguageEngine.GetInstance().TranslationByKey("Login");
         }
 
         /// <summary>
@@ -42,17 +42,17 @@ namespace App.Views
         /// </summary>
         private void OnLoginSaved(object sender, LoginPanelControl.LoginRequestedArgs e)
         {
-            this.ShowSaveResult(e.asb());
+            this.ShowSaveResult(e.Login);
         }
 
         private void ShowSaveResult(AntLoginManager.AntLoginDetails paramAntLoginDetails)
         {
-            string strHeader = ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe("Saved Successfully");
+            string strHeader = ninja.LanguageEngine.GetInstance().TranslationByKey("Saved Successfully");
             
             if(paramAntLoginDetails == null)
-                strHeader = ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe("Saving Removed");
+                strHeader = ninja.LanguageEngine.GetInstance().TranslationByKey("Saving Removed");
 
-            this.SessionView.ShowDetails(paramAntLoginDetails);
+            this.SessionView.Load(paramAntLoginDetails);
             this.StatusFlyout.Header = strHeader;
             this.StatusFlyout.IsOpen = true;
         }
@@ -60,17 +60,17 @@ namespace App.Views
         private void OnLoginRemoveRequested(object sender, LoginPanelControl.LoginRequestedArgs e)
         {
             // Nothing is removed unless the user confirms in the Yes/No dialog.
-            if (easy.vpn.BO.Misc.cvu(ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe("This action will remove the saved login info from storage"), ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe("Confirm action"), MessageDialog.DialogMode.YesNo, this) == false)
+            if (easy.vpn.BO.Misc.ShowConfirm(ninja.LanguageEngine.GetInstance().TranslationByKey("Confirm action"), ninja.LanguageEngine.GetInstance().TranslationByKey("This action will remove the saved login info from storage"), ant.download.AntConfirmWindow.AntConfirmMode.YesNo, this) == false)
                 return;
 
             // Saved logins are removed by domain, then the main window, if present, and the panel
             // are refreshed.
-            Singleton<AntLoginManager>.GetInstance().dnb(e.asb().Domain);
+            Singleton<AntLoginManager>.GetInstance().Delete(e.Login.Domain);
 
             if (this.GetMainWindow() != null)
-                this.GetMainWindow().cey();
+                this.GetMainWindow().UpdateDownloadList(true);
 
-            this.LoginPanel.dhe();
+            this.LoginPanel.Reload();
         }
 
         private void OnCloseRequested(object sender, EventArgs e)
@@ -92,7 +92,7 @@ namespace App.Views
 
         private void OnLoginCompleted(object sender, EventArgs e)
         {
-            this.LoginPanel.dhe();
+            this.LoginPanel.Reload();
             this.StatusFlyout.IsOpen = false;
         }
 	}
