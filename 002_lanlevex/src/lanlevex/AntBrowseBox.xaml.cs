@@ -137,7 +137,7 @@ namespace lanlevex
 
                     //Get the root folder
                     FolderSelectDialog _fsd = new FolderSelectDialog();
-                    _fsd.InitialDirectory = Folder.Text;
+                    _fsd.InitialDirectory = Text;
                     if (_fsd.ShowDialog(hWnd))
                     {
                         Text = _fsd.FileName;

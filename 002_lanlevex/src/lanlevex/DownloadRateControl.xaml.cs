@@ -53,9 +53,8 @@ namespace lanlevex
 
                 double v = 0;
 
-                // Parses with the current culture, while input only allows '.', so where ',' is
-                // the decimal mark "1.5" may not read as 1.5.
-                if (!double.TryParse(Speed.Text, out v))
+                // Input only allows '.', so the text is read with the invariant culture.
+                if (!double.TryParse(Speed.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out v))
                 {
                     return 0;
                 }
@@ -80,7 +79,7 @@ namespace lanlevex
                     double v = (double)value;
                     v /= 1024;
                     v = Math.Round(v, 3);
-                    Speed.Text = v.ToString();
+                    Speed.Text = v.ToString(CultureInfo.InvariantCulture);
                     DataSize.SelectedValue = "MB";
                     return;
                 }
