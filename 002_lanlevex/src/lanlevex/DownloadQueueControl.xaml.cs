@@ -22,10 +22,10 @@ namespace lanlevex
             Loaded += DownloadQueueControl_Loaded;
             // The "all" entry's name is looked up on each read, so a language change rebuilds the
             // list and keeps the current selection.
-            LanguageEngine.Instance.OnLanguageChanged += Instance_OnLanguageChanged;
+            LanguageEngine.GetInstance().AddLanguageChanged(Instance_OnLanguageChanged);
         }
 
-        private void Instance_OnLanguageChanged(object sender, LanguageEngine.LanguageChangedEventArgs e)
+        private void Instance_OnLanguageChanged(object sender, LanguageEngine.LanguageChangedArgs e)
         {
             ReloadCurrent();
         }
@@ -71,7 +71,7 @@ namespace lanlevex
                     // rather than Entry.
                     if (IsAll)
                     {
-                        return LanguageEngine.Instance.Get("Queue_All");
+                        return LanguageEngine.GetInstance().TranslationByKey("Queue_All");
                     }
 
                     return Entry.Name;
@@ -263,7 +263,7 @@ namespace lanlevex
 
         private object LanguageResolveCallback(CultureInfo culture, CultureInfo uiCulture, object parameter)
         {
-            return LanguageEngine.Instance.Get(parameter as string);
+            return LanguageEngine.GetInstance().TranslationByKey(parameter as string);
         }
     }
 }

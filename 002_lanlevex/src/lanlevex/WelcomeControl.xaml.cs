@@ -30,11 +30,11 @@ namespace lanlevex
         {
             VersionNumber.Text = string.Format("{0} ({1})", Misc.AppVersionFull, Misc.Platform);
 
-            ShowGettingStartedChecked.IsChecked = AntSingleton<AntConfigManager>.Instance.ShowGettingStarted;
-            Welcome_Language.ItemsSource = LanguageEngine.Instance.List();
+            ShowGettingStartedChecked.IsChecked = AntSingleton<AntConfigManager>.Instance.ShowGettingStarted3();
+            Welcome_Language.ItemsSource = LanguageEngine.GetInstance().GetLanguages();
             // Setting SelectedValue raises SelectionChanged, so each load writes the current guid
             // back to the config and reapplies the language.
-            Welcome_Language.SelectedValue = LanguageEngine.Instance.CurrentGuid;
+            Welcome_Language.SelectedValue = LanguageEngine.GetInstance().GetSelectedGuid();
         }
 
         public event EventHandler<EventArgs> OnClose;
@@ -50,7 +50,7 @@ namespace lanlevex
         {
             Hyperlink hyperlink = sender as Hyperlink;
             // Shared by both hyperlinks; the target comes from the sender's NavigateUri.
-            BrowserInfo.LaunchUrl(hyperlink.NavigateUri.ToString(), null, true);
+            BrowserInfo.OpenWithBrowser(hyperlink.NavigateUri.ToString(), null, true);
         }
 
         private void Settings_Language_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -60,29 +60,29 @@ namespace lanlevex
             // then.
             if (guid != null)
             {
-                AntSingleton<AntConfigManager>.Instance.LanguageGuid = guid;
-                LanguageEngine.Instance.SetLanguage(guid);
+                AntSingleton<AntConfigManager>.Instance.LanguageGuid3(guid);
+                LanguageEngine.GetInstance().SelectLanguage(guid);
             }
         }
 
         private void ShowGettingStartedChecked_Click(object sender, RoutedEventArgs e)
         {
             // Click fires only on user toggles, not on the IsChecked assignment at load.
-            AntSingleton<AntConfigManager>.Instance.ShowGettingStarted = (sender as CheckBox).IsChecked.Value;
+            AntSingleton<AntConfigManager>.Instance.ShowGettingStarted2((sender as CheckBox).IsChecked.Value);
         }
 
         private void Button_CheckForUpdates(object sender, EventArgs e)
         {
             var parent = this.GetParentMetroWindow();
-            parent.ShowProgressAsync(LanguageEngine.Instance.Get("Misc_PleaseWait"), LanguageEngine.Instance.Get("Status_UpdateCheck"), false)
+            parent.ShowProgressAsync(LanguageEngine.GetInstance().TranslationByKey("Misc_PleaseWait"), LanguageEngine.GetInstance().TranslationByKey("Status_UpdateCheck"), false)
                 .ContinueWith((p2) =>
                 {
                     // This continuation runs off the UI thread, so the blocking version query does
                     // not freeze the window.
                     var controller = p2.Result;
-                    controller.SetCancelText(LanguageEngine.Instance.Get("Button_Cancel"));
+                    controller.SetCancelText(LanguageEngine.GetInstance().TranslationByKey("Button_Cancel"));
 
-                    AutoUpdateChecker.VersionInfo version = AutoUpdateChecker.GetLatestVersion(AntSingleton<AntConfigManager>.Instance.AppVersion);
+                    AutoUpdateChecker.VersionInfo version = AutoUpdateChecker.GetLatestVersion(AntSingleton<AntConfigManager>.Instance.AppVersion2());
 
                     controller.CloseAsync();
 

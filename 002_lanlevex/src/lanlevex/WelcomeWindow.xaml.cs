@@ -20,24 +20,24 @@ namespace lanlevex
             this.Unloaded += WelcomeWindow_Unloaded;
 
             // Set here as well, so the title is right before the first load.
-            this.Title = LanguageEngine.Instance.Get("Header_Welcome");
+            this.Title = LanguageEngine.GetInstance().TranslationByKey("Header_Welcome");
         }
 
         void WelcomeWindow_Unloaded(object sender, RoutedEventArgs e)
         {
-            LanguageEngine.Instance.OnLanguageChanged -= Instance_OnLanguageChanged;
+            LanguageEngine.GetInstance().RemoveLanguageChanged(Instance_OnLanguageChanged);
         }
 
-        void Instance_OnLanguageChanged(object sender, LanguageEngine.LanguageChangedEventArgs e)
+        void Instance_OnLanguageChanged(object sender, LanguageEngine.LanguageChangedArgs e)
         {
-            this.Title = LanguageEngine.Instance.Get("Header_Welcome");
+            this.Title = LanguageEngine.GetInstance().TranslationByKey("Header_Welcome");
         }
 
         void WelcomeWindow_Loaded(object sender, RoutedEventArgs e)
         {
             // Added on Loaded and removed on Unloaded so the singleton LanguageEngine stops
             // holding and retitling this window once it closes; keep the two paired.
-            LanguageEngine.Instance.OnLanguageChanged += Instance_OnLanguageChanged;
+            LanguageEngine.GetInstance().AddLanguageChanged(Instance_OnLanguageChanged);
         }
 
         private void Welcome_Close(object sender, EventArgs e)

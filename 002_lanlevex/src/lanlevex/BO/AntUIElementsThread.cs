@@ -1,18 +1,13 @@
 namespace lanlevex.BO {
 	using System;
-	using ant.common.api;
 	using ant.download;
 	using ant.download.api;
     using ant.download.BO.enums;
     using lanlevex.BO;
     using ninja;
-    using ninja.windows;
 	using System.Runtime.Serialization.Json;
 	using System.Windows;
 	using System.Windows.Media.Animation;
-	using ant.download.BO.threads;
-	using ant.download.advanced;
-	using ant.youtube.BO;
 
 
 	/// <summary>

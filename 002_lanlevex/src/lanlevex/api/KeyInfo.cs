@@ -15,7 +15,7 @@ namespace lanlevex.api
         {
             get
             {
-                return global::ninja.LanguageEngine.Instance.Get(NameLookup);
+                return global::ninja.LanguageEngine.GetInstance().TranslationByKey(NameLookup);
             }
         }
 
