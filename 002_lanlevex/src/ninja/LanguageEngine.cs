@@ -960,6 +960,15 @@ namespace ninja
 			{
 				mName = value;
 			}
+
+			/// <summary>
+			/// TranslationKey value, for bindings (the editor's key column)
+			/// </summary>
+			public string Key {
+				get {
+					return mName;
+				}
+			}
 			
 			/// <summary>
 			/// Original value
