@@ -61,7 +61,7 @@ namespace ffmpeglib
             _regex.Add(RegexIndex.IsVideoStreamInfo, new Regex(@"(Stream\s*#[0-9]*:[0-9]*\(?[^\)]*?\)?: Video:.*)"));
             _regex.Add(RegexIndex.IsAudioStreamInfo, new Regex(@"(Stream\s*#[0-9]*:[0-9]*\(?[^\)]*?\)?: Audio:.*)"));
             _regex.Add(RegexIndex.AudioStreamInfo, new Regex(@"Audio:\s*(?'format'[^,]*),\s(?'bitrate'[^,]*),\s(?'channels'[^,]*)"));
-            _regex.Add(RegexIndex.VideoStreamInfo, new Regex(@"Video:\s*(?'format'[^,]*),\s*(?'colors'[^,]*,?[^,]*?),?\s*(?=[0-9]*x[0-9]*)(?'resolution'[0-9]*x[0-9]*)"));
+            _regex.Add(RegexIndex.VideoStreamInfo, new Regex(@"Video:\s*(?'format'[^,]*),\s*(?:(?'colors'[^,(]*(\([^)]*\))?),\s*)?(?'resolution'[0-9]+x[0-9]+)"));
             _regex.Add(RegexIndex.BitRate, new Regex(@"(?'bitrate'[0-9]*)\s*kb/s"));
             _regex.Add(RegexIndex.VideoFPS, new Regex(@"(?'fps'[0-9\.]*)\s*tbr"));
             // A progress line carries both size= and time= on the same line.
@@ -148,9 +148,9 @@ namespace ffmpeglib
                 converterProcess.WaitForExit();
 
                 bool success = true;
-                // Exit code 1 is accepted because a metadata run has no output file, and the
+                // Exit code 1 is accepted for a metadata run only: it has no output file, and the
                 // converter exits with 1 after printing the input details.
-                if(converterProcess.ExitCode != 0 && converterProcess.ExitCode != 1) {
+                if(converterProcess.ExitCode != 0 && !(converterProcess.ExitCode == 1 && options.Operation == RunType.MetaData)) {
                     success = false;
                 }
 
@@ -209,7 +209,7 @@ namespace ffmpeglib
                 }
                 if (IsMatch(RegexIndex.VideoFPS, data, ref match))
                 {
-                    currentMetadata.VideoData.Fps = match.GetInt("fps");
+                    currentMetadata.VideoData.Fps = match.GetDouble("fps");
                 }
             }
 

@@ -52,9 +52,8 @@ namespace ffmpeglib
 		public double GetDouble(string index)
 		{
 			double d = 0;
-			// Parses with the current culture, so "1.5" may fail and return 0 where comma is the
-			// decimal separator.
-			if (double.TryParse(GetString(index), out d))
+			// The converter always prints a '.' decimal point, whatever the culture.
+			if (double.TryParse(GetString(index), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out d))
 				return d;
 			else
 				return 0;

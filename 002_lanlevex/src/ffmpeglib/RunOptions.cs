@@ -48,13 +48,13 @@ namespace ffmpeglib
                     }
                     else {
 
-                        // The height is the smaller of Resolution and the input width. The width
+                        // The height is the smaller of Resolution and the input height. The width
                         // follows the aspect ratio, rounded down to an even number. For a
                         // 1920x1080 input at 720, the output is 1280x720. The comma is escaped so
                         // the filter parser does not split on it.
                         if (Resolution != 0)
                         {
-                            cmd.Add(string.Format("-vf \"scale=trunc(oh*a/2)*2:min({0}\\,iw)\"", Resolution));
+                            cmd.Add(string.Format("-vf \"scale=trunc(oh*a/2)*2:min({0}\\,ih)\"", Resolution));
                         }
 
                         if (RemoveVideo)
@@ -62,7 +62,7 @@ namespace ffmpeglib
                             cmd.Add("-vn");
                         }
 
-                        if (AudioBitrateKbps != 0)
+                        if (AudioBitrateKbps > 0)
                         {
                             cmd.Add(string.Format("-ab {0}k", AudioBitrateKbps));
                         }
