@@ -146,7 +146,7 @@ public sealed partial class ProcessRunner : IDisposable
 
         if(workerThread.IsAlive == true)
         {
-            if(ProcessUtility.IsRunning(_process) == true)
+            if(ant.youtube.ProcessExtensions.IsRunning(_process) == true)
                 _process.Kill();
 
             while (workerThread.IsAlive == true)
@@ -182,7 +182,7 @@ public sealed partial class ProcessRunner : IDisposable
         }
         catch (ThreadAbortException)
         {
-            if(ProcessUtility.IsRunning(_process) == true)
+            if(ant.youtube.ProcessExtensions.IsRunning(_process) == true)
                 _process.Kill();
         }
         catch (Exception)

@@ -310,7 +310,7 @@ namespace ant.youtube
 		/// <summary>
 		/// Descriptoin of a media entry.
 		/// </summary>
-		public sealed class MediaItem
+		public sealed partial class MediaItem
 		{
 			private string _description;
 			private long? _filesize;
