@@ -3,8 +3,14 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
+using ant.download.api;
+using ant.youtube;
 using ffmpeglib;
+using lanlevex.api;
+using Newtonsoft.Json;
 using Xunit;
 
 namespace lanlevex.Tests
@@ -135,6 +141,98 @@ namespace lanlevex.Tests
             options.Input.Add("in.mkv");
             if (kbps != 0) options.AudioBitrateKbps = kbps;
             Assert.Equal(expected, options.Build());
+        }
+    }
+
+    public class MediaResolverTests
+    {
+        // The resolver's tokens come from the program's string table: the URL prefix a stream
+        // must have, and the codec name youtube-dl gives a missing stream.
+        static readonly string P = StringTable.vw(-1412744354), None = StringTable.vw(-1412744277);
+
+        static string Format(string id, string ext, int height, string v, string a, int abr, long size)
+        {
+            return "{\"format_id\":\"" + id + "\",\"url\":\"" + P + "/" + id + "\",\"ext\":\"" + ext + "\",\"height\":" + height
+                + ",\"vcodec\":\"" + v + "\",\"acodec\":\"" + a + "\",\"abr\":" + abr + ",\"filesize\":" + size + "}";
+        }
+
+        // One line as youtube-dl prints it per video: two audio-only streams, a video-only stream,
+        // the main stream (video with audio) and a stream outside the URL prefix.
+        static readonly string Line = "{\"title\":\"Clip\",\"ext\":\"mp4\",\"url\":\"" + P + "/18\",\"height\":360,\"formats\":["
+            + Format("140", "m4a", 0, None, "mp4a.40.2", 128, 1000) + "," + Format("251", "webm", 0, None, "opus", 160, 2000) + ","
+            + Format("137", "mp4", 1080, "avc1", None, 0, 9000) + "," + Format("18", "mp4", 360, "avc1", "mp4a", 96, 5000) + ","
+            + "{\"url\":\"rtmp://elsewhere/x\",\"ext\":\"flv\",\"filesize\":1}]}";
+
+        static List<AntMediaEntry> Build(bool flat, params string[] lines)
+        {
+            var result = new YoutubeDL.YoutubeResult();
+            foreach (string line in lines) result.Media.Add(JsonConvert.DeserializeObject<YoutubeDL.MediaItem>(line));
+            return (List<AntMediaEntry>)typeof(AntMediaResolver).GetMethod("BuildEntries", BindingFlags.NonPublic | BindingFlags.Static)
+                .Invoke(null, new object[] { result, flat, "http://127.0.0.1/page", null });
+        }
+
+        [Fact]
+        public void LinesBecomeAnItemWithItsStreamsAndMp3TakesTheBestAudio()
+        {
+            AntMediaEntry item = Build(false, Line).Single();
+
+            Assert.Equal(5000, item.Length);
+            Assert.Equal(360, item.Resolution);
+            Assert.Equal(new[] { "140", "251", "18" }, item.Children.Select(c => c.DownloadUrl.Substring(P.Length + 1)));
+            Assert.Equal(new[] { 1000L, 2000L, 5000L }, item.Children.Select(c => c.Length));
+            Assert.True(item.Children[0].AudioOnly);
+            AntMediaEntry best = AntMediaResolver.PickBestEntry(item, MediaFormat.MP3, 0);
+            Assert.Equal(160, best.AudioBitrate);
+            Assert.Same(item, AntMediaResolver.PickBestEntry(item, MediaFormat.Combine, 0));
+        }
+
+        [Fact]
+        public void FlatListMarksTheMainStreamAndSortsByResolution()
+        {
+            List<AntMediaEntry> list = Build(true, Line);
+            Assert.Equal(new[] { "m4a", "webm", "mp4" }, list.Select(e => e.Extension));
+            Assert.Equal(new[] { false, false, true }, list.Select(e => e.IsDefault));
+        }
+
+        [Fact]
+        public void MissingSizeIsAskedFromTheServerOnce()
+        {
+            using (var server = new FileServer(3000, false))
+            {
+                string line = "{\"title\":\"Other\",\"ext\":\"mp4\",\"url\":\"" + server.Url + "o.bin\"}";
+                Assert.Equal(3000, Build(false, line).Single().Length);
+                AntMediaEntry again = Build(false, line).Single();
+                Assert.Equal(3000, again.Length);
+                Assert.Same(again, again.Children.Single());
+                Assert.Single(server.RequestStarts);
+            }
+        }
+
+        [Fact]
+        public void MissingToolIsReported()
+        {
+            Assert.Equal(YoutubeDL.ResultStatus.AppNotFound, new YoutubeDL().FetchMediaInfo("http://127.0.0.1/page", null, null).GetStatus());
+        }
+
+        [Fact]
+        public void RunnerReturnsTheOutput()
+        {
+            var runner = new ProcessRunner();
+            runner.SetFileName("/bin/echo");
+            runner.SetArguments("one line");
+            Assert.Equal("one line\n", runner.Execute());
+        }
+
+        [Fact]
+        public void RunnerStopsWhenAPollCancels()
+        {
+            var runner = new ProcessRunner();
+            runner.SetFileName("/bin/sleep");
+            runner.SetArguments("5");
+            runner.AddPollingHandler((s, e) => e.SetCancel(true));
+            var watch = Stopwatch.StartNew();
+            Assert.Throws<ProcessRunner.ProcessTimeoutException>(() => runner.Execute());
+            Assert.True(watch.ElapsedMilliseconds < 3000);
         }
     }
 }

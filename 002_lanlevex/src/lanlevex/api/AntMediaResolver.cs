@@ -4,6 +4,7 @@ using System.Linq;
 using ant.download.api;
 using ant.youtube;
 using easy.vpn.BO;
+using ProxyConfiguration = ant.download.api.AntProxyEntry;
 
 namespace lanlevex.api
 {
@@ -49,25 +50,25 @@ namespace lanlevex.api
                 YoutubeDL.YoutubeResult result = RunYoutubeDL(URL, firstArgument, secondArgument, callback);
                 // Only Success returns here; every other status falls through to the empty-list
                 // path below, after a level 3 log line naming the status.
-                switch (result.bzr())
+                switch (result.GetStatus())
                 {
                     case YoutubeDL.ResultStatus.Success:
                         return BuildEntries(result, flatList, URL, callback);
                     case YoutubeDL.ResultStatus.Warning:
-                        DiagnosticsInfo.dgp().ago(Misc.cvu(global::ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(StringTable.vw(-1412741909)), URL), 3, null);
+                        LoggingBO.Instance.Log(Misc.Format(global::ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412741909)), URL), 3, null);
                         break;
                     case YoutubeDL.ResultStatus.NotSupported:
-                        DiagnosticsInfo.dgp().ago(Misc.cvu(global::ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(StringTable.vw(-1412741947)), URL), 3, null);
+                        LoggingBO.Instance.Log(Misc.Format(global::ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412741947)), URL), 3, null);
                         break;
                     case YoutubeDL.ResultStatus.Error:
-                        DiagnosticsInfo.dgp().ago(Misc.cvu(global::ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(StringTable.vw(-1412741923)), URL), 3, null);
+                        LoggingBO.Instance.Log(Misc.Format(global::ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412741923)), URL), 3, null);
                         break;
                 }
                 // list is never assigned in this method, so every non-success status reaches this
                 // branch and returns an empty list.
                 if (list == null || list.Count == 0)
                 {
-                    DiagnosticsInfo.dgp().ago(Misc.cvu(global::ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(StringTable.vw(-1412744393)), URL), 1, null);
+                    LoggingBO.Instance.Log(Misc.Format(global::ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412744393)), URL), 1, null);
                     return new List<AntMediaEntry>();
                 }
                 // Not reached while list stays null above.
@@ -88,8 +89,8 @@ namespace lanlevex.api
         private static YoutubeDL.YoutubeResult RunYoutubeDL(string URL, string firstArgument, string secondArgument, EventHandler<AntMediaResolverCallbackArgs> callback)
         {
             YoutubeDL youtubeDL = new YoutubeDL();
-            youtubeDL.byj(60000);
-            EventHandler<YoutubeDL.je> value = delegate(object a, YoutubeDL.je b)
+            youtubeDL.SetTimeout(60000);
+            EventHandler<YoutubeDL.CancelRequestEventArgs> value = delegate(object a, YoutubeDL.CancelRequestEventArgs b)
             {
                 // Each progress tick hands the caller a fresh args object, so a cancel flag the
                 // caller sets on it is not read back here.
@@ -98,8 +99,8 @@ namespace lanlevex.api
                     callback(a, new AntMediaResolverCallbackArgs());
                 }
             };
-            youtubeDL.byj(value);
-            youtubeDL.byj(YoutubeDL.byj());
+            youtubeDL.AddProgressHandler(value);
+            youtubeDL.SetExecutableDirectory(YoutubeDL.GetApplicationDirectory());
             ProxyConfiguration proxy = Singleton<AntConfigManager>.GetInstance().ProxyConfig2();
             // With no proxy configuration, no proxy call is made and the tool's own default
             // applies.
@@ -107,31 +108,31 @@ namespace lanlevex.api
             {
                 switch (proxy.ProxyType)
                 {
-                    case ProxyConfiguration.ProxyType.Disabled:
+                    case ProxyConfiguration.ProxyTypes.Disabled:
                         // Disabled passes an empty string while UseIE passes null; the two values
                         // are kept distinct so the tool can tell an explicit no-proxy from a
                         // system proxy.
-                        youtubeDL.byk(string.Empty);
+                        youtubeDL.SetExtraArguments(string.Empty);
                         break;
-                    case ProxyConfiguration.ProxyType.UseIE:
-                        youtubeDL.byk(null);
+                    case ProxyConfiguration.ProxyTypes.UseIE:
+                        youtubeDL.SetExtraArguments(null);
                         break;
-                    case ProxyConfiguration.ProxyType.HTTP:
+                    case ProxyConfiguration.ProxyTypes.HTTP:
                         // A null or empty username selects the address and port format; otherwise
                         // credentials are included in the proxy string.
                         if (proxy.Username == null || proxy.Username.Length <= 0)
                         {
-                            youtubeDL.byk(string.Format(StringTable.vw(-1412744338), proxy.Address, proxy.Port));
+                            youtubeDL.SetExtraArguments(string.Format(StringTable.vw(-1412744338), proxy.Address, proxy.Port));
                         }
                         else
                         {
-                            youtubeDL.byk(string.Format(StringTable.vw(-1412744429), proxy.Address, proxy.Port, proxy.Username, proxy.sm()));
+                            youtubeDL.SetExtraArguments(string.Format(StringTable.vw(-1412744429), proxy.Address, proxy.Port, proxy.Username, proxy.Password));
                         }
                         break;
                 }
             }
-            DiagnosticsInfo.dgp().ago(Misc.cvu(global::ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(StringTable.vw(-1412744379)), URL), 1, null);
-            YoutubeDL.YoutubeResult result = youtubeDL.byj(URL, firstArgument, secondArgument);
+            LoggingBO.Instance.Log(Misc.Format(global::ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412744379)), URL), 1, null);
+            YoutubeDL.YoutubeResult result = youtubeDL.FetchMediaInfo(URL, firstArgument, secondArgument);
             return result;
         }
 
@@ -145,23 +146,23 @@ namespace lanlevex.api
             {
                 List<AntMediaEntry> list = null;
                 YoutubeDL.YoutubeResult result = RunYoutubeDL(URL, firstArgument, secondArgument, callback);
-                switch (result.bzr())
+                switch (result.GetStatus())
                 {
                     case YoutubeDL.ResultStatus.Success:
                         return BuildEntries(result, flatList, URL, callback);
                     case YoutubeDL.ResultStatus.Warning:
-                        DiagnosticsInfo.dgp().ago(Misc.cvu(global::ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(StringTable.vw(-1412741909)), URL), 3, null);
+                        LoggingBO.Instance.Log(Misc.Format(global::ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412741909)), URL), 3, null);
                         break;
                     case YoutubeDL.ResultStatus.NotSupported:
-                        DiagnosticsInfo.dgp().ago(Misc.cvu(global::ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(StringTable.vw(-1412741947)), URL), 3, null);
+                        LoggingBO.Instance.Log(Misc.Format(global::ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412741947)), URL), 3, null);
                         break;
                     case YoutubeDL.ResultStatus.Error:
-                        DiagnosticsInfo.dgp().ago(Misc.cvu(global::ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(StringTable.vw(-1412741923)), URL), 3, null);
+                        LoggingBO.Instance.Log(Misc.Format(global::ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412741923)), URL), 3, null);
                         break;
                 }
                 if (list == null || list.Count == 0)
                 {
-                    DiagnosticsInfo.dgp().ago(Misc.cvu(global::ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(StringTable.vw(-1412744393)), URL), 1, null);
+                    LoggingBO.Instance.Log(Misc.Format(global::ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412744393)), URL), 1, null);
                     return new List<AntMediaEntry>();
                 }
                 return (from x in list
@@ -170,7 +171,7 @@ namespace lanlevex.api
             }
             catch (Exception ex)
             {
-                DiagnosticsInfo.dgp().ago(ex.ToString(), 1, null);
+                LoggingBO.Instance.Log(ex.ToString(), 1, null);
                 return new List<AntMediaEntry>();
             }
         }
@@ -190,63 +191,63 @@ namespace lanlevex.api
                 string mediaGuid = System.Guid.NewGuid().ToString();
                 if (!flatList)
                 {
-                    string text = string.Format(StringTable.vw(-1412727710), media.dac, media.dae);
-                    text = Misc.cvz(text);
+                    string text = string.Format(StringTable.vw(-1412727710), media.Title, media.Extension);
+                    text = Misc.SafeFilename(text);
                     long? num = null;
-                    if (media.dai != null)
+                    if (media.Formats != null)
                     {
                         // The parent size comes from the format whose URL equals the item's main
                         // URL; a network probe is made only when that is missing or not positive.
-                        YoutubeDL.FormatResult defaultFormat = (from x in media.dai
-                                                                where x.dak != null
+                        YoutubeDL.FormatResult defaultFormat = (from x in media.Formats
+                                                                where x.Url != null
                                                                 select x).FirstOrDefault(delegate(YoutubeDL.FormatResult x)
                         {
-                            return x.dak == media.dad;
+                            return x.Url == media.Url;
                         });
                         if (defaultFormat != null)
                         {
-                            num = defaultFormat.das;
+                            num = defaultFormat.FileSize;
                         }
                     }
-                    if (media.dad != null && (!num.HasValue || num <= 0))
+                    if (media.Url != null && (!num.HasValue || num <= 0))
                     {
-                        num = GetContentLength(media.dad, URL, callback);
+                        num = GetContentLength(media.Url, URL, callback);
                     }
                     antMediaEntry = new AntMediaEntry
                     {
                         Filename = text,
-                        Resolution = (media.czw ?? 0),
-                        DownloadUrl = media.dad,
+                        Resolution = (media.Height ?? 0),
+                        DownloadUrl = media.Url,
                         IsDefault = true,
-                        Title = media.dac,
-                        Extension = media.dae,
+                        Title = media.Title,
+                        Extension = media.Extension,
                         MediaGuid = mediaGuid,
                         Length = (num.HasValue ? num.Value : 0L)
                     };
                     // An item with no separate formats lists itself as its only child, so
                     // consumers can always pick from Children.
-                    if (media.dai == null || media.dai.Count == 0)
+                    if (media.Formats == null || media.Formats.Count == 0)
                     {
                         antMediaEntry.Children.Add(antMediaEntry);
                     }
                     list.Add(antMediaEntry);
                 }
-                if (media.dai != null)
+                if (media.Formats != null)
                 {
-                    foreach (YoutubeDL.FormatResult item2 in media.dai)
+                    foreach (YoutubeDL.FormatResult item2 in media.Formats)
                     {
                         // Formats without a URL, or whose URL lacks the expected prefix, are
                         // dropped.
-                        if (item2.dak == null || !item2.dak.ToLower().StartsWith(StringTable.vw(-1412744354)))
+                        if (item2.Url == null || !item2.Url.ToLower().StartsWith(StringTable.vw(-1412744354)))
                         {
                             continue;
                         }
-                        string Filename = string.Format(StringTable.vw(-1412727710), media.dac, item2.dan);
-                        Filename = Misc.cvz(Filename);
-                        bool videoOnly = item2.dap != null && (item2.dap == StringTable.vw(-1412744277));
-                        bool audioOnly = item2.daq != null && (item2.daq == StringTable.vw(-1412744277));
+                        string Filename = string.Format(StringTable.vw(-1412727710), media.Title, item2.Extension);
+                        Filename = Misc.SafeFilename(Filename);
+                        bool videoOnly = item2.AudioCodec != null && (item2.AudioCodec == StringTable.vw(-1412744277));
+                        bool audioOnly = item2.VideoCodec != null && (item2.VideoCodec == StringTable.vw(-1412744277));
                         bool flag = false;
-                        if (item2.dat != null && item2.dat.ToLower().Contains(StringTable.vw(-1412744268)))
+                        if (item2.FormatNote != null && item2.FormatNote.ToLower().Contains(StringTable.vw(-1412744268)))
                         {
                             flag = true;
                         }
@@ -257,33 +258,33 @@ namespace lanlevex.api
                             continue;
                         }
                         int audioBitrate = 0;
-                        if (item2.dar != null)
+                        if (item2.AudioBitrate != null)
                         {
                             // An unparsable bitrate leaves audioBitrate at 0.
-                            int.TryParse(item2.dar, out audioBitrate);
+                            int.TryParse(item2.AudioBitrate, out audioBitrate);
                         }
                         AntMediaEntry antMediaEntry2 = new AntMediaEntry
                         {
                             Filename = Filename,
-                            Resolution = (item2.dal ?? 0),
-                            DownloadUrl = item2.dak,
+                            Resolution = (item2.Height ?? 0),
+                            DownloadUrl = item2.Url,
                             VideoOnly = videoOnly,
                             AudioOnly = audioOnly,
                             AudioBitrate = audioBitrate,
-                            Extension = item2.dan,
-                            Title = media.dac,
+                            Extension = item2.Extension,
+                            Title = media.Title,
                             MediaGuid = mediaGuid,
                             Is3D = flag
                         };
                         // A reported size of 0 is treated as unknown and probed, just like a
                         // missing size; a failed probe gives 0.
-                        long? num2 = item2.das;
+                        long? num2 = item2.FileSize;
                         if (num2.HasValue)
                         {
-                            num2 = item2.das;
+                            num2 = item2.FileSize;
                             if (num2 != 0)
                             {
-                                antMediaEntry2.Length = item2.das.Value;
+                                antMediaEntry2.Length = item2.FileSize.Value;
                             }
                             else
                             {
@@ -313,24 +314,24 @@ namespace lanlevex.api
                 // Flat mode: if a format already carries the main URL it is flagged default;
                 // otherwise the main URL is added as its own default entry without a probed
                 // length.
-                if (media.dad != null)
+                if (media.Url != null)
                 {
-                    AntMediaEntry antMediaEntry3 = list.FirstOrDefault((AntMediaEntry x) => x.DownloadUrl == media.dad);
+                    AntMediaEntry antMediaEntry3 = list.FirstOrDefault((AntMediaEntry x) => x.DownloadUrl == media.Url);
                     if (antMediaEntry3 != null)
                     {
                         antMediaEntry3.IsDefault = true;
                         continue;
                     }
-                    string Filename2 = string.Format(StringTable.vw(-1412727710), media.dac, media.dae);
-                    Filename2 = Misc.cvz(Filename2);
+                    string Filename2 = string.Format(StringTable.vw(-1412727710), media.Title, media.Extension);
+                    Filename2 = Misc.SafeFilename(Filename2);
                     list.Add(new AntMediaEntry
                     {
                         Filename = Filename2,
-                        Resolution = (media.czw ?? 0),
-                        DownloadUrl = media.dad,
+                        Resolution = (media.Height ?? 0),
+                        DownloadUrl = media.Url,
                         IsDefault = true,
-                        Title = media.dac,
-                        Extension = media.dae,
+                        Title = media.Title,
+                        Extension = media.Extension,
                         MediaGuid = mediaGuid
                     });
                 }
@@ -366,9 +367,9 @@ namespace lanlevex.api
                 DownloadRecord record = ProbeDownload(URL, URL2, callback);
                 long? num = null;
                 // Non-positive sizes are cached as null rather than as zero.
-                if (record != null && record.Info != null && record.Info.dou() > 0)
+                if (record != null && record.Info != null && record.Info.LengthBytes > 0)
                 {
-                    num = record.Info.dou();
+                    num = record.Info.LengthBytes;
                 }
                 lock (lengthCacheLock)
                 {
@@ -381,7 +382,7 @@ namespace lanlevex.api
             }
             catch (Exception ex)
             {
-                DiagnosticsInfo.dgp().ago(StringTable.vw(-1412744257) + ex.ToString(), ex);
+                LoggingBO.Instance.Log(StringTable.vw(-1412744257) + ex.ToString(), ex);
             }
             return null;
         }
