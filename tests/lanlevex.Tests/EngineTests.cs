@@ -233,6 +233,37 @@ namespace lanlevex.Tests
         }
 
         [Fact]
+        public void ScheduledQueueStartsAtItsTime()
+        {
+            using (var server = new FileServer(20000, true))
+            {
+                var at = DateTime.Now.AddSeconds(1.5);
+                var q = new AntQueueInfo { Name = "timed", StartAtEnabled = true, StartType = AntQueueInfo.StartTypeEnum.StartEvery, StartAtTime = at.TimeOfDay,
+                    StartMon = true, StartTue = true, StartWed = true, StartThu = true, StartFri = true, StartSat = true, StartSun = true };
+                manager.AddUpdateQueue(q);
+                var guid = Add(server.Url + "s.bin", "s.bin", queue: q.Guid);
+                Thread.Sleep(700);
+                Assert.False(manager.Get(guid).Completed || manager.Get(guid).IsDownloading);
+                Assert.True(WaitEnd(guid).Completed);
+                Assert.True(DateTime.Now >= at);
+            }
+        }
+
+        [Fact]
+        public void SpeedLimitFromTheListMenuSlowsTheDownload()
+        {
+            using (var server = new FileServer(150000, true))
+            {
+                var guid = Add(server.Url + "l.bin", "l.bin", paused: true);
+                manager.UpdateDownload(guid, new AntDownloadManager.UpdateDownloadInfo { MaxDownloadRate = new AntMaxDownloadRate { Enabled = true, Rate = 100 } });
+                var started = DateTime.UtcNow;
+                manager.TogglePause(guid, false);
+                Assert.True(WaitEnd(guid).Completed);
+                Assert.True(DateTime.UtcNow - started > TimeSpan.FromSeconds(0.9));
+            }
+        }
+
+        [Fact]
         public void ListAndQueuesSurviveReload()
         {
             var q = new AntQueueInfo { Name = "later", StopAtEnabled = true, StopAtTime = new TimeSpan(6, 30, 0) };

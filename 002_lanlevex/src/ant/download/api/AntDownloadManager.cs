@@ -102,6 +102,7 @@ namespace ant.download.api
         readonly List<AntDownloadEntry> _downloads = new List<AntDownloadEntry>();
         readonly List<AntQueueInfo> _queues = new List<AntQueueInfo>();
         readonly Dictionary<string, AntDownloadProcess> _running = new Dictionary<string, AntDownloadProcess>();
+        readonly HashSet<string> _held = new HashSet<string>();
         readonly object _globalLock = new object();
         ConnectionSpeedLog _globalLog = new ConnectionSpeedLog();
         readonly Dictionary<string, ConnectionSpeedLog> _queueLogs = new Dictionary<string, ConnectionSpeedLog>();
@@ -242,8 +243,7 @@ namespace ant.download.api
         {
             var e = Get(guid);
             if (e == null) return;
-            bool wasRunning = StopProcess(guid);
-            lock (_sync)
+            WhileStopped(guid, delegate
             {
                 if (u.Url != null) e.Source = u.Url;
                 if (u.DestFolder != null || u.DestFilename != null)
@@ -266,9 +266,8 @@ namespace ant.download.api
                     e.MaxDownloadRateKbps = u.MaxDownloadRate.Rate;
                 }
                 if (u.Url != null && !e.Completed) e.Error = null;
-            }
+            });
             Changed();
-            if (wasRunning) Pump();
         }
 
         static void MoveData(AntDownloadEntry e, string dest)
@@ -288,7 +287,7 @@ namespace ant.download.api
             if (e == null || e.Completed) return;
             bool p = pause ?? !e.Paused;
             e.Paused = p;
-            if (p) StopProcess(guid);
+            if (p) WhileStopped(guid, delegate { });
             else e.Error = null;
             Changed();
         }
@@ -304,15 +303,17 @@ namespace ant.download.api
         {
             var e = Get(guid);
             if (e == null) return;
-            StopProcess(guid);
-            DeleteFile(AntDownloadProcess.PartPath(e), 0);
-            e.Chunks = new List<AntDownloadEntry.Chunk>();
-            e.BytesDone = 0;
-            e.Completed = false;
-            e.Verified = false;
-            e.Error = null;
-            e.Paused = false;
-            e.SetRetryCount(e.GetRetryCount() + 1);
+            WhileStopped(guid, delegate
+            {
+                DeleteFile(AntDownloadProcess.PartPath(e), 0);
+                e.Chunks = new List<AntDownloadEntry.Chunk>();
+                e.BytesDone = 0;
+                e.Completed = false;
+                e.Verified = false;
+                e.Error = null;
+                e.Paused = false;
+                e.SetRetryCount(e.GetRetryCount() + 1);
+            });
             Changed();
         }
 
@@ -350,14 +351,16 @@ namespace ant.download.api
         {
             foreach (var guid in guids)
             {
-                StopProcess(guid);
-                AntDownloadEntry e;
-                lock (_sync)
+                AntDownloadEntry e = null;
+                WhileStopped(guid, delegate
                 {
-                    e = Find(guid);
-                    if (e == null) continue;
-                    _downloads.Remove(e);
-                }
+                    lock (_sync)
+                    {
+                        e = Find(guid);
+                        if (e != null) _downloads.Remove(e);
+                    }
+                });
+                if (e == null) continue;
                 DeleteFile(AntDownloadProcess.PartPath(e), 0);
                 if (deleteData) DeleteFile(e.Destination, ShredPasses);
             }
@@ -515,7 +518,7 @@ namespace ant.download.api
                 foreach (var e in _downloads)
                 {
                     if (_running.Count >= MaxDownloads) break;
-                    if (e.Completed || e.Paused || e.Error != null || _running.ContainsKey(e.Guid)) continue;
+                    if (e.Completed || e.Paused || e.Error != null || _running.ContainsKey(e.Guid) || _held.Contains(e.Guid)) continue;
                     var q = _queues.FirstOrDefault(x => x.Guid == (e.QueueGuid ?? string.Empty)) ?? _queues[0];
                     if (!q.Running) continue;
                     var p = new AntDownloadProcess(this, e);
@@ -589,6 +592,21 @@ namespace ant.download.api
                 if (!_queueLogs.TryGetValue(q.Guid, out log)) _queueLogs[q.Guid] = log = new ConnectionSpeedLog();
             BandwidthThrottle.DelayDownloadTime(ref log, _queueLogs, bytes, q.MaxDownloadRate.Rate);
             lock (_queueLogs) _queueLogs[q.Guid] = log;
+        }
+
+        /// <summary>Stops the download and keeps the runner from starting it until the change is made.</summary>
+        void WhileStopped(string guid, Action change)
+        {
+            lock (_sync) _held.Add(guid);
+            try
+            {
+                StopProcess(guid);
+                lock (_sync) change();
+            }
+            finally
+            {
+                lock (_sync) _held.Remove(guid);
+            }
         }
 
         bool StopProcess(string guid)
