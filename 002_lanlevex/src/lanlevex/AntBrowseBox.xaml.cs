@@ -40,7 +40,7 @@ namespace lanlevex
         {
             //Set the data context
             if(HasDropdown)
-                FolderDropdown.ItemsSource = AntSingleton<AntConfigManager>.Instance.RecentFolders;            
+                FolderDropdown.ItemsSource = AntSingleton<AntConfigManager>.Instance.RecentFolders2();            
         }
 
         public event EventHandler<TextChangedEventArgs> TextChanged;
@@ -83,7 +83,7 @@ namespace lanlevex
 
             //Set the data context
             if (HasDropdown)
-                FolderDropdown.ItemsSource = AntSingleton<AntConfigManager>.Instance.RecentFolders;
+                FolderDropdown.ItemsSource = AntSingleton<AntConfigManager>.Instance.RecentFolders2();
         }
 
         private void Folder_TextChanged(object sender, TextChangedEventArgs e)
@@ -96,7 +96,7 @@ namespace lanlevex
 
         private object LanguageResolveCallback(System.Globalization.CultureInfo culture, System.Globalization.CultureInfo uiCulture, object parameter)
         {
-            return global::ninja.LanguageEngine.Instance.Get(parameter as string);
+            return global::ninja.LanguageEngine.GetInstance().TranslationByKey(parameter as string);
         }
 
         /// <summary>

@@ -136,13 +136,13 @@ namespace lanlevex
         // A negative count is stored and raised, but the text stays unchanged.
         if (value == 0)
         {
-          this.DownloadCountText = LanguageEngine.Instance.Get("Summary_NoDownloads");
+          this.DownloadCountText = LanguageEngine.GetInstance().TranslationByKey("Summary_NoDownloads");
         }
 
 
         if (value == 1)
         {
-          this.DownloadCountText = LanguageEngine.Instance.Get("Summary_OneDownload");
+          this.DownloadCountText = LanguageEngine.GetInstance().TranslationByKey("Summary_OneDownload");
         }
 
 
@@ -151,7 +151,7 @@ namespace lanlevex
           try
           {
             // If formatting throws, the failure is ignored and the previous count text stays.
-            this.DownloadCountText = Misc.Format(LanguageEngine.Instance.Get("Summary_NDownloads"), value);
+            this.DownloadCountText = Misc.Format(LanguageEngine.GetInstance().TranslationByKey("Summary_NDownloads"), value);
           }
           catch (Exception)
           {

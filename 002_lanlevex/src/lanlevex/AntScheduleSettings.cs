@@ -103,7 +103,7 @@ namespace lanlevex
         /// </summary>
         private object LanguageResolveCallback(System.Globalization.CultureInfo culture, System.Globalization.CultureInfo uiCulture, object parameter)
         {
-            return global::ninja.LanguageEngine.Instance.Get(parameter as string);
+            return global::ninja.LanguageEngine.GetInstance().TranslationByKey(parameter as string);
         }
         #endregion
     }

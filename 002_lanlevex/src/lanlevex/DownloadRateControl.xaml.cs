@@ -143,7 +143,7 @@ namespace lanlevex
 
         private object LanguageResolveCallback(CultureInfo culture, CultureInfo uiCulture, object parameter)
         {
-            return LanguageEngine.Instance.Get(parameter as string);
+            return LanguageEngine.GetInstance().TranslationByKey(parameter as string);
         }
     }
 }

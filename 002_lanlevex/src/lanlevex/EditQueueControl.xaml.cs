@@ -54,11 +54,11 @@ namespace lanlevex {
 		/// </summary>
 		private void ConfirmEditQueue_Click(object sender, EventArgs e) {
 			if (this.Queue_Name.Text.Length == 0) {
-				ShowConfirm(LanguageEngine.Instance.Get("Message_Error"), LanguageEngine.Instance.Get("EditQueue_NameDesc"), AntConfirmWindow.AntConfirmMode.OK);
+				ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Error"), LanguageEngine.GetInstance().TranslationByKey("EditQueue_NameDesc"), AntConfirmWindow.AntConfirmMode.OK);
 				return;
 			}
 			if (Queue_DownloadRate.Enabled && Queue_DownloadRate.DownloadRate == 0) {
-				ShowConfirm(LanguageEngine.Instance.Get("Message_Error"), LanguageEngine.Instance.Get("Settings_RateError"), AntConfirmWindow.AntConfirmMode.OK);
+				ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Error"), LanguageEngine.GetInstance().TranslationByKey("Settings_RateError"), AntConfirmWindow.AntConfirmMode.OK);
 				return;
 			}
 			AntQueueInfo i = new AntQueueInfo() {
@@ -150,13 +150,13 @@ namespace lanlevex {
 				string tn = string.Empty;
 				switch (t) {
 					case SystemShutdownType.Shutdown:
-						tn = LanguageEngine.Instance.Get("EditQueue_Shutdown_ShutDown");
+						tn = LanguageEngine.GetInstance().TranslationByKey("EditQueue_Shutdown_ShutDown");
 						break;
 					case SystemShutdownType.Hibernate:
-						tn = LanguageEngine.Instance.Get("EditQueue_Shutdown_Hibernate");
+						tn = LanguageEngine.GetInstance().TranslationByKey("EditQueue_Shutdown_Hibernate");
 						break;
 					case SystemShutdownType.Sleep:
-						tn = LanguageEngine.Instance.Get("EditQueue_Shutdown_Sleep");
+						tn = LanguageEngine.GetInstance().TranslationByKey("EditQueue_Shutdown_Sleep");
 						break;
 				}
 				EditQueue_ShutdownType.Items.Add(new ComboBoxItem() {

@@ -27,7 +27,7 @@ namespace lanlevex
 		}
 		private void ShutdownSystemWarningWindow_Loaded(object sender, System.Windows.RoutedEventArgs e)
 		{
-			Title = LanguageEngine.Instance.Get("Shutdown_Header"); 
+			Title = LanguageEngine.GetInstance().TranslationByKey("Shutdown_Header"); 
 			_timer.Tick += timer_tick;
 			// 50 ms ticks keep the progress bar smooth; the remaining time is recomputed from the
 			// clock, so late ticks don't drift.

@@ -149,7 +149,7 @@ namespace ant.download
             if (this.OnFormat != null)
                 return this.OnFormat.Invoke(val);
             // Falls back to the shared formatter when no OnFormat handler is set.
-            return easy.vpn.BO.Misc.FormatData(val , true);
+            return easy.vpn.BO.Misc.FormatSize(val , true);
         }
 
         private void GetMinMax(List<double[]> series, out double min, out double max)
