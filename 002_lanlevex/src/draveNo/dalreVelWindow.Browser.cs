@@ -1,0 +1,89 @@
+using System;
+using System.IO;
+using System.Linq;
+using ant.download.BO.enums;
+using easy.vpn.BO;
+using lanlevex.api;
+using lanlevex.BO;
+
+namespace draveNo
+{
+    /// <summary>
+    /// Downloads that the browser add-ons post to the local server (AddDownloadMonitorServer). The
+    /// window decides by the settings whether it takes each link (add screen, quick add or verify)
+    /// or leaves the download to the browser (Response.Success = false).
+    /// </summary>
+    public partial class dalreVelWindow
+    {
+        partial void StartBrowserMonitor()
+        {
+            AddDownloadMonitorServer.OnAddDownload += Monitor_OnAddDownload;
+            AddDownloadMonitorServer.StartAll();
+        }
+
+        partial void StopBrowserMonitor()
+        {
+            AddDownloadMonitorServer.OnAddDownload -= Monitor_OnAddDownload;
+            AddDownloadMonitorServer.StopAll();
+        }
+
+        /// <summary>
+        /// Raised on the server's thread, which answers the browser with e.Response once this
+        /// returns; the decision (and the key state it reads) is made on the UI thread.
+        /// </summary>
+        private void Monitor_OnAddDownload(object sender, AddDownloadMonitorEventArgs e)
+        {
+            Dispatcher.Invoke(new Action(() => TakeBrowserDownload(e)));
+        }
+
+        private void TakeBrowserDownload(AddDownloadMonitorEventArgs e)
+        {
+            // The force keys, or a download the user sent on purpose, take it whatever the
+            // browser, ignore lists and disable keys say.
+            bool force = e.Request.UserInitiated || KeysPressed(Config.ForceDNKeys3());
+            if (!force && (!Config.IsBrowserEnabled(e.Browser) || KeysPressed(Config.DisableDNKeys2())))
+            {
+                e.Response.Success = false;
+                return;
+            }
+
+            bool quickAdd = Config.DefaultAddDownloadAction2() == DefaultAddDownloadMode.QuickAdd;
+            if (KeysPressed(Config.ReverseDefaultDownloadActionKeys2()))
+                quickAdd = !quickAdd;
+
+            bool taken = false;
+            foreach (AddDownloadRequest.LinkEntry link in e.Request.links ?? new AddDownloadRequest.LinkEntry[0])
+            {
+                if (!force && IsIgnored(link))
+                    continue;
+
+                ShowAddDownload(link.url, link.HeadersToDictionary(), quickAdd, link.filename, link.referer, link.options, false, false);
+                taken = true;
+            }
+
+            e.Response.Success = taken;
+        }
+
+        private static bool KeysPressed(KeyPressConfig keys)
+        {
+            return keys != null && keys.Enabled && KeyPressManager.IsPressed(keys);
+        }
+
+        /// <summary>A link whose site or file extension is on the settings' ignore lists stays with the browser.</summary>
+        private static bool IsIgnored(AddDownloadRequest.LinkEntry link)
+        {
+            Uri uri;
+            if (!Uri.TryCreate(link.url, UriKind.Absolute, out uri))
+                return false;
+
+            string extension = Path.GetExtension(string.IsNullOrEmpty(link.filename) ? uri.AbsolutePath : link.filename).TrimStart('.');
+            return InList(Config.MonitorIgnoreWebsites2(), site => Misc.IsSubDomain(uri.Host, site))
+                || InList(Config.MonitorIgnoreExtensions2(), ext => Misc.StringContains(extension, ext));
+        }
+
+        private static bool InList(string list, Func<string, bool> match)
+        {
+            return (list ?? string.Empty).Split(new[] { ' ', ',', ';' }, StringSplitOptions.RemoveEmptyEntries).Any(match);
+        }
+    }
+}

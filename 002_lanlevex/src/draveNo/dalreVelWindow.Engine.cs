@@ -1,0 +1,84 @@
+using System;
+using ant.download.api;
+using lanlevex.BO;
+
+namespace draveNo
+{
+    /// <summary>
+    /// The main window and the download engine: the engine starts with the window, its events come
+    /// back on the UI thread, the toolbar starts and stops the main queue, and closing saves the list.
+    /// </summary>
+    public partial class dalreVelWindow
+    {
+        partial void StartEngine()
+        {
+            AntDownloadManager manager = AntDownloadManager.Instance;
+            manager.OnListUpdated += Engine_OnListUpdated;
+            manager.OnProgress += Engine_OnDownloadChanged;
+            manager.OnDownloadCompleted += Engine_OnDownloadChanged;
+            manager.OnDownloadError += Engine_OnDownloadChanged;
+            manager.OnShutdownRequested += Engine_OnShutdownRequested;
+            manager.OnExitRequested += Engine_OnExitRequested;
+
+            // The main queue (empty Guid) stays as the toolbar left it last time.
+            if (!Config.QueueRunning3())
+                manager.StopQueue(string.Empty);
+
+            UpdateDownloadList(true);
+        }
+
+        partial void StopEngine()
+        {
+            AntDownloadManager manager = AntDownloadManager.Instance;
+            manager.OnListUpdated -= Engine_OnListUpdated;
+            manager.OnProgress -= Engine_OnDownloadChanged;
+            manager.OnDownloadCompleted -= Engine_OnDownloadChanged;
+            manager.OnDownloadError -= Engine_OnDownloadChanged;
+            manager.OnShutdownRequested -= Engine_OnShutdownRequested;
+            manager.OnExitRequested -= Engine_OnExitRequested;
+            manager.Dispose();
+        }
+
+        partial void StartQueue(bool start)
+        {
+            if (start)
+                AntDownloadManager.Instance.StartQueue(string.Empty);
+            else
+                AntDownloadManager.Instance.StopQueue(string.Empty);
+
+            Config.QueueRunning2(start);
+        }
+
+        partial void RemoveQueue(string guid)
+        {
+            AntDownloadManager.Instance.DeleteQueue(guid);
+        }
+
+        private void Engine_OnListUpdated(object sender, EventArgs e)
+        {
+            Dispatcher.BeginInvoke(new Action(() => UpdateDownloadList(true)));
+        }
+
+        private void Engine_OnDownloadChanged(object sender, AntDownloadManager.DownloadEventArgs e)
+        {
+            Dispatcher.BeginInvoke(new Action(() => RefreshEntry(e.Entry)));
+        }
+
+        /// <summary>A finished queue asks to turn the computer off: the warning counts down first.</summary>
+        private void Engine_OnShutdownRequested(object sender, AntDownloadManager.ShutdownRequestEventArgs e)
+        {
+            Dispatcher.BeginInvoke(new Action(() => ShowShutdownWarning(e.ShutdownType, e.Force)));
+        }
+
+        private void Engine_OnExitRequested(object sender, AntDownloadManager.QueueEventArgs e)
+        {
+            Dispatcher.BeginInvoke(new Action(Close));
+        }
+
+        /// <summary>Updates the list row of one download.</summary>
+        partial void RefreshEntry(AntDownloadEntry entry);
+
+        /// <summary>Shows ShutdownSystemWarningWindow, which shuts down when its countdown ends.</summary>
+        partial void ShowShutdownWarning(SystemShutdownType type, bool force);
+    }
+}
