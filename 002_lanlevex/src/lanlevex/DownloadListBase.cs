@@ -9,6 +9,7 @@ namespace lanlevex
   using System.Windows;
   using lanlevex.BO;
   using global::ninja;
+  using ant.download.BO.enums;
 
   /// <summary>
   /// Download list base.
@@ -134,7 +135,7 @@ namespace lanlevex
     {
       // The configured action is read on every double click, so a change in configuration applies
       // at once. Values not listed do nothing.
-      switch (AntSingleton<AntConfigManager>.Instance.DoubleClickAction)
+      switch (AntSingleton<AntConfigManager>.Instance.DoubleClickAction2())
       {
         case DoubleClickActionEnum.ShowProperties:
           // ShowProperties reuses the edit event and does nothing when there are no subscribers.
@@ -385,8 +386,8 @@ namespace lanlevex
 
       // The two localized parts are joined with a blank line between them. Declining leaves the
       // download untouched.
-      var message = string.Format("{0}\n\n{1}", LanguageEngine.Instance.Get("Menu_ConfirmRerunMedia1"), LanguageEngine.Instance.Get("Menu_ConfirmRerunMedia2"));
-      if (!this.RunConfirm(LanguageEngine.Instance.Get("Message_Confirm"), message))
+      var message = string.Format("{0}\n\n{1}", LanguageEngine.GetInstance().TranslationByKey("Menu_ConfirmRerunMedia1"), LanguageEngine.GetInstance().TranslationByKey("Menu_ConfirmRerunMedia2"));
+      if (!this.RunConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Confirm"), message))
         return;
 
       AntDownloadManager.Instance.RerunConvert(this.Selected[0].Guid);
@@ -404,7 +405,7 @@ namespace lanlevex
 
       // A single confirmation covers the whole selection; declining restarts none of the
       // downloads.
-      if (!this.RunConfirm(LanguageEngine.Instance.Get("Message_Confirm"), LanguageEngine.Instance.Get("Menu_ConfirmRestart")))
+      if (!this.RunConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Confirm"), LanguageEngine.GetInstance().TranslationByKey("Menu_ConfirmRestart")))
         return;
 
       foreach (var selected in this.Selected)
@@ -455,7 +456,7 @@ namespace lanlevex
       if (this.Selected.Count == 0)
         return;
 
-      if (!this.RunConfirm(LanguageEngine.Instance.Get("Message_Confirm"), LanguageEngine.Instance.Get("Menu_ConfirmDelete")))
+      if (!this.RunConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Confirm"), LanguageEngine.GetInstance().TranslationByKey("Menu_ConfirmDelete")))
         return;
 
       // Deletes one download at a time with false as the second argument, unlike the batch call in
@@ -476,7 +477,7 @@ namespace lanlevex
     /// <param name="e">Event</param>
     protected void Menu_DeleteAllDownloadData_Click(object sender, RoutedEventArgs e)
     {
-      if (!this.RunConfirm(LanguageEngine.Instance.Get("Message_Confirm"), LanguageEngine.Instance.Get("Menu_ConfirmDelete1")))
+      if (!this.RunConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Confirm"), LanguageEngine.GetInstance().TranslationByKey("Menu_ConfirmDelete1")))
         return;
 
       // Passes true, where Menu_DeleteAllDownload_Click passes false; the confirmation text
@@ -495,7 +496,7 @@ namespace lanlevex
     /// <param name="e">Event</param>
     protected void Menu_DeleteAllDownload_Click(object sender, RoutedEventArgs e)
     {
-      if (!this.RunConfirm(LanguageEngine.Instance.Get("Message_Confirm"), LanguageEngine.Instance.Get("Menu_ConfirmDelete2")))
+      if (!this.RunConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Confirm"), LanguageEngine.GetInstance().TranslationByKey("Menu_ConfirmDelete2")))
         return;
 
       AntDownloadManager.Instance.DeleteAllCompleted(false);
@@ -512,7 +513,7 @@ namespace lanlevex
     /// <param name="e">Event</param>
     protected void Menu_DeleteAllDownloadsData_Click(object sender, RoutedEventArgs e)
     {
-      if (!this.RunConfirm(LanguageEngine.Instance.Get("Message_Confirm"), LanguageEngine.Instance.Get("Menu_ConfirmDelete3")))
+      if (!this.RunConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Confirm"), LanguageEngine.GetInstance().TranslationByKey("Menu_ConfirmDelete3")))
         return;
 
       // Passes true, where Menu_DeleteAllDownloads_Click passes false.
@@ -530,7 +531,7 @@ namespace lanlevex
     /// <param name="e">Event</param>
     protected void Menu_DeleteAllDownloads_Click(object sender, RoutedEventArgs e)
     {
-      if (!this.RunConfirm(LanguageEngine.Instance.Get("Message_Confirm"), LanguageEngine.Instance.Get("Menu_ConfirmDelete4")))
+      if (!this.RunConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Confirm"), LanguageEngine.GetInstance().TranslationByKey("Menu_ConfirmDelete4")))
         return;
 
       AntDownloadManager.Instance.DeleteAll(false);
@@ -550,7 +551,7 @@ namespace lanlevex
       if (this.Selected.Count == 0)
         return;
 
-      if (!this.RunConfirm(LanguageEngine.Instance.Get("Message_Confirm"), LanguageEngine.Instance.Get("Menu_ConfirmDelete5")))
+      if (!this.RunConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Confirm"), LanguageEngine.GetInstance().TranslationByKey("Menu_ConfirmDelete5")))
         return;
 
       // Collects the guids so that the whole selection is removed in one batch call.
@@ -614,7 +615,7 @@ namespace lanlevex
     protected object LanguageResolveCallback(System.Globalization.CultureInfo culture, System.Globalization.CultureInfo uiCulture, object parameter)
     {
       // A parameter that is not a string is passed to the lookup as null.
-      return LanguageEngine.Instance.Get(parameter as string);
+      return LanguageEngine.GetInstance().TranslationByKey(parameter as string);
     }
 
     /// <summary>
@@ -804,7 +805,7 @@ namespace lanlevex
 
       // A single selection uses the first download's own values; only multiple selections use the
       // combined enabled flag and the combined limit.
-      ContextMenuHelper.AddLimitDownloadSpeedMenus(
+      ContextMenuHelper.BuildMenu(
         menuItem.Items, this.Selected.Count > 1 ? enabled : download.MaxDownloadRateEnabled,
         this.Selected.Count > 1 ? currentLimit : download.MaxDownloadRateKbps,
         () =>

@@ -9,9 +9,7 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Markup;
 using WpfLocalization;
-using ant.core;
 using ant.download.BO;
-using ant.download.GUI;
 using ant.download.api;
 
 namespace lanlevex
@@ -102,7 +100,7 @@ namespace lanlevex
 					}
 					// The edited dictionary is written back to settings before the rebuild, so
 					// LoadConfigColumns reads the new state.
-					AntSingleton<AntConfigManager>.Instance.GridColumns = dictionary;
+					AntSingleton<AntConfigManager>.Instance.GridColumns3(dictionary);
 					LoadConfigColumns();
 				};
 				contextMenu.Items.Add(menuItem);
@@ -147,7 +145,7 @@ namespace lanlevex
 
 		private static Dictionary<string, AntListColumnConfig> GetConfigEntries()
 		{
-			Dictionary<string, AntListColumnConfig> dictionary = AntSingleton<AntConfigManager>.Instance.GridColumns;
+			Dictionary<string, AntListColumnConfig> dictionary = AntSingleton<AntConfigManager>.Instance.GridColumns2();
 			// If there are no saved settings, or the saved set is empty, every column is shown in
 			// the default order.
 			if (dictionary == null || dictionary.Count == 0)
@@ -204,7 +202,7 @@ namespace lanlevex
 					}
 				}
 			}
-			AntSingleton<AntConfigManager>.Instance.GridColumns = dictionary;
+			AntSingleton<AntConfigManager>.Instance.GridColumns3(dictionary);
 		}
 
 		private void List_SelectionChanged(object sender, SelectionChangedEventArgs e)

@@ -443,8 +443,8 @@ namespace ant.download.BO
 
 				this.filenameValue = value;
 				string fileExtension = System.IO.Path.GetExtension(this.Filename);
-				this.SystemIcon = FileIconProvider.GetIconImage(fileExtension, IconExtraction.IconSize.Interop, IconSize.LargeIcon);
-				this.SystemIcon16 = FileIconProvider.GetIconImage(fileExtension, IconExtraction.IconSize.Interop, IconSize.SmallIcon);
+				this.SystemIcon = AntFileIcons.GetFileIcon(fileExtension, AntFileInfo.FileType.File, ShellIconSize.LargeIcon);
+				this.SystemIcon16 = AntFileIcons.GetFileIcon(fileExtension, AntFileInfo.FileType.File, ShellIconSize.SmallIcon);
 
 				if(null != this.PropertyChanged)
 				{
