@@ -259,5 +259,16 @@ namespace lanlevex
 		{
 			List.SelectedItems.Clear();
 		}
+
+		private void List_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+		{
+			// Only a double click on a row runs the configured action, for that row.
+			ListViewItem listViewItem = List.ContainerFromElement(e.OriginalSource as DependencyObject) as ListViewItem;
+			DownloadListData downloadListData = (listViewItem == null) ? null : (listViewItem.Content as DownloadListData);
+			if (downloadListData != null)
+			{
+				DoubleClickAction(downloadListData.Guid);
+			}
+		}
 	}
 }

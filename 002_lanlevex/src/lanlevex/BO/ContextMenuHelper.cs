@@ -10,7 +10,7 @@ namespace lanlevex.BO
     public sealed class ContextMenuHelper
     {
         /// <summary>
-        /// Rebuilds the speed-limit menu: an unlimited entry selecting 0, then powers of two from
+        /// Rebuilds the speed-limit menu: an unlimited entry that clears the limit, then powers of two from
         /// 128 to 8192, plus the current limit if it is positive and not already listed, all sorted
         /// ascending.
         /// </summary>
@@ -22,7 +22,7 @@ namespace lanlevex.BO
             menuItem.Header = Misc.Format(global::ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412743839)));
             menuItem.Click += delegate
             {
-                selectCallback(0);
+                isEnabledCallback();
             };
             menuItem.IsEnabled = isActive;
             items.Add(menuItem);
