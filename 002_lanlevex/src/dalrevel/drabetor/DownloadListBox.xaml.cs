@@ -20,9 +20,9 @@ namespace dalrevel.drabetor
         {
             InitializeComponent();
 
-            HasDependendProperty();
+            BaseInit();
 
-            LocalizePage(listBox.ContextMenu);
+            RightClickMenu = listBox.ContextMenu;
             listBox.MouseDown += lbx_Component_MouseDown;
         }
 
@@ -38,7 +38,7 @@ namespace dalrevel.drabetor
         /// Rebuilds the selection from guids; guids with no matching item are skipped. Cost is
         /// guids times items.
         /// </summary>
-        protected override void SelectItemsByGuids(System.Collections.Generic.List<string> guids)
+        protected override void OnSelectedOrderChanged(System.Collections.Generic.List<string> guids)
         {
             listBox.SelectedItems.Clear();
 
@@ -58,19 +58,19 @@ namespace dalrevel.drabetor
         
 
         /// <summary>
-        /// SelectedTasks mirrors listBox.SelectedItems and is rebuilt in full on every change;
+        /// Selected mirrors listBox.SelectedItems and is rebuilt in full on every change;
         /// items that are not DownloadListData are left out.
         /// </summary>
         private void UpdateSelectionOnSelectionChange(object sender, SelectionChangedEventArgs e)
         {
-            SelectedTasks.Clear();
+            Selected.Clear();
 
             foreach (var selectedItem in listBox.SelectedItems)
             {
                 var selectedTask = selectedItem as DownloadListData;
                 if (selectedTask != null)
                 {
-                    SelectedTasks.Add(selectedTask);
+                    Selected.Add(selectedTask);
                 }
             }
         }
@@ -96,9 +96,9 @@ namespace dalrevel.drabetor
             { 
                 if (originalSource.GetType() == typeof(ListBoxItem))
                 {
-                    if (SelectedTasks.Count == 1)
+                    if (Selected.Count == 1)
                     {
-                        PlayTask(SelectedTasks[0].Guid);
+                        DoubleClickAction(Selected[0].Guid);
                     }
                     return;
                 }
@@ -121,10 +121,10 @@ namespace dalrevel.drabetor
                 }
                 // Guids are taken before the task changes because the change can reset the
                 // selection, which MakeItemsSelected then restores.
-                var guids = SelectedTasks.Select(x => x.Guid).ToList();
+                var guids = Selected.Select(x => x.Guid).ToList();
                 AntDownloadManager.GetInstance().DeleteTask(data.Guid);
 
-                MakeItemsSelected(guids);
+                RaiseSortOrderChanged(guids);
             } catch (System.Exception) { 
                 
             } 
@@ -198,7 +198,7 @@ namespace dalrevel.drabetor
         {           
             try {
                 // Taken before the task call so the selection can be restored afterwards.
-                var guids = SelectedTasks.Select(x => x.Guid).ToList();
+                var guids = Selected.Select(x => x.Guid).ToList();
                 DownloadListData data = ((ListBoxItem)this.listBox.ContainerFromElement((Button)sender)).Content as DownloadListData;
 
                 if (data == null)
@@ -206,8 +206,8 @@ namespace dalrevel.drabetor
                     return;
                 }
 
-                AntDownloadManager.GetInstance().PlayTask(data.Guid);
-                MakeItemsSelected(guids);
+                AntDownloadManager.GetInstance().Delete(data.Guid, true);
+                RaiseSortOrderChanged(guids);
 
             } catch (System.Exception) {                
             }            
@@ -218,7 +218,7 @@ namespace dalrevel.drabetor
             // Only the Delete key acts; the task is chosen in DeleteTask.
             if (e.Key == Key.Delete)
             {
-                DeleteTask();
+                Menu_Delete_Click(sender, e);
             }
         }
         #endregion
