@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using ListStyle = App.Views.DownloadList.ListStyle;
 
 namespace App.Views
 {
@@ -31,12 +32,12 @@ namespace App.Views
 
         void OnRightButtonClick(object sender, RoutedEventArgs e)
         {
-            Mode(ListStyle.IpvSix);
+            Mode(ListStyle.Grid);
         }
 
         void OnLeftButtonClick(object sender, RoutedEventArgs e)
         {
-            Mode(ListStyle.IpvFour);
+            Mode(ListStyle.Console);
         }
 
         void UpdateButtons()
@@ -45,11 +46,11 @@ namespace App.Views
             // opacities but still raises the event.
             switch (mode)
             {
-                case ListStyle.IpvFour:
+                case ListStyle.Console:
                     this.leftButton.Opacity = 1.0;
                     this.rightButton.Opacity = 0.3;
                     break;
-                case ListStyle.IpvSix:
+                case ListStyle.Grid:
                     this.leftButton.Opacity = 0.3;
                     this.rightButton.Opacity = 1.0;
                     break;
