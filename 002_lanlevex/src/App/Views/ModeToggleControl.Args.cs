@@ -4,9 +4,9 @@ namespace App.Views
 {
     public sealed partial class ModeToggleControl
     {
+        /// <summary>Accessors of the mode the event reports.</summary>
         public sealed partial class ModeChangedEventArgs
         {
-            /// <summary>The list style the toggle was set to.</summary>
             public ListStyle Mode()
             {
                 return mode;
