@@ -32,9 +32,9 @@ namespace lanlevex
 
         private void DownloadQueueControl_Loaded(object sender, System.Windows.RoutedEventArgs e)
         {
-            // Empty guid matches no queue, so the first load falls back to index 0: the "all"
-            // entry when shown, else the first queue.
-            Reload(String.Empty);
+            // Keeps a selection the host made before loading; with none the first load falls back
+            // to index 0: the "all" entry when shown, else the first queue.
+            ReloadCurrent();
         }
 
         public bool ShowAllDownloadQueues { get; set; }
