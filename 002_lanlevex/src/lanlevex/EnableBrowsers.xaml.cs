@@ -35,16 +35,16 @@ namespace lanlevex {
 		/// the ItemsSource.
 		/// </summary>
 		void EnableBrowsers_Loaded(object sender, RoutedEventArgs e) {
-			Entries = GetEntries(BrowserInfo.List());
+			Entries = GetEntries(BrowserInfo.GetKnownBrowsers());
 			BrowserList.ItemsSource = Entries;
 
-			AllBrowsers.IsChecked = AntSingleton<AntConfigManager>.Instance.AllBrowsersEnabled;
+			AllBrowsers.IsChecked = AntSingleton<AntConfigManager>.Instance.AllBrowsersEnabled3();
 		}
 
 		private void Hyperlink_RequestNavigate(object sender, RequestNavigateEventArgs e) {
 			Hyperlink h = sender as Hyperlink;
 			BrowserEnum en = (BrowserEnum)h.Tag;
-			BrowserInfo.LaunchUrl(h.NavigateUri.ToString(), en, true);
+			BrowserInfo.OpenWithBrowser(h.NavigateUri.ToString(), en, true);
 		}
 
 		private List<BrowserEntry> GetEntries(List<BrowserInfo> list) {
@@ -60,7 +60,7 @@ namespace lanlevex {
 		}
 
 		private void AllBrowsers_Click(object sender, RoutedEventArgs e) {
-			AntSingleton<AntConfigManager>.Instance.AllBrowsersEnabled = AllBrowsers.IsChecked.Value;
+			AntSingleton<AntConfigManager>.Instance.AllBrowsersEnabled2(AllBrowsers.IsChecked.Value);
 		}
 
 		/// <summary>

@@ -14,6 +14,7 @@ namespace lanlevex
     using WpfLocalization;
     using global::App.Views;
     using lanlevex.api;
+    using BrowserKind = lanlevex.api.BrowserEnum;
     
     
     /// <summary>

@@ -37,13 +37,13 @@ namespace lanlevex
         /// </summary>
         void KeySelector_Unloaded(object sender, RoutedEventArgs e)
         {
-            LanguageEngine.Instance.OnLanguageChanged -= Instance_OnLanguageChanged;
+            LanguageEngine.GetInstance().RemoveLanguageChanged(Instance_OnLanguageChanged);
         }
 
         void KeySelector_Loaded(object sender, RoutedEventArgs e)
         {
-            CheckBoxText.Text = LanguageEngine.Instance.Get(TitleStringLookup);
-            LanguageEngine.Instance.OnLanguageChanged += Instance_OnLanguageChanged;
+            CheckBoxText.Text = LanguageEngine.GetInstance().TranslationByKey(TitleStringLookup);
+            LanguageEngine.GetInstance().AddLanguageChanged(Instance_OnLanguageChanged);
         }
 
         /// <summary>
@@ -80,9 +80,9 @@ namespace lanlevex
             KeyList.ItemsSource = list;
         }
 
-        private void Instance_OnLanguageChanged(object sender, LanguageEngine.LanguageChangedEventArgs e)
+        private void Instance_OnLanguageChanged(object sender, LanguageEngine.LanguageChangedArgs e)
         {
-            CheckBoxText.Text = LanguageEngine.Instance.Get(TitleStringLookup);
+            CheckBoxText.Text = LanguageEngine.GetInstance().TranslationByKey(TitleStringLookup);
         }
 
         /// <summary>

@@ -55,11 +55,11 @@ namespace lanlevex
         public void ReloadLanguages()
         {
             var lastGuind = Language.SelectedValue;
-            Language.ItemsSource = LanguageEngine.Instance.List();
+            Language.ItemsSource = LanguageEngine.GetInstance().GetLanguages();
 
             if( lastGuind == null )
             {
-                Language.SelectedValue = LanguageEngine.Instance.CurrentGuid;
+                Language.SelectedValue = LanguageEngine.GetInstance().GetSelectedGuid();
             }
             else
             {
@@ -69,7 +69,7 @@ namespace lanlevex
             // no selection found, use the current guid
             if( Language.SelectedValue == null )
             {
-                Language.SelectedValue = LanguageEngine.Instance.CurrentGuid;
+                Language.SelectedValue = LanguageEngine.GetInstance().GetSelectedGuid();
             }
 
             var window = (Application.Current.MainWindow as draveNo.dalreVelWindow);
@@ -86,24 +86,24 @@ namespace lanlevex
             var info = e.AddedItems[0] as LanguageEngine.LanguageInfo;
             if (info == null) { return; }
 
-            TextName.IsReadOnly = info.IsSystem;
+            TextName.IsReadOnly = info.IsBuiltIn();
             TextName.Text = info.Name;
 
-            TextLocalName.IsReadOnly = info.IsSystem;
-            TextLocalName.Text = info.LocalName;
+            TextLocalName.IsReadOnly = info.IsBuiltIn();
+            TextLocalName.Text = info.GetLocalName();
 
-            TextCulture.Text = info.Culture;
-            TextCulture.IsReadOnly = info.IsSystem;
+            TextCulture.Text = info.GetCulture();
+            TextCulture.IsReadOnly = info.IsBuiltIn();
 
             var filterText = this.FilterTextBox.Text.ToLower();
-            var values = LanguageEngine.Instance.ListEntries(info.Guid);
+            var values = LanguageEngine.GetInstance().GetTextEntries(info.Guid);
             List<ListEntry> list = new List<ListEntry>();
             foreach( var v in values )
             {
                 var entry = new ListEntry() {
                     Entry = v,
                     IsActive = true,
-                    ReadOnly = info.IsSystem
+                    ReadOnly = info.IsBuiltIn()
                 };
 
                 IsEntryVisible(filterText, entry);
@@ -183,7 +183,7 @@ namespace lanlevex
             }
 
             bool found = false;
-            found |= entry.Entry.Key.ToLower().Contains(filterText);
+            found |= entry.Entry.GetKey().ToLower().Contains(filterText);
             found |= entry.Entry.Value.ToLower().Contains(filterText);
             found |= entry.Entry.Translated.ToLower().Contains(filterText);
 
@@ -197,6 +197,7 @@ namespace lanlevex
         public class ListEntry : INotifyPropertyChanged
         {
             public LanguageEngine.TextEntry Entry { set; get; }
+            public string Key { get { return Entry.GetKey(); } }
             public bool ReadOnly { set; get; }
 
             public bool IsActive
@@ -246,7 +247,7 @@ namespace lanlevex
             string guid = Language.SelectedValue as string;
             // Looks the language up by the guid held in SelectedValue, because SelectedValuePath
             // is Guid.
-            var info = LanguageEngine.Instance.List().FirstOrDefault((p) => { return p.Guid == guid; });
+            var info = LanguageEngine.GetInstance().GetLanguages().FirstOrDefault((p) => { return p.Guid == guid; });
             if (info == null) { return; }
 
             SaveFileDialog saveFileDialog1 = new SaveFileDialog();
@@ -258,7 +259,7 @@ namespace lanlevex
             var result = saveFileDialog1.ShowDialog();
             if (result != true) { return; }
 
-            LanguageEngine.Instance.Save(guid, saveFileDialog1.FileName);
+            LanguageEngine.GetInstance().SaveLanguage(guid, saveFileDialog1.FileName);
         }
 
         private void ImportButton_Click(object sender, RoutedEventArgs e)
@@ -270,7 +271,7 @@ namespace lanlevex
 
             try
             {
-                LanguageEngine.Instance.Import(saveFileDialog1.FileName);
+                LanguageEngine.GetInstance().ImportLanguage(saveFileDialog1.FileName);
                 ReloadLanguages();
             }
             catch (Exception ex)
@@ -285,7 +286,7 @@ namespace lanlevex
         /// </summary>
         private void NewButton_Click(object sender, RoutedEventArgs e)
         {
-            var newLang = LanguageEngine.Instance.CreateNew();
+            var newLang = LanguageEngine.GetInstance().CreateLanguage();
             ReloadLanguages();
             Language.SelectedValue = newLang.Guid;
         }
@@ -299,15 +300,15 @@ namespace lanlevex
         {
             if (Language.SelectedValue == null) { return; }
             string guid = Language.SelectedValue as string;
-            var info = LanguageEngine.Instance.List().FirstOrDefault((p) => { return p.Guid == guid; });
-            if (info.IsSystem) { return; }
+            var info = LanguageEngine.GetInstance().GetLanguages().FirstOrDefault((p) => { return p.Guid == guid; });
+            if (info.IsBuiltIn()) { return; }
 
             var result = System.Windows.MessageBox.Show("Are you sure you wan't to delete this language?", "Delete Language", System.Windows.MessageBoxButton.YesNo, MessageBoxImage.Question);
             if (result != System.Windows.MessageBoxResult.Yes)
             {
                 return;
             }
-            LanguageEngine.Instance.Delete(guid);
+            LanguageEngine.GetInstance().DeleteLanguage(guid);
             ReloadLanguages();
         }
 
@@ -322,10 +323,10 @@ namespace lanlevex
 
             // update the language name, etc
             string guid = Language.SelectedValue as string;
-            var info = LanguageEngine.Instance.List().FirstOrDefault((p) => { return p.Guid == guid; });
+            var info = LanguageEngine.GetInstance().GetLanguages().FirstOrDefault((p) => { return p.Guid == guid; });
             info.Name = TextName.Text;
-            info.LocalName = TextLocalName.Text;
-            info.Culture = TextCulture.Text;
+            info.SetLocalName(TextLocalName.Text);
+            info.SetCulture(TextCulture.Text);
 
             var list = List2.ItemsSource as List<ListEntry>;
             if (list == null) { return; }
@@ -335,10 +336,10 @@ namespace lanlevex
                 saveValues.Add(entry.Entry);
             }
 
-            LanguageEngine.Instance.Save(info, saveValues);
+            LanguageEngine.GetInstance().UpdateLanguage(info, saveValues);
 
             // force the language engine to update so the translations are correct, not cached
-            LanguageEngine.Instance.Update();
+            LanguageEngine.GetInstance().Reload();
 
             ReloadLanguages();
         }
