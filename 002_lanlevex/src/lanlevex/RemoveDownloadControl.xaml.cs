@@ -105,13 +105,13 @@ namespace lanlevex
             Singleton<ant.download.api.AntConfigManager>.GetInstance().ShredData2(request.RemoveAll);
             Singleton<ant.download.api.AntConfigManager>.GetInstance().DeleteData2(request.RemoveFiles);
             Singleton<ant.download.api.AntConfigManager>.GetInstance().ShredPasses3(request.RetryCount);
-            string message = LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(StringTable.vw(-1412749053));
+            string message = LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412749053));
             if (request.RemoveAll)
             {
-                message = LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(StringTable.vw(-1412749031));
+                message = LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412749031));
             }
-            Task<MahApps.Metro.Controls.Dialogs.ProgressDialogController> task = MahApps.Metro.Controls.Dialogs.MetroWindowDialogExtensions.ShowProgressAsync(WindowHelper.dbs(this), LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(StringTable.vw(-1412739261)), message, false, null);
-            easy.vpn.BO.Misc.cvu(string.Format(StringTable.vw(-1412748946), request.Target, request.RemoveFiles, request.RemoveAll, LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(StringTable.vw(-1412748962))), 1);
+            Task<MahApps.Metro.Controls.Dialogs.ProgressDialogController> task = MahApps.Metro.Controls.Dialogs.MetroWindowDialogExtensions.ShowProgressAsync(this.GetParentMetroWindow(), LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412739261)), message, false, null);
+            LoggingBO.Instance.Log(string.Format(StringTable.vw(-1412748946), request.Target, request.RemoveFiles, request.RemoveAll, LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412748962))), 1);
             task.ContinueWith(new Action<Task<MahApps.Metro.Controls.Dialogs.ProgressDialogController>>(request.csd));
         }
 
@@ -120,18 +120,18 @@ namespace lanlevex
             this.RaiseRemoved();
         }
 
-        internal void LoadSettings(RemovalRequest messageArgs)
+        internal void LoadSettings(DeleteDownloadEventArgs messageArgs)
         {
-            RemovalRequest request = messageArgs;
+            DeleteDownloadEventArgs request = messageArgs;
             switch (request.Type)
             {
-                case RemovalRequest.RemovalType.GeneralDownload:
+                case DeleteDownloadEventArgs.DeleteType.All:
                     this.typeCombo.SelectedValue = StringTable.vw(-1412748873);
                     break;
-                case RemovalRequest.RemovalType.DesktopDownload:
+                case DeleteDownloadEventArgs.DeleteType.Single:
                     this.typeCombo.SelectedValue = StringTable.vw(-1412748924);
                     break;
-                case RemovalRequest.RemovalType.BlackHoldDownload:
+                case DeleteDownloadEventArgs.DeleteType.Completed:
                     this.typeCombo.SelectedValue = StringTable.vw(-1412748914);
                     break;
             }
@@ -143,9 +143,9 @@ namespace lanlevex
             this.removeFilesCheck.IsChecked = new bool?(false);
             bool? isChecked = new bool?(Singleton<ant.download.api.AntConfigManager>.GetInstance().ShredData3());
             this.removeDataCheck.IsChecked = isChecked;
-            if (messageArgs.agc() != null)
+            if (messageArgs.DownloadDetails != null)
             {
-                this.selectedGuids = (from d in messageArgs.agc()
+                this.selectedGuids = (from d in messageArgs.DownloadDetails
                                       select d.Guid).ToList<string>();
             }
             else

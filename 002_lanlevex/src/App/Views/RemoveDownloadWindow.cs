@@ -14,22 +14,22 @@ namespace App.Views
             this.InitializeComponent();
             this.Loaded += this.OnLoaded;
             this.Unloaded += this.OnUnloaded;
-            this.Title = ninja.LanguageEngine.Instance().Translate(StringTable.Get(-1412749278));
+            this.Title = ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.Get(-1412749278));
         }
 
         private void OnUnloaded(object sender, RoutedEventArgs args)
         {
-            ninja.LanguageEngine.Instance().RemoveLanguageChangedHandler(this.OnLanguageChanged);
+            ninja.LanguageEngine.GetInstance().RemoveLanguageChanged(this.OnLanguageChanged);
         }
 
         private void OnLoaded(object sender, RoutedEventArgs args)
         {
-            ninja.LanguageEngine.Instance().AddLanguageChangedHandler(this.OnLanguageChanged);
+            ninja.LanguageEngine.GetInstance().AddLanguageChanged(this.OnLanguageChanged);
         }
 
         private void OnLanguageChanged(object sender, ninja.LanguageEngine.LanguageChangedArgs e)
         {
-            this.Title = ninja.LanguageEngine.Instance().Translate(StringTable.Get(-1412749278));
+            this.Title = ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.Get(-1412749278));
         }
 
         private void l1lilliIililI(object sender, EventArgs e)
@@ -57,6 +57,7 @@ namespace App.Views
             if (connectionId == 1)
             {
                 this.DownloadRemover = ((lanlevex.RemoveDownloadControl)(target));
+                this.DownloadRemover.Removed += this.l1lilliIililI;
                 return;
             }
             this._contentLoaded = true;
