@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Navigation;
 using ant.download.api;
+using ant.download.BO.enums;
 using ant.download;
 using easy.vpn.BO;
 using ninja;
@@ -65,7 +66,7 @@ namespace lanlevex
             Misc.SetupTextAsNumeric(ServerTimeoutRetry);
             // The log-window box is filled here from the configuration. Load does not touch it,
             // and SetLogWindowVisible updates it afterwards.
-            ShowLogWindow.IsChecked = AntSingleton<AntConfigManager>.Instance.LogWindowVisible;
+            ShowLogWindow.IsChecked = AntSingleton<AntConfigManager>.Instance.LogWindowVisible3();
         }
 
         private void MaxDownloadsCombo_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -82,9 +83,9 @@ namespace lanlevex
                 // Load assigns the stored value, which raises this handler. The comparison keeps
                 // that from being pushed again to AntDownloadManager. A real change goes to both
                 // the configuration and the running manager.
-                if (AntSingleton<AntConfigManager>.Instance.MaxConcurrentDownloads != max)
+                if (AntSingleton<AntConfigManager>.Instance.MaxConcurrentDownloads2() != max)
                 {
-                    AntSingleton<AntConfigManager>.Instance.MaxConcurrentDownloads = max;
+                    AntSingleton<AntConfigManager>.Instance.MaxConcurrentDownloads3(max);
                     AntDownloadManager.Instance.MaxDownloads = max;
                 }
             }
@@ -110,34 +111,38 @@ namespace lanlevex
             else
                 Misc.UnSetAutoStart("lanlevex");
 
-            AntSingleton<AntConfigManager>.Instance.AutoFillDownloadFromClipboard = AutofillClipboard.IsChecked.Value;
-            AntSingleton<AntConfigManager>.Instance.MonitorClipboard = MonitorClipboard.IsChecked.Value;
-            AntSingleton<AntConfigManager>.Instance.ShowAlertsForDownloads = AlertWhenDownloadsFinish.IsChecked.Value;
-            AntSingleton<AntConfigManager>.Instance.StartMinimized = StartMinimized.IsChecked.Value;
+            AntSingleton<AntConfigManager>.Instance.AutoFillDownloadFromClipboard2(AutofillClipboard.IsChecked.Value);
+            AntSingleton<AntConfigManager>.Instance.MonitorClipboard2(MonitorClipboard.IsChecked.Value);
+            AntSingleton<AntConfigManager>.Instance.ShowAlertsForDownloads2(AlertWhenDownloadsFinish.IsChecked.Value);
+            AntSingleton<AntConfigManager>.Instance.StartMinimized2(StartMinimized.IsChecked.Value);
 
-            //download rate, rate required
-            if (Settings_DownloadRate.Enabled && Settings_DownloadRate.DownloadRate == 0)
+            //download rate, rate required; an invalid rate is not stored, the other settings still are
+            bool rateValid = !(Settings_DownloadRate.Enabled && Settings_DownloadRate.DownloadRate == 0);
+            if (!rateValid)
             {
-                ShowConfirm(LanguageEngine.Instance.Get("Header_Settings"), LanguageEngine.Instance.Get("Settings_RateError"), AntConfirmWindow.AntConfirmMode.OK);
-                return false;
+                ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Header_Settings"), LanguageEngine.GetInstance().TranslationByKey("Settings_RateError"), AntConfirmWindow.AntConfirmMode.OK);
             }
-
-            AntSingleton<AntConfigManager>.Instance.MaxDownloadRateEnabled = Settings_DownloadRate.Enabled;
-            AntSingleton<AntConfigManager>.Instance.MaxDownloadRateKbps = Settings_DownloadRate.DownloadRate;
-            AntSingleton<AntConfigManager>.Instance.ProxyConfig = Settings_ProxySettings.Get();
-            AntSingleton<AntConfigManager>.Instance.AutoRemoveCompletedDownloads = AutoRemoveCompletedDownloads.IsChecked.Value;
-            AntSingleton<AntConfigManager>.Instance.ClipboardMonitorExtensions = Misc.CleanExtensions(MonitorClipboardExtensions.Text);
-            AntSingleton<AntConfigManager>.Instance.ClipboardMediaSites = Misc.CleanWebsites(MonitorClipboardMediaSites.Text);
-            AntSingleton<AntConfigManager>.Instance.MonitorIgnoreExtensions = Misc.CleanExtensions(MonitorIgnoreExtensions.Text);
-            AntSingleton<AntConfigManager>.Instance.MonitorIgnoreWebsites = Misc.CleanWebsites(MonitorIgnoreSites.Text);
-            AntSingleton<AntConfigManager>.Instance.HideNonCompletedDownloadFiles = HideNonCompletedDownloadFiles.IsChecked.Value;
-            AntSingleton<AntConfigManager>.Instance.CheckUpdatesOnStartup = CheckUpdatesOnStartup.IsChecked.Value;
-            AntSingleton<AntConfigManager>.Instance.OfferBetaUpgrades = OfferBetaUpgrades.IsChecked.Value;
-            AntSingleton<AntConfigManager>.Instance.VirusScannerProgram = Settings_VirusScanner.Text;
-            AntSingleton<AntConfigManager>.Instance.VirusScannerParams = Settings_VirusParams.Text;
-            AntSingleton<AntConfigManager>.Instance.EnableMediaParsing = Settings_EnableMediaParsing.IsChecked.Value;
-            AntSingleton<AntConfigManager>.Instance.ShowDownloadComplete = Settings_ShowDownloadComplete.IsChecked.Value;
-            AntSingleton<AntConfigManager>.Instance.UseLastModifiedDate = Settings_UseLastModifiedDate.IsChecked.Value;
+            else
+            {
+                AntSingleton<AntConfigManager>.Instance.MaxDownloadRateEnabled(Settings_DownloadRate.Enabled);
+                AntSingleton<AntConfigManager>.Instance.MaxDownloadRate3(Settings_DownloadRate.DownloadRate);
+            }
+            AntSingleton<AntConfigManager>.Instance.ProxyConfig3(Settings_ProxySettings.Get());
+            AntSingleton<AntConfigManager>.Instance.AutoRemoveCompletedDownloads2(AutoRemoveCompletedDownloads.IsChecked.Value);
+            AntSingleton<AntConfigManager>.Instance.ClipboardMonitorExtensions3(Misc.CleanExtensions(MonitorClipboardExtensions.Text));
+            AntSingleton<AntConfigManager>.Instance.ClipboardMediaSites3(Misc.CleanWebsites(MonitorClipboardMediaSites.Text));
+            AntSingleton<AntConfigManager>.Instance.MonitorIgnoreExtensions3(Misc.CleanExtensions(MonitorIgnoreExtensions.Text));
+            AntSingleton<AntConfigManager>.Instance.MonitorIgnoreWebsites3(Misc.CleanWebsites(MonitorIgnoreSites.Text));
+            AntSingleton<AntConfigManager>.Instance.HideNonCompletedDownloadFiles2(HideNonCompletedDownloadFiles.IsChecked.Value);
+            AntSingleton<AntConfigManager>.Instance.CheckUpdatesOnStartup2(CheckUpdatesOnStartup.IsChecked.Value);
+            AntSingleton<AntConfigManager>.Instance.OfferBetaUpgrades2(OfferBetaUpgrades.IsChecked.Value);
+            AntSingleton<AntConfigManager>.Instance.VirusScannerProgram3(Settings_VirusScanner.Text);
+            AntSingleton<AntConfigManager>.Instance.VirusScannerParams3(Settings_VirusParams.Text);
+            AntSingleton<AntConfigManager>.Instance.EnableMediaParsing2(Settings_EnableMediaParsing.IsChecked.Value);
+            AntSingleton<AntConfigManager>.Instance.ShowDownloadComplete3(Settings_ShowDownloadComplete.IsChecked.Value);
+            AntSingleton<AntConfigManager>.Instance.UseLastModifiedDate2(Settings_UseLastModifiedDate.IsChecked.Value);
+            AntSingleton<AntConfigManager>.Instance.LogWindowVisible2(ShowLogWindow.IsChecked.Value);
+            AntSingleton<AntConfigManager>.Instance.ShowGettingStarted2(ShowGettingStarted.IsChecked.Value);
             // Reads EnableMediaParsing from the configuration, not from the check box, so it must
             // run after that value is stored above.
             SetMediaEnabled();
@@ -145,14 +150,14 @@ namespace lanlevex
             // Stays null until an item is picked or matched, and then the stored action is left
             // unchanged.
             if (DefaultBrowserAddAction.SelectedValue != null)
-                AntSingleton<AntConfigManager>.Instance.DefaultAddDownloadAction = (DefaultAddDownloadMode)DefaultBrowserAddAction.SelectedValue;
-            return true;
+                AntSingleton<AntConfigManager>.Instance.DefaultAddDownloadAction3((DefaultAddDownloadMode)DefaultBrowserAddAction.SelectedValue);
+            return rateValid;
         }
 
         public void SetMediaEnabled()
         {
             var v = Visibility.Collapsed;
-            if (AntSingleton<AntConfigManager>.Instance.EnableMediaParsing)
+            if (AntSingleton<AntConfigManager>.Instance.EnableMediaParsing3())
                 v = Visibility.Visible;
 
             this.MonitorMediaSettings.Visibility = v;
@@ -164,9 +169,9 @@ namespace lanlevex
         private void AlwaysOnTop_Click(object sender, RoutedEventArgs e)
         {
             if (this.MainWindow != null)
-                MainWindow.SetLogOnTop(AlwaysOnTop.IsChecked.Value);
+                MainWindow.Topmost = AlwaysOnTop.IsChecked.Value;
 
-            AntSingleton<AntConfigManager>.Instance.MainAlwaysOnTop = AlwaysOnTop.IsChecked.Value;
+            AntSingleton<AntConfigManager>.Instance.MainAlwaysOnTop2(AlwaysOnTop.IsChecked.Value);
         }
 
         public void Load()
@@ -174,64 +179,66 @@ namespace lanlevex
             // Must be set before any control is assigned, and cleared only at the end. See the
             // check in Save.
             _settingsLoading = true;
+            SetupCombos();
             //general
             StartWithWindows.IsChecked = Misc.IsAutoStart();
-            AlwaysOnTop.IsChecked = AntSingleton<AntConfigManager>.Instance.MainAlwaysOnTop;
-            MonitorClipboard.IsChecked = AntSingleton<AntConfigManager>.Instance.MonitorClipboard;
-            AlertWhenDownloadsFinish.IsChecked = AntSingleton<AntConfigManager>.Instance.ShowAlertsForDownloads;
-            StartMinimized.IsChecked = AntSingleton<AntConfigManager>.Instance.StartMinimized;
-            AutofillClipboard.IsChecked = AntSingleton<AntConfigManager>.Instance.AutoFillDownloadFromClipboard;
-            ShowDropBox.IsChecked = AntSingleton<AntConfigManager>.Instance.DropWindowVisible;
-            DropTransparency.Value = AntSingleton<AntConfigManager>.Instance.DropWindowOpacity;
-            SummaryTransparency.Value = AntSingleton<AntConfigManager>.Instance.SummaryWindowOpacity;
-            ShowSummary.IsChecked = AntSingleton<AntConfigManager>.Instance.SummaryWindowVisible;
+            AlwaysOnTop.IsChecked = AntSingleton<AntConfigManager>.Instance.MainAlwaysOnTop3();
+            ShowGettingStarted.IsChecked = AntSingleton<AntConfigManager>.Instance.ShowGettingStarted3();
+            MonitorClipboard.IsChecked = AntSingleton<AntConfigManager>.Instance.MonitorClipboard3();
+            AlertWhenDownloadsFinish.IsChecked = AntSingleton<AntConfigManager>.Instance.ShowAlertsForDownloads3();
+            StartMinimized.IsChecked = AntSingleton<AntConfigManager>.Instance.StartMinimized3();
+            AutofillClipboard.IsChecked = AntSingleton<AntConfigManager>.Instance.AutoFillDownloadFromClipboard3();
+            ShowDropBox.IsChecked = AntSingleton<AntConfigManager>.Instance.DropWindowVisible3();
+            DropTransparency.Value = AntSingleton<AntConfigManager>.Instance.DropWindowOpacity2();
+            SummaryTransparency.Value = AntSingleton<AntConfigManager>.Instance.SummaryWindowOpacity2();
+            ShowSummary.IsChecked = AntSingleton<AntConfigManager>.Instance.SummaryWindowVisible3();
 
             //speed
-            MaxDownloadsCombo.SelectedValue = AntSingleton<AntConfigManager>.Instance.MaxConcurrentDownloads.ToString();
-            MaxConnectionsCombo.SelectedValue = AntSingleton<AntConfigManager>.Instance.MaxConnections.ToString();
+            MaxDownloadsCombo.SelectedValue = AntSingleton<AntConfigManager>.Instance.MaxConcurrentDownloads2().ToString();
+            MaxConnectionsCombo.SelectedValue = AntSingleton<AntConfigManager>.Instance.MaxConnections2().ToString();
 
             // Setting Text raises TextChanged, which parses this same number and writes it back to
             // the configuration, so loading does not change the value.
-            ServerTimeout.Text = AntSingleton<AntConfigManager>.Instance.ServerTimeout.ToString();
-            ConnectionTimeout.Text = AntSingleton<AntConfigManager>.Instance.ConnectionTimeout.ToString();
+            ServerTimeout.Text = AntSingleton<AntConfigManager>.Instance.ServerTimeout2().ToString();
+            ConnectionTimeout.Text = AntSingleton<AntConfigManager>.Instance.ConnectionTimeout2().ToString();
 
-            ServerTimeoutRetry.Text = AntSingleton<AntConfigManager>.Instance.ServerTimeoutRetry.ToString();
-            ConnectionTimeoutRetry.Text = AntSingleton<AntConfigManager>.Instance.ConnectionTimeoutRetry.ToString();
+            ServerTimeoutRetry.Text = AntSingleton<AntConfigManager>.Instance.ServerTimeoutRetry2().ToString();
+            ConnectionTimeoutRetry.Text = AntSingleton<AntConfigManager>.Instance.ConnectionTimeoutRetry2().ToString();
 
-            Settings_DownloadRate.Enabled = AntSingleton<AntConfigManager>.Instance.MaxDownloadRateEnabled;
-            Settings_DownloadRate.DownloadRate = AntSingleton<AntConfigManager>.Instance.MaxDownloadRateKbps;
+            Settings_DownloadRate.Enabled = AntSingleton<AntConfigManager>.Instance.MaxDownloadRateEnabled();
+            Settings_DownloadRate.DownloadRate = AntSingleton<AntConfigManager>.Instance.MaxDownloadRate2();
 
-            Settings_ProxySettings.Load(AntSingleton<AntConfigManager>.Instance.ProxyConfig);
+            Settings_ProxySettings.Load(AntSingleton<AntConfigManager>.Instance.ProxyConfig2());
 
-            AutoRemoveCompletedDownloads.IsChecked = AntSingleton<AntConfigManager>.Instance.AutoRemoveCompletedDownloads;
-            this.MonitorClipboardExtensions.Text = Misc.CleanExtensions(AntSingleton<AntConfigManager>.Instance.ClipboardMonitorExtensions);
-            this.MonitorClipboardMediaSites.Text = Misc.CleanWebsites(AntSingleton<AntConfigManager>.Instance.ClipboardMediaSites);
-            this.MonitorIgnoreExtensions.Text = Misc.CleanExtensions(AntSingleton<AntConfigManager>.Instance.MonitorIgnoreExtensions);
-            this.MonitorIgnoreSites.Text = Misc.CleanWebsites(AntSingleton<AntConfigManager>.Instance.MonitorIgnoreWebsites);
-            this.HideNonCompletedDownloadFiles.IsChecked = AntSingleton<AntConfigManager>.Instance.HideNonCompletedDownloadFiles;
+            AutoRemoveCompletedDownloads.IsChecked = AntSingleton<AntConfigManager>.Instance.AutoRemoveCompletedDownloads3();
+            this.MonitorClipboardExtensions.Text = Misc.CleanExtensions(AntSingleton<AntConfigManager>.Instance.ClipboardMonitorExtensions2());
+            this.MonitorClipboardMediaSites.Text = Misc.CleanWebsites(AntSingleton<AntConfigManager>.Instance.ClipboardMediaSites2());
+            this.MonitorIgnoreExtensions.Text = Misc.CleanExtensions(AntSingleton<AntConfigManager>.Instance.MonitorIgnoreExtensions2());
+            this.MonitorIgnoreSites.Text = Misc.CleanWebsites(AntSingleton<AntConfigManager>.Instance.MonitorIgnoreWebsites2());
+            this.HideNonCompletedDownloadFiles.IsChecked = AntSingleton<AntConfigManager>.Instance.HideNonCompletedDownloadFiles3();
 
             // ItemsSource is filled before SelectedValue, because a value can only match items
             // that already exist.
-            this.Settings_Language.ItemsSource = LanguageEngine.Instance.List();
-            this.Settings_Language.SelectedValue = LanguageEngine.Instance.CurrentGuid;
+            this.Settings_Language.ItemsSource = LanguageEngine.GetInstance().GetLanguages();
+            this.Settings_Language.SelectedValue = LanguageEngine.GetInstance().GetSelectedGuid();
 
             this.Settings_Theme.ItemsSource = ThemeChanger.Instance.List();
-            this.DefaultBrowserAddAction.SelectedValue = AntSingleton<AntConfigManager>.Instance.DefaultAddDownloadAction;
-            CheckUpdatesOnStartup.IsChecked = AntSingleton<AntConfigManager>.Instance.CheckUpdatesOnStartup;
-            OfferBetaUpgrades.IsChecked = AntSingleton<AntConfigManager>.Instance.OfferBetaUpgrades;
-            this.Settings_VirusScanner.Text = AntSingleton<AntConfigManager>.Instance.VirusScannerProgram;
-            this.Settings_VirusParams.Text = AntSingleton<AntConfigManager>.Instance.VirusScannerParams;
-            this.Settings_EnableMediaParsing.IsChecked = AntSingleton<AntConfigManager>.Instance.EnableMediaParsing;
-            this.DisableDNKeys.SetConfig(AntSingleton<AntConfigManager>.Instance.DisableDNKeys);
-            this.ForceDNKeys.SetConfig(AntSingleton<AntConfigManager>.Instance.ForceDNKeys);
-            this.ReverseDefaultAddKeys.SetConfig(AntSingleton<AntConfigManager>.Instance.ReverseDefaultDownloadActionKeys);
-            this.Settings_ShowDownloadComplete.IsChecked = AntSingleton<AntConfigManager>.Instance.ShowDownloadComplete;
-            this.MaxChecksumFailRestarts.SelectedValue = AntSingleton<AntConfigManager>.Instance.MaxChecksumFailRestarts;
+            this.DefaultBrowserAddAction.SelectedValue = AntSingleton<AntConfigManager>.Instance.DefaultAddDownloadAction2();
+            CheckUpdatesOnStartup.IsChecked = AntSingleton<AntConfigManager>.Instance.CheckUpdatesOnStartup3();
+            OfferBetaUpgrades.IsChecked = AntSingleton<AntConfigManager>.Instance.OfferBetaUpgrades3();
+            this.Settings_VirusScanner.Text = AntSingleton<AntConfigManager>.Instance.VirusScannerProgram2();
+            this.Settings_VirusParams.Text = AntSingleton<AntConfigManager>.Instance.VirusScannerParams2();
+            this.Settings_EnableMediaParsing.IsChecked = AntSingleton<AntConfigManager>.Instance.EnableMediaParsing3();
+            this.DisableDNKeys.SetConfig(AntSingleton<AntConfigManager>.Instance.DisableDNKeys2());
+            this.ForceDNKeys.SetConfig(AntSingleton<AntConfigManager>.Instance.ForceDNKeys3());
+            this.ReverseDefaultAddKeys.SetConfig(AntSingleton<AntConfigManager>.Instance.ReverseDefaultDownloadActionKeys2());
+            this.Settings_ShowDownloadComplete.IsChecked = AntSingleton<AntConfigManager>.Instance.ShowDownloadComplete2();
+            this.MaxChecksumFailRestarts.SelectedValue = AntSingleton<AntConfigManager>.Instance.MaxChecksumFailRestarts2().ToString();
             Settings_Theme.SelectedValue = ThemeChanger.Instance.CurrentGuid;
-            this.DuplicateDownloadAction.SelectedValue = AntSingleton<AntConfigManager>.Instance.DownloadExistsAction;
-            this.ChecksumFailAction.SelectedValue = AntSingleton<AntConfigManager>.Instance.ChecksumFailOption;
-            DoubleClickAction.SelectedValue = AntSingleton<AntConfigManager>.Instance.DoubleClickAction;
-            this.Settings_UseLastModifiedDate.IsChecked = AntSingleton<AntConfigManager>.Instance.UseLastModifiedDate;
+            this.DuplicateDownloadAction.SelectedValue = AntSingleton<AntConfigManager>.Instance.DownloadExistsAction2();
+            this.ChecksumFailAction.SelectedValue = AntSingleton<AntConfigManager>.Instance.ChecksumFailOption2();
+            DoubleClickAction.SelectedValue = AntSingleton<AntConfigManager>.Instance.DoubleClickAction2();
+            this.Settings_UseLastModifiedDate.IsChecked = AntSingleton<AntConfigManager>.Instance.UseLastModifiedDate3();
             _settingsLoading = false;
         }
 
@@ -242,32 +249,32 @@ namespace lanlevex
         /// </summary>
         public void SetupCombos()
         {
-            this.DefaultBrowserAddAction.Items.Clear();
             var val = this.DefaultBrowserAddAction.SelectedValue;
+            this.DefaultBrowserAddAction.Items.Clear();
 
-            this.DefaultBrowserAddAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.Instance.Get("Settings_BrowserAction_QuickAdd"), Tag = DefaultAddDownloadMode.QuickAdd });
-            this.DefaultBrowserAddAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.Instance.Get("Settings_BrowserAction_AddWithoutConfirm"), Tag = DefaultAddDownloadMode.Verify });
+            this.DefaultBrowserAddAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.GetInstance().TranslationByKey("Settings_BrowserAction_QuickAdd"), Tag = DefaultAddDownloadMode.QuickAdd });
+            this.DefaultBrowserAddAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.GetInstance().TranslationByKey("Settings_BrowserAction_AddWithoutConfirm"), Tag = DefaultAddDownloadMode.Verify });
             if (val != null)
                 this.DefaultBrowserAddAction.SelectedValue = val;
 
             DoubleClickAction.Items.Clear();
-            DoubleClickAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.Instance.Get("General_DoubleClick_OpenFolder"), Tag = DoubleClickActionEnum.OpenFolder });
-            DoubleClickAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.Instance.Get("General_DoubleClick_ExecuteIfFinished"), Tag = DoubleClickActionEnum.ExecuteFile });
-            DoubleClickAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.Instance.Get("General_DoubleClick_ShowProperties"), Tag = DoubleClickActionEnum.ShowProperties });
-            DoubleClickAction.SelectedValue = AntSingleton<AntConfigManager>.Instance.DoubleClickAction;
+            DoubleClickAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.GetInstance().TranslationByKey("General_DoubleClick_OpenFolder"), Tag = DoubleClickActionEnum.OpenFolder });
+            DoubleClickAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.GetInstance().TranslationByKey("General_DoubleClick_ExecuteIfFinished"), Tag = DoubleClickActionEnum.ExecuteFile });
+            DoubleClickAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.GetInstance().TranslationByKey("General_DoubleClick_ShowProperties"), Tag = DoubleClickActionEnum.ShowProperties });
+            DoubleClickAction.SelectedValue = AntSingleton<AntConfigManager>.Instance.DoubleClickAction2();
 
             ChecksumFailAction.Items.Clear();
-            ChecksumFailAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.Instance.Get("General_ChecksumAction_Ask"), Tag = ChecksumFailOptionsEnum.Ask });
-            ChecksumFailAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.Instance.Get("General_ChecksumAction_Nothing"), Tag = ChecksumFailOptionsEnum.Nothing });
-            ChecksumFailAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.Instance.Get("General_ChecksumAction_Restart"), Tag = ChecksumFailOptionsEnum.Restart });
-            ChecksumFailAction.SelectedValue = AntSingleton<AntConfigManager>.Instance.ChecksumFailOption;
+            ChecksumFailAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.GetInstance().TranslationByKey("General_ChecksumAction_Ask"), Tag = ChecksumFailOptionsEnum.Ask });
+            ChecksumFailAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.GetInstance().TranslationByKey("General_ChecksumAction_Nothing"), Tag = ChecksumFailOptionsEnum.Nothing });
+            ChecksumFailAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.GetInstance().TranslationByKey("General_ChecksumAction_Restart"), Tag = ChecksumFailOptionsEnum.Restart });
+            ChecksumFailAction.SelectedValue = AntSingleton<AntConfigManager>.Instance.ChecksumFailOption2();
 
             DuplicateDownloadAction.Items.Clear();
-            DuplicateDownloadAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.Instance.Get("Download_Duplicate_Ask"), Tag = DownloadExistsActionEnum.Ask });
-            DuplicateDownloadAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.Instance.Get("Download_Duplicate_Add"), Tag = DownloadExistsActionEnum.AddNew });
-            DuplicateDownloadAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.Instance.Get("Menu_ExecuteFile"), Tag = DownloadExistsActionEnum.Execute });
-            DuplicateDownloadAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.Instance.Get("Download_Duplicate_Restart"), Tag = DownloadExistsActionEnum.Restart });
-            DuplicateDownloadAction.SelectedValue = AntSingleton<AntConfigManager>.Instance.DownloadExistsAction;
+            DuplicateDownloadAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.GetInstance().TranslationByKey("Download_Duplicate_Ask"), Tag = DownloadExistsActionEnum.Ask });
+            DuplicateDownloadAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.GetInstance().TranslationByKey("Download_Duplicate_Add"), Tag = DownloadExistsActionEnum.AddNew });
+            DuplicateDownloadAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.GetInstance().TranslationByKey("Menu_ExecuteFile"), Tag = DownloadExistsActionEnum.Execute });
+            DuplicateDownloadAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.GetInstance().TranslationByKey("Download_Duplicate_Restart"), Tag = DownloadExistsActionEnum.Restart });
+            DuplicateDownloadAction.SelectedValue = AntSingleton<AntConfigManager>.Instance.DownloadExistsAction2();
         }
 
         /// <summary>
@@ -275,7 +282,7 @@ namespace lanlevex
         /// </summary>
         private void SummaryTransparency_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            AntSingleton<AntConfigManager>.Instance.SummaryWindowOpacity = (int)SummaryTransparency.Value;
+            AntSingleton<AntConfigManager>.Instance.SummaryWindowOpacity3((int)SummaryTransparency.Value);
             if (this.MainWindow != null)
                 MainWindow.SetSummaryWindowOpacity();
         }
@@ -284,7 +291,7 @@ namespace lanlevex
         {
             // Same range and truncation as the summary slider. The drop box picks up the new
             // opacity immediately.
-            AntSingleton<AntConfigManager>.Instance.DropWindowOpacity = (int)DropTransparency.Value;
+            AntSingleton<AntConfigManager>.Instance.DropWindowOpacity3((int)DropTransparency.Value);
             if (this.MainWindow != null)
                 MainWindow.SetDropBoxOpacity();
         }
@@ -297,11 +304,11 @@ namespace lanlevex
         {
             int t = 0;
             if (int.TryParse(this.ServerTimeout.Text, out t) && t >= 0)
-                AntSingleton<AntConfigManager>.Instance.ServerTimeout = t;
+                AntSingleton<AntConfigManager>.Instance.ServerTimeout3(t);
             else
-                AntSingleton<AntConfigManager>.Instance.ServerTimeout = 0;
+                AntSingleton<AntConfigManager>.Instance.ServerTimeout3(0);
 
-            Misc.SetConnectionTimeouts();
+            AntConfigManager.ApplyNetworkTimeouts();
         }
 
         /// <summary>
@@ -311,11 +318,11 @@ namespace lanlevex
         {
             int t = 0;
             if (int.TryParse(this.ServerTimeoutRetry.Text, out t) && t >= 0)
-                AntSingleton<AntConfigManager>.Instance.ServerTimeoutRetry = t;
+                AntSingleton<AntConfigManager>.Instance.ServerTimeoutRetry3(t);
             else
-                AntSingleton<AntConfigManager>.Instance.ServerTimeoutRetry = 0;
+                AntSingleton<AntConfigManager>.Instance.ServerTimeoutRetry3(0);
 
-            Misc.SetConnectionTimeouts();
+            AntConfigManager.ApplyNetworkTimeouts();
         }
 
         /// <summary>
@@ -325,11 +332,11 @@ namespace lanlevex
         {
             int t = 0;
             if (int.TryParse(this.ConnectionTimeout.Text, out t) && t >= 0)
-                AntSingleton<AntConfigManager>.Instance.ConnectionTimeout = t;
+                AntSingleton<AntConfigManager>.Instance.ConnectionTimeout3(t);
             else
-                AntSingleton<AntConfigManager>.Instance.ConnectionTimeout = 0;
+                AntSingleton<AntConfigManager>.Instance.ConnectionTimeout3(0);
 
-            Misc.SetConnectionTimeouts();
+            AntConfigManager.ApplyNetworkTimeouts();
         }
 
         /// <summary>
@@ -339,11 +346,11 @@ namespace lanlevex
         {
             int t = 0;
             if (int.TryParse(this.ConnectionTimeoutRetry.Text, out t) && t >= 0)
-                AntSingleton<AntConfigManager>.Instance.ConnectionTimeoutRetry = t;
+                AntSingleton<AntConfigManager>.Instance.ConnectionTimeoutRetry3(t);
             else
-                AntSingleton<AntConfigManager>.Instance.ConnectionTimeoutRetry = 0;
+                AntSingleton<AntConfigManager>.Instance.ConnectionTimeoutRetry3(0);
 
-            Misc.SetConnectionTimeouts();
+            AntConfigManager.ApplyNetworkTimeouts();
         }
 
         private void ButtonVirusBrowse_Click(object sender, RoutedEventArgs e)
@@ -361,12 +368,12 @@ namespace lanlevex
             // The Tag holds the enum value set in SetupCombos, so it is cast directly.
             var v = e.AddedItems[0] as ComboBoxItem;
             if (v != null)
-                AntSingleton<AntConfigManager>.Instance.DoubleClickAction = (DoubleClickActionEnum)v.Tag;
+                AntSingleton<AntConfigManager>.Instance.DoubleClickAction3((DoubleClickActionEnum)v.Tag);
         }
 
         public void ReloadLocations()
         {
-            this.Settings_SaveLocations.ReloadCurrent();
+            this.Settings_SaveLocations.RefreshLocations();
         }
 
         public void ReloadThemes()
@@ -382,8 +389,8 @@ namespace lanlevex
 
         public void ReloadLanguages()
         {
-            Settings_Language.ItemsSource = LanguageEngine.Instance.List();
-            Settings_Language.SelectedValue = LanguageEngine.Instance.CurrentGuid;
+            Settings_Language.ItemsSource = LanguageEngine.GetInstance().GetLanguages();
+            Settings_Language.SelectedValue = LanguageEngine.GetInstance().GetSelectedGuid();
         }
 
         private void MaxConnectionsCombo_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -397,9 +404,9 @@ namespace lanlevex
             int ma = 0;
             if (int.TryParse(max, out ma))
             {
-                if (AntSingleton<AntConfigManager>.Instance.MaxConnections != ma)
+                if (AntSingleton<AntConfigManager>.Instance.MaxConnections2() != ma)
                 {
-                    AntSingleton<AntConfigManager>.Instance.MaxConnections = ma;
+                    AntSingleton<AntConfigManager>.Instance.MaxConnections3(ma);
                     AntDownloadManager.Instance.MaxConnections = ma;
                 }
             }
@@ -413,7 +420,7 @@ namespace lanlevex
 
             var v = e.AddedItems[0] as ComboBoxItem;
             if (v != null)
-                AntSingleton<AntConfigManager>.Instance.ChecksumFailOption = (ChecksumFailOptionsEnum)v.Tag;
+                AntSingleton<AntConfigManager>.Instance.ChecksumFailOption3((ChecksumFailOptionsEnum)v.Tag);
         }
 
         private void MaxChecksumFailRestarts_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -428,7 +435,7 @@ namespace lanlevex
                 // The XAML Tags are strings ("1" to "5"), so they are parsed instead of cast. A
                 // Tag that does not parse leaves the stored count unchanged.
                 if (int.TryParse(v.Tag as string, out max))
-                    AntSingleton<AntConfigManager>.Instance.MaxChecksumFailRestarts = max;
+                    AntSingleton<AntConfigManager>.Instance.MaxChecksumFailRestarts3(max);
             }
         }
 
@@ -442,7 +449,7 @@ namespace lanlevex
 
             string g = this.Settings_Theme.SelectedValue as string;
             ThemeChanger.Instance.SetTheme(g);
-            AntSingleton<AntConfigManager>.Instance.CurrentTheme = g;
+            AntSingleton<AntConfigManager>.Instance.CurrentTheme3(g);
         }
 
         private void Settings_Language_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -452,8 +459,8 @@ namespace lanlevex
             string g = (sender as ComboBox).SelectedValue as string;
             if (g != null)
             {
-                AntSingleton<AntConfigManager>.Instance.LanguageGuid = g;
-                LanguageEngine.Instance.SetLanguage(g);
+                AntSingleton<AntConfigManager>.Instance.LanguageGuid3(g);
+                LanguageEngine.GetInstance().SelectLanguage(g);
             }
         }
 
@@ -482,7 +489,7 @@ namespace lanlevex
             // The link's NavigateUri is passed to the browser. The request is not otherwise
             // handled here.
             Hyperlink link = sender as Hyperlink;
-            BrowserInfo.LaunchUrl(link.NavigateUri.ToString(), null, true);
+            BrowserInfo.OpenWithBrowser(link.NavigateUri.ToString(), null, true);
         }
         #endregion
         #endregion
@@ -498,23 +505,23 @@ namespace lanlevex
         }
 
         /// <summary>
-        /// This box is never filled by Load, so it starts unchecked whatever the stored value is.
+        /// Load fills this box from the stored value.
         /// </summary>
         private void ShowGettingStartedChecked_Click(object sender, RoutedEventArgs e)
         {
-            AntSingleton<AntConfigManager>.Instance.ShowGettingStarted = (sender as CheckBox).IsChecked.Value;
+            AntSingleton<AntConfigManager>.Instance.ShowGettingStarted2((sender as CheckBox).IsChecked.Value);
         }
 
         private void ShowDropBox_Click(object sender, RoutedEventArgs e)
         {
-            AntSingleton<AntConfigManager>.Instance.DropWindowVisible = (sender as CheckBox).IsChecked.Value;
+            AntSingleton<AntConfigManager>.Instance.DropWindowVisible2((sender as CheckBox).IsChecked.Value);
             if (this.MainWindow != null)
                 MainWindow.ShowHideDropBox();
         }
 
         private void ShowSummary_Click(object sender, RoutedEventArgs e)
         {
-            AntSingleton<AntConfigManager>.Instance.SummaryWindowVisible = (sender as CheckBox).IsChecked.Value;
+            AntSingleton<AntConfigManager>.Instance.SummaryWindowVisible2((sender as CheckBox).IsChecked.Value);
             if (this.MainWindow != null)
                 MainWindow.ShowHideSummary();
         }
@@ -535,25 +542,25 @@ namespace lanlevex
         #endregion
 
         #region Locations
-        protected void OnAddSaveLocation(object sender, SaveLocationsControl.SaveLocationsEventArgs args)
+        protected void OnAddSaveLocation(object sender, SaveLocationsControl.SaveLocationEventArgs args)
         {
             if (this.MainWindow != null)
                 MainWindow.OpenEditLocation(null);
         }
 
-        protected void OnEditSaveLocation(object sender, SaveLocationsControl.SaveLocationsEventArgs args)
+        protected void OnEditSaveLocation(object sender, SaveLocationsControl.SaveLocationEventArgs args)
         {
             // loc is null when no save location has this Guid. OpenEditLocation then gets null,
             // which is also what the add handler passes.
-            AntConfigManager.SaveLocation loc = AntSingleton<AntConfigManager>.Instance.SaveLocations.Where(p => p.Guid == args.Guid).FirstOrDefault();
+            AntConfigManager.SaveLocation loc = AntSingleton<AntConfigManager>.Instance.SaveLocationCopies().Where(p => p.Guid == args.Guid).FirstOrDefault();
             if (this.MainWindow != null)
                 MainWindow.OpenEditLocation(loc);
         }
 
-        protected void OnDeleteSaveLocation(object sender, SaveLocationsControl.SaveLocationsEventArgs args)
+        protected void OnDeleteSaveLocation(object sender, SaveLocationsControl.SaveLocationEventArgs args)
         {
             // Deletion goes ahead only after the user confirms it.
-            if (!ShowConfirm(LanguageEngine.Instance.Get("Message_Confirm"), LanguageEngine.Instance.Get("EditCategory_ConfirmDelete"), AntConfirmWindow.AntConfirmMode.YesNo))
+            if (!ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Confirm"), LanguageEngine.GetInstance().TranslationByKey("EditCategory_ConfirmDelete"), AntConfirmWindow.AntConfirmMode.YesNo))
                 return;
 
             if (this.MainWindow != null)
@@ -569,7 +576,7 @@ namespace lanlevex
 
             var v = e.AddedItems[0] as ComboBoxItem;
             if (v != null)
-                AntSingleton<AntConfigManager>.Instance.DownloadExistsAction = (DownloadExistsActionEnum)v.Tag;
+                AntSingleton<AntConfigManager>.Instance.DownloadExistsAction3((DownloadExistsActionEnum)v.Tag);
         }
     }
 }

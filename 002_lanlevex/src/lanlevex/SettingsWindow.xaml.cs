@@ -18,16 +18,16 @@ namespace lanlevex
 		private void SettingsWindow_Loaded(object sender, System.Windows.RoutedEventArgs e)
 		{
 			Details.OnClose += Details_OnClose;
-			Title = LanguageEngine.Instance.Get("Header_Settings");
+			Title = LanguageEngine.GetInstance().TranslationByKey("Header_Settings");
 			// Subscribed on the singleton and never removed, so the engine keeps this window
 			// reachable after it closes.
-			LanguageEngine.Instance.OnLanguageChanged += Instance_OnLanguageChanged;
+			LanguageEngine.GetInstance().AddLanguageChanged(Instance_OnLanguageChanged);
 			Details.Load();
 		}
 
-		private void Instance_OnLanguageChanged(object sender, LanguageEngine.LanguageChangedEventArgs e)
+		private void Instance_OnLanguageChanged(object sender, LanguageEngine.LanguageChangedArgs e)
 		{
-			Title = LanguageEngine.Instance.Get("Header_Settings");
+			Title = LanguageEngine.GetInstance().TranslationByKey("Header_Settings");
 		}
 
 		private void Details_OnClose(object sender, EventArgs e)
