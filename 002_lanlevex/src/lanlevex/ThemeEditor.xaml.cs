@@ -54,7 +54,7 @@ namespace lanlevex
 
         DisplayTheme SelectedTheme
         {
-            get { return ThemeChanger.Instance.GetTheme(Themes.SelectedValue as string, false); }
+            get { return Themes.SelectedItem as DisplayTheme; }
         }
 
         /// <summary>
