@@ -136,6 +136,12 @@ namespace draveNo
                 return;
             }
 
+            DeleteDownloads(e);
+        }
+
+        /// <summary>Removes the downloads the event names from the list, keeping their files.</summary>
+        private void DeleteDownloads(DeleteDownloadEventArgs e)
+        {
             switch (e.Type)
             {
                 case DeleteDownloadEventArgs.DeleteType.All:
