@@ -78,7 +78,7 @@ namespace lanlevex.api
             {
                 ResetCounters(files.Count, passes);
                 foreach (var filename in files) {
-                    Shred(filename, passes);
+                    _Shred(filename, passes);
                     if (CallOnProgress()) {
                         break;
                     }
@@ -127,6 +127,7 @@ namespace lanlevex.api
 		protected void _Shred(string filename, int passes) {
 			try {
 				_currentFilename = filename;
+				_currentPassIndex = 0;
 
 				FileInfo info = new FileInfo(filename);
 
