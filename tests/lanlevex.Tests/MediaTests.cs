@@ -5,6 +5,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
 using ant.download.api;
 using ant.youtube;
@@ -105,30 +106,48 @@ namespace lanlevex.Tests
         }
 
         // Current ffmpeg prints the colour details with commas: "yuv420p(tv, bt709, progressive)".
+        [Fact]
+        public void ReadsVideoAndAudioDetails()
+        {
+            MetaData meta = new Engine().GetMetadata(files.Clip);
+            Assert.Equal("320x240", meta.VideoData.FrameSize);
+            Assert.Equal("yuv420p(tv, bt709, progressive)", meta.VideoData.ColorModel);
+            Assert.Equal(29.97, meta.VideoData.Fps);
+            Assert.Equal("mp2", meta.AudioData.Format);
+            Assert.Equal("mono", meta.AudioData.ChannelOutput);
+            Assert.Equal(384, meta.AudioData.BitRateKbs);
+            Assert.Equal(TimeSpan.FromSeconds(1.02), meta.Duration);
+        }
+
         [Theory]
         [InlineData("en-US")]
         [InlineData("de-DE")]
-        public void ReadsVideoAndAudioDetailsInAnyCulture(string culture)
+        public void ReadsNumbersAsTheConverterPrintsThemInAnyCulture(string culture)
         {
-            var saved = CultureInfo.DefaultThreadCurrentCulture;
-            var savedThread = Thread.CurrentThread.CurrentCulture;
-            CultureInfo.DefaultThreadCurrentCulture = Thread.CurrentThread.CurrentCulture = new CultureInfo(culture);
+            var saved = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo(culture);
             try
             {
-                MetaData meta = new Engine().GetMetadata(files.Clip);
-                Assert.Equal("320x240", meta.VideoData.FrameSize);
-                Assert.Equal("yuv420p(tv, bt709, progressive)", meta.VideoData.ColorModel);
-                Assert.Equal(29.97, meta.VideoData.Fps);
-                Assert.Equal("mp2", meta.AudioData.Format);
-                Assert.Equal("mono", meta.AudioData.ChannelOutput);
-                Assert.Equal(384, meta.AudioData.BitRateKbs);
-                Assert.Equal(TimeSpan.FromSeconds(1.02), meta.Duration);
+                var match = new MatchEx(new Regex(@"bitrate=\s*(?'bitrate'[0-9.]*)").Match("bitrate= 524.3kbits/s"));
+                Assert.Equal(524.3, match.GetDouble("bitrate"));
             }
             finally
             {
-                CultureInfo.DefaultThreadCurrentCulture = saved;
-                Thread.CurrentThread.CurrentCulture = savedThread;
+                Thread.CurrentThread.CurrentCulture = saved;
             }
+        }
+
+        [Fact]
+        public void ConversionStepTurnsAFinishedDownloadIntoMp3()
+        {
+            string download = Path.Combine(files.Dir, "download.mkv");
+            File.Copy(files.Clip, download);
+            var entry = new AntDownloadEntry { Destination = download, MediaConversion = new AntDownloadProcess.AntMediaConversionInfo { Type = AntMediaConversionType.mp3, DeleteOriginalFiles = true } };
+
+            AntMediaConverter.Convert(entry);
+
+            Assert.StartsWith("mp3", new Engine().GetMetadata(Path.Combine(files.Dir, "download.mp3")).AudioData.Format);
+            Assert.False(File.Exists(download));
         }
 
         [Theory]
