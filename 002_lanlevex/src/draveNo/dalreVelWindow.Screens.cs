@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
+using ant.download;
 using ant.download.api;
 using easy.vpn.BO;
 using lanlevex;
@@ -10,7 +11,7 @@ using ninja;
 namespace draveNo
 {
     /// <summary>
-    /// The add and edit screen, the refresh-link window, the remove dialog and the settings.
+    /// The add and edit screen, the refresh-link window, the remove dialog, the stored logins and the settings.
     /// </summary>
     public partial class dalreVelWindow
     {
@@ -47,10 +48,10 @@ namespace draveNo
 
         partial void OpenRemoveDownloads(DeleteDownloadEventArgs e)
         {
-            App.Views.RemoveDownloadWindow window;
+            global::App.Views.RemoveDownloadWindow window;
             try
             {
-                window = new App.Views.RemoveDownloadWindow();
+                window = new global::App.Views.RemoveDownloadWindow();
             }
             catch (Exception)
             {
@@ -67,6 +68,11 @@ namespace draveNo
             window.Owner = this;
             window.ShowDialog();
             UpdateDownloadList(false);
+        }
+
+        partial void OpenLogins()
+        {
+            new global::App.Views.LoginWindow { Owner = this }.Show();
         }
 
         partial void OpenSettings()

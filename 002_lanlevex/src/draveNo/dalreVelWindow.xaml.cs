@@ -80,6 +80,8 @@ namespace draveNo
             StartClipboardMonitor();
             ShowHideSummary();
             ShowHideDropBox();
+            if (Config.LogWindowVisible3())
+                OpenLog();
 
             if (Config.ShowGettingStarted3())
                 ShowWelcomeScreen();
@@ -93,6 +95,7 @@ namespace draveNo
             StopClipboardMonitor();
             StopBrowserMonitor();
             StopEngine();
+            SaveWindowPlaces();
 
             AntConfigManager.WindowRect rect = Config.MainWindow2();
             rect.Left = RestoreBounds.Left;
@@ -140,7 +143,7 @@ namespace draveNo
 
         private void Toolbar_AddMedia_Click(object sender, RoutedEventArgs e)
         {
-            OpenAddMedia();
+            OpenAddMedia(null);
         }
 
         private void Toolbar_StartQueue_Click(object sender, RoutedEventArgs e)
@@ -168,7 +171,8 @@ namespace draveNo
             OpenSettings();
         }
 
-        partial void OpenAddMedia();
+        /// <summary>AddMediaWindow; a URL (from the clipboard) is loaded at once.</summary>
+        partial void OpenAddMedia(string url);
         partial void StartQueue(bool start);
         partial void OpenLog();
         partial void OpenLogins();
@@ -284,6 +288,8 @@ namespace draveNo
         partial void StopBrowserMonitor();
         partial void StartClipboardMonitor();
         partial void StopClipboardMonitor();
+        /// <summary>Stores where the summary window, the drop box and the log window are.</summary>
+        partial void SaveWindowPlaces();
         #endregion
     }
 }

@@ -1,0 +1,137 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows;
+using ant.download.api;
+using easy.vpn.BO;
+using lanlevex;
+
+namespace draveNo
+{
+    /// <summary>
+    /// The windows that live beside the main window (summary, drop box, log) and the clipboard
+    /// monitor. Each window is made once and then shown or hidden; its place is kept in the settings.
+    /// </summary>
+    public partial class dalreVelWindow
+    {
+        private AntSummaryWindow _summaryWindow;
+        private TransparentDropWindow _dropBox;
+        private global::App.Views.SettingsWindow _logWindow;
+
+        partial void ShowSummary(bool visible)
+        {
+            if (_summaryWindow == null && visible)
+            {
+                _summaryWindow = Place(new AntSummaryWindow(), Config.SummaryWindow2());
+                SetSummaryWindowOpacity();
+            }
+            if (_summaryWindow != null)
+                _summaryWindow.Visibility = visible ? Visibility.Visible : Visibility.Hidden;
+        }
+
+        partial void SetSummaryOpacity(double opacity)
+        {
+            if (_summaryWindow != null)
+                _summaryWindow.Opacity = opacity;
+        }
+
+        partial void ShowDropBox(bool visible)
+        {
+            if (_dropBox == null && visible)
+            {
+                _dropBox = Place(new TransparentDropWindow(), Config.DropWindow2());
+                SetDropBoxOpacity();
+            }
+            if (_dropBox != null)
+                _dropBox.Visibility = visible ? Visibility.Visible : Visibility.Hidden;
+        }
+
+        partial void SetDropOpacity(double opacity)
+        {
+            if (_dropBox != null)
+                _dropBox.Opacity = opacity;
+        }
+
+        partial void OpenLog()
+        {
+            if (_logWindow == null)
+                _logWindow = Place(new global::App.Views.SettingsWindow(), Config.LogWindow2());
+            _logWindow.Show();
+            _logWindow.Activate();
+            Config.LogWindowVisible2(true);
+        }
+
+        partial void SetLogWindowOnTop(bool onTop)
+        {
+            if (_logWindow != null)
+                _logWindow.Topmost = onTop;
+        }
+
+        /// <summary>Called by the log window when it hides itself.</summary>
+        public void syncUI()
+        {
+            Config.LogWindowVisible2(false);
+        }
+
+        partial void SaveWindowPlaces()
+        {
+            Keep(_summaryWindow, Config.SummaryWindow2());
+            Keep(_dropBox, Config.DropWindow2());
+            Keep(_logWindow, Config.LogWindow2());
+        }
+
+        private static T Place<T>(T window, AntConfigManager.WindowRect rect) where T : Window
+        {
+            window.Left = rect.Left;
+            window.Top = rect.Top;
+            window.Width = rect.Width;
+            window.Height = rect.Height;
+            return window;
+        }
+
+        private static void Keep(Window window, AntConfigManager.WindowRect rect)
+        {
+            if (window == null)
+                return;
+            rect.Left = window.Left;
+            rect.Top = window.Top;
+            rect.Width = window.Width;
+            rect.Height = window.Height;
+        }
+
+        partial void StartClipboardMonitor()
+        {
+            ClipboardMonitor.AddClipboardChanged(Clipboard_Changed);
+            ClipboardMonitor.StartMonitoring();
+        }
+
+        partial void StopClipboardMonitor()
+        {
+            ClipboardMonitor.RemoveClipboardChanged(Clipboard_Changed);
+            ClipboardMonitor.StopMonitoring();
+        }
+
+        /// <summary>
+        /// Runs on the watcher's thread. While MonitorClipboard is set, a copied link to a media
+        /// site opens the add-media screen, and a link to a file with a watched extension opens
+        /// the add screen.
+        /// </summary>
+        private void Clipboard_Changed(ClipboardFormat format, object data)
+        {
+            string text = data as string;
+            if (text == null || !Config.MonitorClipboard3())
+                return;
+
+            string url = Misc.GetUrl(text);
+            Uri uri;
+            if (url == string.Empty || !Uri.TryCreate(url, UriKind.Absolute, out uri))
+                return;
+
+            string extension = Path.GetExtension(uri.AbsolutePath).TrimStart('.');
+            if (InList(Config.ClipboardMediaSites2(), site => url.IndexOf(site, StringComparison.OrdinalIgnoreCase) >= 0))
+                Dispatcher.BeginInvoke(new Action(() => OpenAddMedia(url)));
+            else if (InList(Config.ClipboardMonitorExtensions2(), ext => Misc.StringContains(extension, ext)))
+                Dispatcher.BeginInvoke(new Action(() => ShowAddDownload(url, null, false, null, "", "", false, false)));
+        }
+    }
+}
