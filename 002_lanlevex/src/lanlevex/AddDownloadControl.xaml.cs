@@ -18,6 +18,7 @@ using lanlevex.api;
 using MahApps.Metro.Controls;
 using MahApps.Metro.Controls.Dialogs;
 using easy.vpn.BO;
+using ant.download.BO.enums;
 
 namespace lanlevex
 {
@@ -84,8 +85,8 @@ namespace lanlevex
             AddDownload_Queue.ReloadCurrent();
             EditDownload_Queue.ReloadCurrent();
 
-            AddDownload_Login.ReloadLogins(GetHost(AddDownload_Url.Text));
-            EditDownload_Login.ReloadLogins(GetHost(EditDownload_Url.Text));
+            AddDownload_Login.LoadDomains(GetHost(AddDownload_Url.Text));
+            EditDownload_Login.LoadDomains(GetHost(EditDownload_Url.Text));
 
             EditDownload_SaveTo.ReloadCurrent();
             AddDownload_SaveTo.ReloadCurrent();
@@ -151,15 +152,15 @@ namespace lanlevex
 
                     // Clear textboxes
                     AddDownload_Url.Text = "";
-                    AddDownload_Login.Username.Text = string.Empty;
-                    AddDownload_Login.Password.Password = string.Empty;
-                    AddDownload_Login.UseAuthCheck.IsChecked = false;
+                    AddDownload_Login.UsernameBox.Text = string.Empty;
+                    AddDownload_Login.PasswordInput.Password = string.Empty;
+                    AddDownload_Login.RememberMe.IsChecked = false;
 
                     // Select default queue
                     AddDownload_Queue.Reload(string.Empty);
 
                     AddDownload_Referer.Text = Referer;
-                    AddDownload_Login.ReloadLogins("");
+                    AddDownload_Login.LoadDomains("");
                     // A Referer passed in the headers overrides the Referer property. It is moved
                     // to the textbox and removed from the extra headers, so it is sent only
                     // through the referer argument.
@@ -171,7 +172,7 @@ namespace lanlevex
 
                     // The clipboard is only used when no StartUrl was supplied. A non-empty
                     // StartUrl set below would replace it anyway.
-                    if (AntSingleton<AntConfigManager>.Instance.AutoFillDownloadFromClipboard)
+                    if (AntSingleton<AntConfigManager>.Instance.AutoFillDownloadFromClipboard3())
                     {
                         if (StartUrl == null || StartUrl.Length == 0)
                         {
@@ -183,7 +184,7 @@ namespace lanlevex
                         }
                     }
 
-                    if (StartUrl != string.Empty)
+                    if (StartUrl != null && StartUrl != string.Empty)
                     {
                         AddDownload_Url.Text = StartUrl;
                     }
@@ -252,13 +253,13 @@ namespace lanlevex
 
             // Main download details
             EditDownload_Url.Text = download.Source;
-            EditDownload_Login.Username.Text = download.Username;
-            EditDownload_Login.Password.Password = download.Password;
+            EditDownload_Login.UsernameBox.Text = download.Username;
+            EditDownload_Login.PasswordInput.Password = download.Password;
             EditDownload_Referer.Text = download.Referer;
             EditDownload_Queue.Reload(download.QueueGuid);
 
             // Login details
-            EditDownload_Login.UseAuthCheck.IsChecked = (download.Username != null && download.Username.Length > 0);
+            EditDownload_Login.RememberMe.IsChecked = (download.Username != null && download.Username.Length > 0);
 
             // Start download settings
             EditDownload_InsertDownloadAtTop.IsChecked = false;
@@ -334,7 +335,7 @@ namespace lanlevex
                 return true;
             }
 
-            ShowConfirm(LanguageEngine.Instance.Get("Message_Error"), LanguageEngine.Instance.Get("AddDownload_EnterUrl"), AntConfirmWindow.AntConfirmMode.OK);
+            ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Error"), LanguageEngine.GetInstance().TranslationByKey("AddDownload_EnterUrl"), AntConfirmWindow.AntConfirmMode.OK);
             return false;
         }
 
@@ -347,15 +348,15 @@ namespace lanlevex
         protected void CheckDownload(string url, string un, string pw, string referer, Func<AntDownloadStub, bool> onFinish)
         {
             var progressController = this.GetParentMetroWindow().ShowProgressAsync(
-                LanguageEngine.Instance.Get("Misc_PleaseWait"),
-                LanguageEngine.Instance.Get("AddDownload_Checking"), false);
+                LanguageEngine.GetInstance().TranslationByKey("Misc_PleaseWait"),
+                LanguageEngine.GetInstance().TranslationByKey("AddDownload_Checking"), false);
 
             AntDownloadStub downloadInfo = null;
 
             progressController.ContinueWith(p =>
                 {
                     var controller = p.Result;
-                    controller.SetCancelText(LanguageEngine.Instance.Get("Button_Cancel"));
+                    controller.SetCancelText(LanguageEngine.GetInstance().TranslationByKey("Button_Cancel"));
 
                     try
                     {
@@ -428,7 +429,7 @@ namespace lanlevex
                         this.Dispatcher.BeginInvoke(
                             new Action(delegate
                             {
-                                ShowConfirm(LanguageEngine.Instance.Get("Message_Error"), LanguageEngine.Instance.Get("Error_Unknown"), AntConfirmWindow.AntConfirmMode.OK);
+                                ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Error"), LanguageEngine.GetInstance().TranslationByKey("Error_Unknown"), AntConfirmWindow.AntConfirmMode.OK);
                             }
                         )
                     );
@@ -513,7 +514,7 @@ namespace lanlevex
 
                     // confirmText is built for every status but only shown when the status is not
                     // OK. On that path the user may add the download anyway.
-                    var confirmText = String.Format("{0}\n\n{1}", downloadInfo.ErrorText, LanguageEngine.Instance.Get("AddDownload_ConfirmWithError"));
+                    var confirmText = String.Format("{0}\n\n{1}", downloadInfo.ErrorText, LanguageEngine.GetInstance().TranslationByKey("AddDownload_ConfirmWithError"));
                     switch (downloadInfo.Status)
                     {
                         case AntDownloadStub.AntDownloadHeaderStatus.OK:
@@ -522,9 +523,9 @@ namespace lanlevex
 
                         default:
 
-                            LoggingBO.Instance.Log(String.Format("{2} {0}, {1}", url, downloadInfo.ErrorText, LanguageEngine.Instance.Get("Error_Download")), LogBO.LogType.CriticalError, null);
+                            LoggingBO.Instance.Log(String.Format("{2} {0}, {1}", url, downloadInfo.ErrorText, LanguageEngine.GetInstance().TranslationByKey("Error_Download")), lanlevex.BO.LoggingType.LogLevel.CriticalError, null);
 
-                            if (ShowConfirm(LanguageEngine.Instance.Get("Message_Error"), confirmText, AntConfirmWindow.AntConfirmMode.YesNo))
+                            if (ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Error"), confirmText, AntConfirmWindow.AntConfirmMode.YesNo))
                             {
                                 ShowAddDownloadContinue(downloadInfo, quickAdd);
                             }
@@ -613,12 +614,12 @@ namespace lanlevex
             // adding. The message lists the characters Windows rejects in file names.
             if (Misc.HasInvalidSystemFilenameChars(destFilename))
             {
-                ShowConfirm(LanguageEngine.Instance.Get("Message_Error"), LanguageEngine.Instance.Get("AddDownload_DestInvalidChars") + " (\\,/,:,*,?,\",<,>,|)", AntConfirmWindow.AntConfirmMode.OK);
+                ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Error"), LanguageEngine.GetInstance().TranslationByKey("AddDownload_DestInvalidChars") + " (\\,/,:,*,?,\",<,>,|)", AntConfirmWindow.AntConfirmMode.OK);
                 return false;
             }
 
             // Check dest exist
-            if (File.Exists(System.IO.Path.Combine(destFolder, destFilename)) && !ShowConfirm(LanguageEngine.Instance.Get("Message_Confirm"), LanguageEngine.Instance.Get("AddDownload_DestExistsConfirm"), AntConfirmWindow.AntConfirmMode.YesNo))
+            if (File.Exists(System.IO.Path.Combine(destFolder, destFilename)) && !ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Confirm"), LanguageEngine.GetInstance().TranslationByKey("AddDownload_DestExistsConfirm"), AntConfirmWindow.AntConfirmMode.YesNo))
             {
                 return false;
             }
@@ -650,7 +651,7 @@ namespace lanlevex
                         Rate = this.EditDownload_DownloadRate.DownloadRate
                     },
 
-                IsMedia = _isMedia,
+                IsMedia = IsMedia,
                 ChecksumAlgo = checksumAlgo
             };
 
@@ -672,14 +673,14 @@ namespace lanlevex
             // Validation
             if (!Misc.IsValidUrl(url))
             {
-                ShowConfirm(LanguageEngine.Instance.Get("Message_Error"), LanguageEngine.Instance.Get("Download_EnterUrl"), AntConfirmWindow.AntConfirmMode.OK);
+                ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Error"), LanguageEngine.GetInstance().TranslationByKey("Download_EnterUrl"), AntConfirmWindow.AntConfirmMode.OK);
                 return false;
             }
 
             // destFilename is assumed non-null here. An empty name is refused with a warning.
             if (destFilename.Length == 0)
             {
-                ShowConfirm(LanguageEngine.Instance.Get("Message_Warning"), LanguageEngine.Instance.Get("Download_EnterDest"), AntConfirmWindow.AntConfirmMode.OK);
+                ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Warning"), LanguageEngine.GetInstance().TranslationByKey("Download_EnterDest"), AntConfirmWindow.AntConfirmMode.OK);
                 return false;
             }
 
@@ -687,7 +688,7 @@ namespace lanlevex
             // data through.
             if (EditDownload_DownloadRate.Enabled && EditDownload_DownloadRate.DownloadRate == 0)
             {
-                ShowConfirm(LanguageEngine.Instance.Get("Message_Warning"), LanguageEngine.Instance.Get("Settings_RateError"), AntConfirmWindow.AntConfirmMode.OK);
+                ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Warning"), LanguageEngine.GetInstance().TranslationByKey("Settings_RateError"), AntConfirmWindow.AntConfirmMode.OK);
                 return false;
             }
 
@@ -719,8 +720,8 @@ namespace lanlevex
         /// </summary>
         public void SetEditMode(bool mode, bool canEdit)
         {
-            AddDownload_Login.ReloadLogins("");
-            EditDownload_Login.ReloadLogins("");
+            AddDownload_Login.LoadDomains("");
+            EditDownload_Login.LoadDomains("");
 
             InDownloadEditMode = mode;
             AddDownloadTab.SelectedIndex = 0;
@@ -728,7 +729,7 @@ namespace lanlevex
 
             if (mode)
             {
-                SetTitle(LanguageEngine.Instance.Get("Header_DownloadDetails"));
+                SetTitle(LanguageEngine.GetInstance().TranslationByKey("Header_DownloadDetails"));
                 
                 // Insert at top and Start paused only apply to new downloads, so they are hidden
                 // when editing.
@@ -741,7 +742,7 @@ namespace lanlevex
             }
             else
             {
-                SetTitle(LanguageEngine.Instance.Get("Header_AddDownload"));
+                SetTitle(LanguageEngine.GetInstance().TranslationByKey("Header_AddDownload"));
                 
                 EditDownload_InsertDownloadAtTop.Visibility = Visibility.Visible;
                 EditDownload_StartPaused.Visibility = Visibility.Visible;
@@ -758,7 +759,7 @@ namespace lanlevex
 
         private void AddDownload_Url_TextChanged(object sender, TextChangedEventArgs e)
         {
-            AddDownload_Login.SetFromUrl(AddDownload_Url.Text);
+            AddDownload_Login.SelectDomain(GetHost(AddDownload_Url.Text));
         }
 
         private void Queue_OnAdd(object sender, DownloadQueueControl.DownloadQueueEventArgs args)
@@ -778,7 +779,7 @@ namespace lanlevex
         private void Queue_OnDelete(object sender, DownloadQueueControl.DownloadQueueEventArgs args)
         {
             // Confirm
-            if (!ShowConfirm(LanguageEngine.Instance.Get("Message_Error"), LanguageEngine.Instance.Get("EditQueue_ConfirmDelete"), AntConfirmWindow.AntConfirmMode.YesNo))
+            if (!ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Error"), LanguageEngine.GetInstance().TranslationByKey("EditQueue_ConfirmDelete"), AntConfirmWindow.AntConfirmMode.YesNo))
             {
                 return;
             }
@@ -822,7 +823,7 @@ namespace lanlevex
         {
             // The result becomes GrayOutSaveButton. It is true only after the login was stored for
             // the URL's host.
-            if (!loginBox.UseAuthCheck.IsChecked.Value) return false;
+            if (!loginBox.RememberMe.IsChecked.Value) return false;
 
             Misc.GetValidUrl(ref url);
 
@@ -831,7 +832,7 @@ namespace lanlevex
             // Not valid
             if (loginBox == null || url == null || host == null || host.Length == 0)
             {
-                this.ShowConfirm(LanguageEngine.Instance.Get("Message_Error"), LanguageEngine.Instance.Get("EditLogin_EnterUrl"), AntConfirmWindow.AntConfirmMode.OK);
+                this.ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Error"), LanguageEngine.GetInstance().TranslationByKey("EditLogin_EnterUrl"), AntConfirmWindow.AntConfirmMode.OK);
                 return false;
             }
 
@@ -844,14 +845,14 @@ namespace lanlevex
             return true;
         }
 
-        protected void AddDownload_OnSaveLogin(object sender, AntLoginBox.OnSaveLoginEventArgs args)
+        protected void AddDownload_OnSaveLogin(object sender, AntLoginBox.CredentialRequestArgs args)
         {
-            args.GrayOutSaveButton = SaveLogin(AddDownload_Url.Text, AddDownload_Login);
+            args.SuppressLoginRequest(SaveLogin(AddDownload_Url.Text, AddDownload_Login));
         }
 
-        protected void EditDownload_OnSaveLogin(object sender, AntLoginBox.OnSaveLoginEventArgs args)
+        protected void EditDownload_OnSaveLogin(object sender, AntLoginBox.CredentialRequestArgs args)
         {
-            args.GrayOutSaveButton = SaveLogin(EditDownload_Url.Text, EditDownload_Login);
+            args.SuppressLoginRequest(SaveLogin(EditDownload_Url.Text, EditDownload_Login));
         }
 
         /// <summary>
@@ -871,7 +872,7 @@ namespace lanlevex
 
             // A category whose domain rule matches the URL is preselected on both SaveTo controls.
             // With no match, the current selection is kept.
-            string matchedCat = AntSingleton<AntConfigManager>.Instance.MatchCategoryToDomain(textBox.Text);
+            string matchedCat = AntSingleton<AntConfigManager>.Instance.GuidForUrl(textBox.Text);
             if (matchedCat != null && matchedCat.Length > 0)
             {
                 EditDownload_SaveTo.Reload(matchedCat);
@@ -879,16 +880,16 @@ namespace lanlevex
             }
         }
 
-        protected void OnAddSaveLocation(object sender, SaveLocationsControl.SaveLocationsEventArgs args)
+        protected void OnAddSaveLocation(object sender, SaveLocationsControl.SaveLocationEventArgs args)
         {
             MainWindow.ReturnWindow = this.GetParentMetroWindow();
             MainWindow.ActivateWindow();
             MainWindow.OpenEditLocation(null);
         }
 
-        protected void OnEditSaveLocation(object sender, SaveLocationsControl.SaveLocationsEventArgs args)
+        protected void OnEditSaveLocation(object sender, SaveLocationsControl.SaveLocationEventArgs args)
         {
-            var entry = AntSingleton<AntConfigManager>.Instance.SaveLocations.FirstOrDefault(
+            var entry = AntSingleton<AntConfigManager>.Instance.SaveLocationCopies().FirstOrDefault(
                 delegate(AntConfigManager.SaveLocation p)
                 {
                     return p.Guid == args.Guid;
@@ -900,9 +901,9 @@ namespace lanlevex
             MainWindow.OpenEditLocation(entry);
         }
 
-        protected void OnDeleteSaveLocation(object sender, SaveLocationsControl.SaveLocationsEventArgs args)
+        protected void OnDeleteSaveLocation(object sender, SaveLocationsControl.SaveLocationEventArgs args)
         {
-            if (!ShowConfirm(LanguageEngine.Instance.Get("Message_Confirm"), LanguageEngine.Instance.Get("EditCategory_ConfirmDelete"), AntConfirmWindow.AntConfirmMode.YesNo))
+            if (!ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Confirm"), LanguageEngine.GetInstance().TranslationByKey("EditCategory_ConfirmDelete"), AntConfirmWindow.AntConfirmMode.YesNo))
                 return;
 
             // Deleting a location refreshes the SaveTo combos on both screens.
@@ -968,8 +969,8 @@ namespace lanlevex
             // downloaded. At 0% the rename goes through silently.
             if (newDestination != editEntry.Destination && editEntry.PercentComplete != 0)
             {
-                var confirm = String.Format("{0}\n\n{1}", LanguageEngine.Instance.Get("Download_ChangeFilename"), LanguageEngine.Instance.Get("Message_AskConfirm"));
-                bool result = ShowConfirm(LanguageEngine.Instance.Get("Message_Warning"), confirm, AntConfirmWindow.AntConfirmMode.YesNo);
+                var confirm = String.Format("{0}\n\n{1}", LanguageEngine.GetInstance().TranslationByKey("Download_ChangeFilename"), LanguageEngine.GetInstance().TranslationByKey("Message_AskConfirm"));
+                bool result = ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Warning"), confirm, AntConfirmWindow.AntConfirmMode.YesNo);
                 if (!result)
                 {
                     return;
