@@ -183,7 +183,7 @@ namespace lanlevex
             }
 
             bool found = false;
-            found |= entry.Entry.Key.ToLower().Contains(filterText);
+            found |= entry.Entry.GetKey().ToLower().Contains(filterText);
             found |= entry.Entry.Value.ToLower().Contains(filterText);
             found |= entry.Entry.Translated.ToLower().Contains(filterText);
 
@@ -197,6 +197,7 @@ namespace lanlevex
         public class ListEntry : INotifyPropertyChanged
         {
             public LanguageEngine.TextEntry Entry { set; get; }
+            public string Key { get { return Entry.GetKey(); } }
             public bool ReadOnly { set; get; }
 
             public bool IsActive
