@@ -11,11 +11,12 @@ using Xunit;
 
 namespace lanlevex.Tests
 {
-    // The browser add-on talks to the fixed port 35648; the server is pointed at 127.0.0.1.
+    // The browser add-on talks to port 35648 (the server's default); the tests point the server at
+    // 127.0.0.1 and a free port, so that other runs on this machine do not get in the way.
     public class MonitorServerTests : IDisposable
     {
         const string Chrome = "Mozilla/5.0 (X11; Linux x86_64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/120.0 Safari/537.36";
-        readonly AddDownloadMonitorServer server = new AddDownloadMonitorServer { IPAddress = "127.0.0.1" };
+        readonly AddDownloadMonitorServer server = new AddDownloadMonitorServer { IPAddress = "127.0.0.1", Port = FileServer.FreePort() };
         AddDownloadMonitorEventArgs seen;
 
         public MonitorServerTests()
@@ -37,13 +38,13 @@ namespace lanlevex.Tests
             e.Response = new AntDownloadResponse { Success = false, Data = "kept" };
         }
 
-        static string Send(string request)
+        string Send(string request)
         {
             for (int i = 0; ; i++)
             {
                 try
                 {
-                    using (var c = new TcpClient("127.0.0.1", 35648))
+                    using (var c = new TcpClient("127.0.0.1", server.Port))
                     {
                         var s = c.GetStream();
                         var bytes = Encoding.UTF8.GetBytes(request);
@@ -55,7 +56,7 @@ namespace lanlevex.Tests
             }
         }
 
-        static string Post(string body, string agent)
+        string Post(string body, string agent)
         {
             return Send("POST / HTTP/1.1\r\nHost: localhost\r\nUser-Agent: " + agent + "\r\nContent-Type: application/json\r\nContent-Length: "
                 + Encoding.UTF8.GetByteCount(body) + "\r\n\r\n" + body);
@@ -118,7 +119,7 @@ namespace lanlevex.Tests
         {
             Send("GET / HTTP/1.1\r\n\r\n");
             server.Stop();
-            Assert.Throws<SocketException>(() => new TcpClient("127.0.0.1", 35648).Close());
+            Assert.Throws<SocketException>(() => new TcpClient("127.0.0.1", server.Port).Close());
             server.Start();
             Assert.StartsWith("HTTP/1.0 200 OK", Send("GET / HTTP/1.1\r\n\r\n"));
         }
