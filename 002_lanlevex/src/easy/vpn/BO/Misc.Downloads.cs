@@ -14,67 +14,10 @@ using ninja;
 namespace easy.vpn.BO
 {
     /// <summary>
-    /// The Misc members that look at downloads before one is added or refreshed (WPF dialogs).
+    /// The Misc member that looks up the media behind a page address (WPF progress dialog).
     /// </summary>
     public static partial class Misc
     {
-        /// <summary>
-        /// null when no download has this URL. Otherwise the duplicate setting decides (Ask shows a Yes/No
-        /// question: Yes adds anew, No cancels); Restart and Execute are carried out on the existing download here.
-        /// </summary>
-        public static DownloadExistsActionEnum? CheckExistingDownload(string url, MetroWindow parent)
-        {
-            AntDownloadEntry existing = AntDownloadManager.Instance.List(true)
-                .FirstOrDefault(d => string.Equals(d.Source, url, StringComparison.OrdinalIgnoreCase));
-            if (existing == null)
-                return null;
-
-            DownloadExistsActionEnum action = AntSingleton<AntConfigManager>.Instance.DownloadExistsAction2();
-            if (action == DownloadExistsActionEnum.Ask)
-            {
-                LanguageEngine lang = LanguageEngine.GetInstance();
-                action = ShowConfirm(lang.TranslationByKey("Message_Confirm"), lang.TranslationByKey("Download_Duplicate_Question"), AntConfirmWindow.AntConfirmMode.YesNo, parent)
-                    ? DownloadExistsActionEnum.AddNew : DownloadExistsActionEnum.Cancel;
-            }
-            if (action == DownloadExistsActionEnum.Restart)
-                AntDownloadManager.Instance.Restart(existing.Guid);
-            else if (action == DownloadExistsActionEnum.Execute)
-                AntDownloadManager.Instance.Execute(existing.Guid, false);
-            return action;
-        }
-
-        /// <summary>
-        /// Asks the server about the URL behind a cancellable progress dialog, then calls onFinish on the UI
-        /// thread with the answer (not called when cancelled; an error shows a message instead).
-        /// </summary>
-        public static void CheckDownload(string url, string username, string password, string referer, Func<AntDownloadStub, bool> onFinish, MetroWindow parent)
-        {
-            LanguageEngine lang = LanguageEngine.GetInstance();
-            parent.ShowProgressAsync(lang.TranslationByKey("Misc_PleaseWait"), lang.TranslationByKey("AddDownload_Checking"), false)
-                .ContinueWith(p =>
-                {
-                    ProgressDialogController controller = p.Result;
-                    controller.SetCancelText(lang.TranslationByKey("Button_Cancel"));
-                    try
-                    {
-                        controller.SetCancelable(true);
-                        AntDownloadStub downloadInfo = AntDownloadInfo.GetInfoAsync(url, username, password, referer, null,
-                            delegate(object s, AntDownloadInfo.GetInfoAsyncEventArgs args) { args.Cancelled = controller.IsCanceled; });
-                        controller.CloseAsync();
-                        if (downloadInfo == null) return;
-                        if (downloadInfo.Info.FinalLocation == null)
-                            downloadInfo.Info.FinalLocation = url;
-                        parent.Dispatcher.BeginInvoke(new Action(() => onFinish(downloadInfo)));
-                    }
-                    catch (Exception)
-                    {
-                        try { controller.CloseAsync(); } catch (Exception) { }
-                        parent.Dispatcher.BeginInvoke(new Action(() =>
-                            ShowConfirm(lang.TranslationByKey("Message_Error"), lang.TranslationByKey("Error_Unknown"), AntConfirmWindow.AntConfirmMode.OK, parent)));
-                    }
-                });
-        }
-
         /// <summary>What loadUrl found: the media entries, and whether nothing more needs telling the user
         /// (the search was cancelled).</summary>
         public sealed class UrlLoadResult
