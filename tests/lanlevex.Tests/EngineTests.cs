@@ -160,6 +160,10 @@ namespace lanlevex.Tests
                 manager.MaxConnections = 1;
                 var guid = Add(server.Url + "p.bin", "p.bin");
                 while (manager.Get(guid).BytesDone < 100000) Thread.Sleep(20);
+                var summary = new AntDownloadSummaryData();
+                manager.UpdateSummary(summary);
+                Assert.Equal(guid, summary.DataList.Single().Guid);
+                Assert.Equal(1, summary.DownloadCount);
                 manager.TogglePause(guid, null);
                 var e = manager.Get(guid);
                 Assert.True(e.Paused);

@@ -5,6 +5,8 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using ant.download.BO.enums;
+using easy.vpn.BO;
+using lanlevex;
 using lanlevex.api;
 using lanlevex.BO;
 using Newtonsoft.Json;
@@ -405,6 +407,32 @@ namespace ant.download.api
             var e = Get(guid);
             if (e == null || !File.Exists(e.Destination)) return;
             Process.Start(new ProcessStartInfo(e.Destination) { UseShellExecute = true, Verb = elevated ? "runas" : string.Empty });
+        }
+
+        /// <summary>
+        /// Brings the summary window's data up to date: one row per running download, their count
+        /// and the newest total rate first in the chart's history. Call it on the UI thread.
+        /// </summary>
+        public void UpdateSummary(AntDownloadSummaryData summary)
+        {
+            var active = List(false).Where(d => d.IsDownloading).ToList();
+            foreach (var row in summary.DataList.Where(r => !active.Any(d => d.Guid == r.Guid)).ToList()) summary.DataList.Remove(row);
+            foreach (var d in active)
+            {
+                var row = summary.DataList.FirstOrDefault(r => r.Guid == d.Guid);
+                if (row == null) summary.DataList.Add(row = new AntDownloadSummaryEntry { Guid = d.Guid });
+                row.Filename = Path.GetFileName(d.Destination);
+                row.ConvertTo = d.MediaConversion == null || d.MediaConversion.Type == AntMediaConversionType.None
+                    ? string.Empty : Path.ChangeExtension(row.Filename, "." + d.MediaConversion.Type);
+                row.ProgressComplete = d.PercentComplete;
+                row.DownloadRate = Misc.FormatSize(d.DownloadRate, true);
+                row.Paused = d.Paused;
+            }
+            summary.DownloadCount = active.Count;
+            var rates = new List<double>(summary.DownloadRate);
+            rates.Insert(0, active.Sum(d => d.DownloadRate));
+            while (rates.Count > 500) rates.RemoveAt(rates.Count - 1);
+            summary.DownloadRate = rates;
         }
 
         #endregion
