@@ -18,13 +18,14 @@ namespace lanlevex.Tests
     {
         readonly HttpListener listener = new HttpListener();
         public readonly byte[] Data;
-        public readonly bool Ranges;
+        public readonly bool Ranges, IgnoreRange;
         public int DelayPer16K;
         public readonly List<long> RequestStarts = new List<long>();
         public readonly string Url;
 
-        public FileServer(int size, bool ranges)
+        public FileServer(int size, bool ranges, bool ignoreRange = false)
         {
+            IgnoreRange = ignoreRange;
             Data = new byte[size];
             new Random(size).NextBytes(Data);
             Ranges = ranges;
@@ -64,7 +65,7 @@ namespace lanlevex.Tests
                 if (Ranges)
                 {
                     res.AddHeader("Accept-Ranges", "bytes");
-                    if (range != null)
+                    if (range != null && !IgnoreRange)
                     {
                         var p = range.Substring(6).Split('-');
                         from = long.Parse(p[0]);
@@ -134,11 +135,12 @@ namespace lanlevex.Tests
         }
 
         [Theory]
-        [InlineData(true, true)]
-        [InlineData(false, false)]
-        public void DownloadCompletesWithRightBytesAndChecksChecksum(bool ranges, bool md5Right)
+        [InlineData(true, true, false)]
+        [InlineData(false, false, false)]
+        [InlineData(true, true, true)]
+        public void DownloadCompletesWithRightBytesAndChecksChecksum(bool ranges, bool md5Right, bool rangesIgnored)
         {
-            using (var server = new FileServer(700000, ranges))
+            using (var server = new FileServer(700000, ranges, rangesIgnored))
             {
                 var guid = Add(server.Url + "f.bin", "f.bin", md5Right ? Md5(server.Data) : "0123456789abcdef0123456789abcdef");
                 var e = WaitEnd(guid);
@@ -146,9 +148,10 @@ namespace lanlevex.Tests
                 Assert.Equal(server.Data, File.ReadAllBytes(Path.Combine(dir, "f.bin")));
                 Assert.Equal(md5Right, e.Verified);
                 Assert.Equal(md5Right, e.Error == null);
-                // GetInfoAsync's request plus the download's: four ranges, or one whole-file request.
-                Assert.Equal(ranges ? 5 : 2, server.RequestStarts.Count);
-                Assert.Equal(ranges ? 4 : 1, e.Chunks.Count);
+                // GetInfoAsync's request plus the download's: four ranges, or one whole-file request;
+                // a server that ignores ranges is asked again for the whole file.
+                if (!rangesIgnored) Assert.Equal(ranges ? 5 : 2, server.RequestStarts.Count);
+                Assert.Equal(ranges && !rangesIgnored ? 4 : 1, e.Chunks.Count);
             }
         }
 

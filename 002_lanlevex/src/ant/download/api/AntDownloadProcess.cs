@@ -72,7 +72,7 @@ namespace ant.download.api
         Thread _thread;
         FileStream _file;
         string _error;
-        bool _fatal;
+        bool _fatal, _rangeRefused;
 
         public AntDownloadProcess(AntDownloadManager manager, AntDownloadEntry entry)
         {
@@ -130,6 +130,14 @@ namespace ant.download.api
                 _file = null;
 
                 if (_stop) return;
+                if (_rangeRefused)
+                {
+                    // The server names ranges but sends the whole file: the next start uses one
+                    // connection for all of it.
+                    _entry.CanResume = false;
+                    _entry.Chunks = new List<AntDownloadEntry.Chunk>();
+                    return;
+                }
                 if (_error == null && chunks.Any(c => c.End >= 0 && c.Done < c.Length)) _error = "Download incomplete";
                 if (_error != null)
                 {
@@ -243,7 +251,7 @@ namespace ant.download.api
                 }
                 if (chunk.End >= 0 && from > 0 && info.GetHttpStatusCode() != HttpStatusCode.PartialContent)
                 {
-                    _fatal = true;
+                    _fatal = _rangeRefused = true;
                     return "The server did not send the requested range";
                 }
 
