@@ -2,7 +2,6 @@ using System;
 using MahApps.Metro.Controls;
 using System.Windows;
 using System.Windows.Input;
-using Ninja.WPFCommon;
 using ant.download.api;
 using System.Windows.Media.Animation;
 using System.Windows.Controls;
@@ -32,8 +31,8 @@ namespace lanlevex
             Visibility = System.Windows.Visibility.Hidden;
             // While the app is shutting down the saved visibility flag is left unchanged, so the
             // window's visible state is kept for the next start.
-            if (!AntSingleton<AntConfigManager>.Instance.AppClosing)
-                AntSingleton<AntConfigManager>.Instance.SummaryWindowVisible = false;
+            if (!AntSingleton<AntConfigManager>.Instance.Loaded())
+                AntSingleton<AntConfigManager>.Instance.SummaryWindowVisible2(false);
         }
 
         private void MetroWindow_MouseDown(object sender, MouseButtonEventArgs e)

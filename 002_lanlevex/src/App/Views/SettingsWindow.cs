@@ -12,7 +12,7 @@ namespace App.Views
     public sealed class SettingsWindow : MahApps.Metro.Controls.MetroWindow, System.Windows.Markup.IComponentConnector
     {
         internal System.Windows.Controls.CheckBox TopmostCheckBox;
-        internal DownloadPanel ConfigPanel;
+        internal lanlevex.AddDownloadControl ConfigPanel;
 
         private bool _contentLoaded;
 
@@ -28,7 +28,7 @@ namespace App.Views
 
         private object Localize(System.Globalization.CultureInfo culture, System.Globalization.CultureInfo uiCulture, object parameter)
         {
-            return ninja.LanguageEngine.Instance().Translate(parameter as string);
+            return ninja.LanguageEngine.GetInstance().TranslationByKey(parameter as string);
         }
 
         private void OnClosing(object sender, System.ComponentModel.CancelEventArgs args)
@@ -73,8 +73,8 @@ namespace App.Views
         {
             try
             {
-                System.Windows.Clipboard.SetText(DiagnosticsInfo.GetInstance().GetText());
-                MessageBox.Show(ninja.LanguageEngine.Instance().Translate(StringTable.Get(-1412748460)),
+                System.Windows.Clipboard.SetText(lanlevex.LoggingBO.Instance.GetText());
+                MessageBox.Show(ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.Get(-1412748460)),
                     StringTable.Get(-1412748371), MessageBoxButton.OK,
                     MessageBoxImage.Information);
             }
@@ -121,7 +121,7 @@ namespace App.Views
                     this.TopmostCheckBox.Click += this.OnTopmostClick;
                     break;
                 case 4:
-                    this.ConfigPanel = ((DownloadPanel)(target));
+                    this.ConfigPanel = ((lanlevex.AddDownloadControl)(target));
                     break;
                 default:
                     this._contentLoaded = true;
