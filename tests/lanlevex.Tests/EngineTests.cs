@@ -236,6 +236,16 @@ namespace lanlevex.Tests
                 Assert.True(WaitEnd(second).Completed);
                 for (int i = 0; i < 40 && asked == null; i++) Thread.Sleep(50);
                 Assert.Equal(SystemShutdownType.Hibernate, asked.ShutdownType);
+
+                // The warning window's answer, with the recording shutdown.exe of stubs/bin first in PATH.
+                var bin = AppDomain.CurrentDomain.BaseDirectory;
+                while (!File.Exists(Path.Combine(bin, "stubs", "bin", "shutdown.exe"))) bin = Path.GetDirectoryName(bin.TrimEnd('/', '\\'));
+                var log = Path.Combine(dir, "open.log");
+                Environment.SetEnvironmentVariable("STUB_OPEN_LOG", log);
+                Environment.SetEnvironmentVariable("PATH", Path.Combine(bin, "stubs", "bin") + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+                SystemShutdownManager.Shutdown(asked.ShutdownType, asked.Force);
+                for (int i = 0; i < 40 && !File.Exists(log); i++) Thread.Sleep(50);
+                Assert.Equal("shutdown.exe /h", File.ReadAllText(log).Trim());
             }
         }
 

@@ -153,6 +153,8 @@ namespace ant.download.api
         public event EventHandler<DownloadEventArgs> OnProgress;
         public event EventHandler<DownloadEventArgs> OnDownloadCompleted;
         public event EventHandler<DownloadEventArgs> OnDownloadError;
+        /// <summary>A checksum did not match and the settings say to ask (the answer may call Restart).</summary>
+        public event EventHandler<DownloadEventArgs> OnChecksumFailed;
         public event EventHandler<QueueEventArgs> OnQueueFinished;
         /// <summary>A finished queue asks to turn the computer off; the main window warns first.</summary>
         public event EventHandler<ShutdownRequestEventArgs> OnShutdownRequested;
@@ -595,6 +597,18 @@ namespace ant.download.api
             {
                 try { MediaConversionHook(e); }
                 catch (Exception ex) { e.Error = ex.Message; }
+            }
+            if (e.Completed && !e.Verified && !string.IsNullOrEmpty(e.MD5))
+            {
+                // A mismatch restarts the download as often as the settings allow, or asks.
+                var cfg = AntSingleton<AntConfigManager>.Instance;
+                if (cfg.ChecksumFailOption2() == ChecksumFailOptionsEnum.Restart && e.GetRetryCount() < cfg.MaxChecksumFailRestarts2())
+                {
+                    Restart(e.Guid);
+                    return;
+                }
+                if (cfg.ChecksumFailOption2() == ChecksumFailOptionsEnum.Ask)
+                    Raise(OnChecksumFailed, new DownloadEventArgs { Guid = e.Guid, Entry = e });
             }
             Save();
             if (e.Error != null) Raise(OnDownloadError, new DownloadEventArgs { Guid = e.Guid, Entry = e });
