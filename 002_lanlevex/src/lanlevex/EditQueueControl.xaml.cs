@@ -26,6 +26,7 @@ namespace lanlevex {
 		/// </summary>
 		protected string _editQueueGuid = string.Empty;
 		protected bool _editQueueIsAdd;
+		private SystemShutdownType _shutdownType = SystemShutdownType.Shutdown;
 
 		public EditQueueControl() {
 			
@@ -130,7 +131,7 @@ namespace lanlevex {
 			EditQueue_RunFileWhenDone_File.Text = (info == null) ? "" : info.RunFile;
 
 			EditQueue_ShutdownWhenDone.IsChecked = (info == null) ? false : info.ShutdownWhenFinished;
-			EditQueue_ShutdownType.SelectedValue = (info == null) ? SystemShutdownType.Shutdown : info.ShutdownType;
+			EditQueue_ShutdownType.SelectedValue = _shutdownType = (info == null) ? SystemShutdownType.Shutdown : info.ShutdownType;
 			EditQueue_ShutdownForceClose.IsChecked = (info == null) ? false : info.ForceProcesses;
 
 			Queue_Schedule.SetFromQueue(info);
@@ -165,9 +166,9 @@ namespace lanlevex {
 				});
 			}
 
-			// Preselects Shutdown; if it is not an available type, nothing is selected and the
-			// cast on save would fail.
-			EditQueue_ShutdownType.SelectedValue = SystemShutdownType.Shutdown;
+			// Preselects the type Load set (Shutdown by default); if it is not an available type,
+			// nothing is selected and the cast on save would fail.
+			EditQueue_ShutdownType.SelectedValue = _shutdownType;
 			// With one type there is no choice to offer, so the combo is hidden while still
 			// holding that value.
 			if (l.Count == 1)

@@ -77,7 +77,7 @@ namespace lanlevex
 
         internal StackPanel detailsPanel;
 
-        internal PathEditor pathEditor;
+        internal AntBrowseBox pathEditor;
 
         private bool contentLoaded;
 
@@ -266,7 +266,7 @@ namespace lanlevex
             {
                 list.Insert(0, new AntConfigManager.SaveLocation
                 {
-                    Name = LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(StringTable.vw(-1412749192)),
+                    Name = LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412749192)),
                     Location = string.Empty,
                     Guid = null
                 });
@@ -331,7 +331,7 @@ namespace lanlevex
             {
                 if (saveLocation.Location != null && saveLocation.Location.Length > 0)
                 {
-                    this.pathEditor.aiz(saveLocation.Location);
+                    this.pathEditor.Text = saveLocation.Location;
                 }
                 if (this.locationSelected != null)
                 {
@@ -355,13 +355,13 @@ namespace lanlevex
             {
                 return;
             }
-            saveLocation.Location = this.pathEditor.dgv();
+            saveLocation.Location = this.pathEditor.Text;
             Singleton<AntConfigManager>.GetInstance().AddOrUpdateSaveLocation(saveLocation);
         }
 
         private object Localize(System.Globalization.CultureInfo culture, System.Globalization.CultureInfo uiCulture, object key)
         {
-            return global::ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(key as string);
+            return global::ninja.LanguageEngine.GetInstance().TranslationByKey(key as string);
         }
 
         [System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -414,7 +414,7 @@ namespace lanlevex
                     this.detailsPanel = ((System.Windows.Controls.StackPanel)(target));
                     return;
                 case 7:
-                    this.pathEditor = ((PathEditor)(target));
+                    this.pathEditor = ((AntBrowseBox)(target));
                     return;
                 default:
                     this.contentLoaded = true;

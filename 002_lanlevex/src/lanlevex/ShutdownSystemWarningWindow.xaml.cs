@@ -24,6 +24,7 @@ namespace lanlevex
 			Timeout = new TimeSpan(0, 0, 2, 0);
 			InitializeComponent();
 			Loaded += ShutdownSystemWarningWindow_Loaded;
+			Closed += delegate { _timer.Stop(); };
 		}
 		private void ShutdownSystemWarningWindow_Loaded(object sender, System.Windows.RoutedEventArgs e)
 		{
