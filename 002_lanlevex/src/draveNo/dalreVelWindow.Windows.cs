@@ -80,12 +80,16 @@ namespace draveNo
             Keep(_logWindow, Config.LogWindow2());
         }
 
+        /// <summary>Puts the window where it was last; with no stored size it keeps its own.</summary>
         private static T Place<T>(T window, AntConfigManager.WindowRect rect) where T : Window
         {
-            window.Left = rect.Left;
-            window.Top = rect.Top;
-            window.Width = rect.Width;
-            window.Height = rect.Height;
+            if (rect.Width > 0 && rect.Height > 0)
+            {
+                window.Left = rect.Left;
+                window.Top = rect.Top;
+                window.Width = rect.Width;
+                window.Height = rect.Height;
+            }
             return window;
         }
 

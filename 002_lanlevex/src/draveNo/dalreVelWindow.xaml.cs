@@ -50,11 +50,15 @@ namespace draveNo
             // Raises OnThemeChanged, which builds the themed brushes and icons (App.ChangeMergedResources).
             ThemeChanger.Instance.SetTheme(Config.CurrentTheme2());
 
+            // A first start has no stored size yet and keeps the size and place of the XAML.
             AntConfigManager.WindowRect rect = Config.MainWindow2();
-            Left = rect.Left;
-            Top = rect.Top;
-            Width = rect.Width;
-            Height = rect.Height;
+            if (rect.Width > 0 && rect.Height > 0)
+            {
+                Left = rect.Left;
+                Top = rect.Top;
+                Width = rect.Width;
+                Height = rect.Height;
+            }
             Topmost = Config.MainAlwaysOnTop3();
 
             // Raises ModeChanged, which puts the list of that style in place.
