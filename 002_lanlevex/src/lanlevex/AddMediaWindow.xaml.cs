@@ -7,7 +7,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using useful.Controls.TextBoxWithWatermark;
-using useful.Controls.Dropdown;
 using draveNo;
 using ant.download.api;
 using System.IO;
@@ -16,6 +15,7 @@ using ninja;
 using MahApps.Metro.Controls;
 using easy.vpn.BO;
 using App.Views;
+using ant.download;
 using Misc = easy.vpn.BO.Misc;
 
 namespace lanlevex {
@@ -39,7 +39,7 @@ namespace lanlevex {
 
             searchBox.Focus();
 
-            this.Title = LanguageEngine.getInstance().getString("add_media_dialog_title");
+            this.Title = LanguageEngine.GetInstance().TranslationByKey("add_media_dialog_title");
 
             // An initial URL set by the caller wins over the clipboard. The clipboard is read only
             // when no initial URL was given.
@@ -70,8 +70,8 @@ namespace lanlevex {
             Close();
         }
 
-        public bool ConfirmWithWindow(string n, string v, MessageDialog.DialogMode l) {
-            return Misc.setUICallback(n, v, l, this);
+        public bool ConfirmWithWindow(string n, string v, AntConfirmWindow.AntConfirmMode l) {
+            return Misc.ShowConfirm(v, n, l, this);
         }
 
         protected dalreVelWindow GetMainAppWindow() {
@@ -90,8 +90,8 @@ namespace lanlevex {
 
             // isUrl takes the address by ref, so the value passed to loadUrl is the one it
             // returns.
-            if (!Misc.isUrl(ref u)) {
-                ConfirmWithWindow(LanguageEngine.getInstance().getString("enter_valid_url"), LanguageEngine.getInstance().getString("error"), MessageDialog.DialogMode.Ok);
+            if (!Misc.GetValidUrl(ref u)) {
+                ConfirmWithWindow(LanguageEngine.GetInstance().TranslationByKey("enter_valid_url"), LanguageEngine.GetInstance().TranslationByKey("error"), AntConfirmWindow.AntConfirmMode.OK);
                 return;
             }
 
@@ -165,15 +165,15 @@ namespace lanlevex {
             m_videos = m_videos.OrderBy(x => getExtensionOrder(x)).ToList();
             m_all = m_all.OrderBy(x => getExtensionOrder(x)).ToList();
 
-            rc.Add(new FilterItem() { Type = FilterKind.All, Name = LanguageEngine.getInstance().getString("All") });
+            rc.Add(new FilterItem() { Type = FilterKind.All, Name = LanguageEngine.GetInstance().TranslationByKey("All") });
 
             // The Video filter is offered only when at least one non-audio-only stream exists. All
             // and Audio are always offered.
             if (hasVideo) {
-                rc.Add(new FilterItem() { Type = FilterKind.Video, Name = LanguageEngine.getInstance().getString("Video") });
+                rc.Add(new FilterItem() { Type = FilterKind.Video, Name = LanguageEngine.GetInstance().TranslationByKey("Video") });
             }
 
-            rc.Add(new FilterItem() { Type = FilterKind.Audio, Name = LanguageEngine.getInstance().getString("Audio") });
+            rc.Add(new FilterItem() { Type = FilterKind.Audio, Name = LanguageEngine.GetInstance().TranslationByKey("Audio") });
 
             filterCombo.ItemsSource = rc;
 
@@ -276,7 +276,7 @@ namespace lanlevex {
                 if (bestAudio != null) {
                     // The audio is queued first because its returned id is handed to the combine
                     // step as an item of the video download.
-                    audio_mp4 = startCombine(bestAudio, true, LanguageEngine.getInstance().getString("Audio"));
+                    audio_mp4 = startCombine(bestAudio, true, LanguageEngine.GetInstance().TranslationByKey("Audio"));
                 }
             }
 
@@ -288,7 +288,7 @@ namespace lanlevex {
                 // The combine deletes the separate audio and video files once they are merged.
                 c.setCombineConfig(new AntDownloadProcess.CombineConfig() { DeleteOriginalFiles = true, Type = MediaFormat.Combine });
 
-                c.setTitle(LanguageEngine.getInstance().getString("Video"));
+                c.setTitle(LanguageEngine.GetInstance().TranslationByKey("Video"));
                 c.setItems(new List<string>() { audio_mp4 });
 
                 AntDownloadManager.getInstance().addDownloadingItem(video, c);
@@ -391,7 +391,7 @@ namespace lanlevex {
                 mediaPanel.Visibility = Visibility.Collapsed;
 
                 if (!result.isHandled()) {
-                    ConfirmWithWindow(LanguageEngine.getInstance().getString("no_media_found"), LanguageEngine.getInstance().getString("no_media_title"), MessageDialog.DialogMode.Ok);
+                    ConfirmWithWindow(LanguageEngine.GetInstance().TranslationByKey("no_media_found"), LanguageEngine.GetInstance().TranslationByKey("no_media_title"), AntConfirmWindow.AntConfirmMode.OK);
                 }
 
                 searchBox.Focus();
