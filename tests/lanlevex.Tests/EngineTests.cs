@@ -18,13 +18,14 @@ namespace lanlevex.Tests
     {
         readonly HttpListener listener = new HttpListener();
         public readonly byte[] Data;
-        public readonly bool Ranges;
+        public readonly bool Ranges, IgnoreRange;
         public int DelayPer16K;
         public readonly List<long> RequestStarts = new List<long>();
         public readonly string Url;
 
-        public FileServer(int size, bool ranges)
+        public FileServer(int size, bool ranges, bool ignoreRange = false)
         {
+            IgnoreRange = ignoreRange;
             Data = new byte[size];
             new Random(size).NextBytes(Data);
             Ranges = ranges;
@@ -64,7 +65,7 @@ namespace lanlevex.Tests
                 if (Ranges)
                 {
                     res.AddHeader("Accept-Ranges", "bytes");
-                    if (range != null)
+                    if (range != null && !IgnoreRange)
                     {
                         var p = range.Substring(6).Split('-');
                         from = long.Parse(p[0]);
@@ -134,11 +135,12 @@ namespace lanlevex.Tests
         }
 
         [Theory]
-        [InlineData(true, true)]
-        [InlineData(false, false)]
-        public void DownloadCompletesWithRightBytesAndChecksChecksum(bool ranges, bool md5Right)
+        [InlineData(true, true, false)]
+        [InlineData(false, false, false)]
+        [InlineData(true, true, true)]
+        public void DownloadCompletesWithRightBytesAndChecksChecksum(bool ranges, bool md5Right, bool rangesIgnored)
         {
-            using (var server = new FileServer(700000, ranges))
+            using (var server = new FileServer(700000, ranges, rangesIgnored))
             {
                 var guid = Add(server.Url + "f.bin", "f.bin", md5Right ? Md5(server.Data) : "0123456789abcdef0123456789abcdef");
                 var e = WaitEnd(guid);
@@ -146,9 +148,10 @@ namespace lanlevex.Tests
                 Assert.Equal(server.Data, File.ReadAllBytes(Path.Combine(dir, "f.bin")));
                 Assert.Equal(md5Right, e.Verified);
                 Assert.Equal(md5Right, e.Error == null);
-                // GetInfoAsync's request plus the download's: four ranges, or one whole-file request.
-                Assert.Equal(ranges ? 5 : 2, server.RequestStarts.Count);
-                Assert.Equal(ranges ? 4 : 1, e.Chunks.Count);
+                // GetInfoAsync's request plus the download's: four ranges, or one whole-file request;
+                // a server that ignores ranges is asked again for the whole file.
+                if (!rangesIgnored) Assert.Equal(ranges ? 5 : 2, server.RequestStarts.Count);
+                Assert.Equal(ranges && !rangesIgnored ? 4 : 1, e.Chunks.Count);
             }
         }
 
@@ -160,6 +163,10 @@ namespace lanlevex.Tests
                 manager.MaxConnections = 1;
                 var guid = Add(server.Url + "p.bin", "p.bin");
                 while (manager.Get(guid).BytesDone < 100000) Thread.Sleep(20);
+                var summary = new AntDownloadSummaryData();
+                manager.UpdateSummary(summary);
+                Assert.Equal(guid, summary.DataList.Single().Guid);
+                Assert.Equal(1, summary.DownloadCount);
                 manager.TogglePause(guid, null);
                 var e = manager.Get(guid);
                 Assert.True(e.Paused);
@@ -229,6 +236,40 @@ namespace lanlevex.Tests
                 Assert.True(WaitEnd(second).Completed);
                 for (int i = 0; i < 40 && asked == null; i++) Thread.Sleep(50);
                 Assert.Equal(SystemShutdownType.Hibernate, asked.ShutdownType);
+            }
+        }
+
+        [Fact]
+        public void ScheduledQueueStartsAtItsTime()
+        {
+            using (var server = new FileServer(20000, true))
+            {
+                var at = DateTime.Now.AddSeconds(2);
+                var q = new AntQueueInfo { Name = "timed", StartAtEnabled = true, StartType = AntQueueInfo.StartTypeEnum.StartEvery, StartAtTime = at.TimeOfDay,
+                    StartMon = true, StartTue = true, StartWed = true, StartThu = true, StartFri = true, StartSat = true, StartSun = true };
+                manager.AddUpdateQueue(q);
+                var guid = Add(server.Url + "s.bin", "s.bin", queue: q.Guid);
+                while (!(manager.Get(guid).Completed || manager.Get(guid).IsDownloading))
+                {
+                    Assert.True(DateTime.Now < at.AddSeconds(5), "queue did not start");
+                    Thread.Sleep(20);
+                }
+                Assert.True(DateTime.Now >= at);
+                Assert.True(WaitEnd(guid).Completed);
+            }
+        }
+
+        [Fact]
+        public void SpeedLimitFromTheListMenuSlowsTheDownload()
+        {
+            using (var server = new FileServer(150000, true))
+            {
+                var guid = Add(server.Url + "l.bin", "l.bin", paused: true);
+                manager.UpdateDownload(guid, new AntDownloadManager.UpdateDownloadInfo { MaxDownloadRate = new AntMaxDownloadRate { Enabled = true, Rate = 100 } });
+                var started = DateTime.UtcNow;
+                manager.TogglePause(guid, false);
+                Assert.True(WaitEnd(guid).Completed);
+                Assert.True(DateTime.UtcNow - started > TimeSpan.FromSeconds(0.9));
             }
         }
 
