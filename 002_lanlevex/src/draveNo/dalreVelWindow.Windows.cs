@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows;
+using System.Windows.Threading;
 using ant.download.api;
 using easy.vpn.BO;
 using lanlevex;
@@ -15,6 +16,8 @@ namespace draveNo
     public partial class dalreVelWindow
     {
         private AntSummaryWindow _summaryWindow;
+        private readonly AntDownloadSummaryData _summary = new AntDownloadSummaryData();
+        private DispatcherTimer _summaryTimer;
         private TransparentDropWindow _dropBox;
         private global::App.Views.SettingsWindow _logWindow;
 
@@ -23,7 +26,13 @@ namespace draveNo
             if (_summaryWindow == null && visible)
             {
                 _summaryWindow = Place(new AntSummaryWindow(), Config.SummaryWindow2());
+                _summaryWindow.Summary.DataContext = _summary;
                 SetSummaryWindowOpacity();
+
+                // The engine fills the rows, the count and one rate sample a second for the chart.
+                _summaryTimer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(1) };
+                _summaryTimer.Tick += (s, a) => AntDownloadManager.Instance.UpdateSummary(_summary);
+                _summaryTimer.Start();
             }
             if (_summaryWindow != null)
                 _summaryWindow.Visibility = visible ? Visibility.Visible : Visibility.Hidden;
