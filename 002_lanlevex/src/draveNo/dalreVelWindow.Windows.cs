@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows;
+using System.Windows.Threading;
 using ant.download.api;
 using easy.vpn.BO;
 using lanlevex;
@@ -15,6 +16,8 @@ namespace draveNo
     public partial class dalreVelWindow
     {
         private AntSummaryWindow _summaryWindow;
+        private readonly AntDownloadSummaryData _summary = new AntDownloadSummaryData();
+        private DispatcherTimer _summaryTimer;
         private TransparentDropWindow _dropBox;
         private global::App.Views.SettingsWindow _logWindow;
 
@@ -23,7 +26,13 @@ namespace draveNo
             if (_summaryWindow == null && visible)
             {
                 _summaryWindow = Place(new AntSummaryWindow(), Config.SummaryWindow2());
+                _summaryWindow.Summary.DataContext = _summary;
                 SetSummaryWindowOpacity();
+
+                // The engine fills the rows, the count and one rate sample a second for the chart.
+                _summaryTimer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(1) };
+                _summaryTimer.Tick += (s, a) => AntDownloadManager.Instance.UpdateSummary(_summary);
+                _summaryTimer.Start();
             }
             if (_summaryWindow != null)
                 _summaryWindow.Visibility = visible ? Visibility.Visible : Visibility.Hidden;
@@ -80,12 +89,16 @@ namespace draveNo
             Keep(_logWindow, Config.LogWindow2());
         }
 
+        /// <summary>Puts the window where it was last; with no stored size it keeps its own.</summary>
         private static T Place<T>(T window, AntConfigManager.WindowRect rect) where T : Window
         {
-            window.Left = rect.Left;
-            window.Top = rect.Top;
-            window.Width = rect.Width;
-            window.Height = rect.Height;
+            if (rect.Width > 0 && rect.Height > 0)
+            {
+                window.Left = rect.Left;
+                window.Top = rect.Top;
+                window.Width = rect.Width;
+                window.Height = rect.Height;
+            }
             return window;
         }
 
