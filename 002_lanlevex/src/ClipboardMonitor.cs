@@ -98,6 +98,7 @@ public static class ClipboardMonitor
                 Application.Run(new ClipboardWatcher());
             });
             apartmentStateThread.SetApartmentState(ApartmentState.STA);
+            apartmentStateThread.IsBackground = true;
             apartmentStateThread.Start();
         }
 

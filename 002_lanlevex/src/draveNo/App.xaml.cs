@@ -352,11 +352,12 @@ namespace draveNo
         #endregion
 
         /// <summary>
-        /// e.Handled is left false, so after this call WPF still treats the exception as unhandled.
+        /// Once the report has been shown the exception counts as handled, so the program keeps running.
         /// </summary>
         private void Application_DispatcherUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
         {
             AntUnhandledExceptionHandler.HandleException(e.Exception);
+            e.Handled = true;
         }
     }
 }

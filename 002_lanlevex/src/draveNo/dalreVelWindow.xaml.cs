@@ -89,6 +89,9 @@ namespace draveNo
 
             if (Config.ShowGettingStarted3())
                 ShowWelcomeScreen();
+
+            if (Config.CheckUpdatesOnStartup3())
+                CheckForUpdatesAtStart();
         }
 
         private void Window_Closing(object sender, CancelEventArgs e)

@@ -27,7 +27,7 @@ namespace lanlevex
     }
 
     /// <summary>
-    /// Keeps two sinks. _log is the on-screen list and is only changed on the dispatcher thread.
+    /// Keeps two sinks. _log is the on-screen list and, once Dispatcher is set, is only changed on its thread.
     /// _messageLog is a queue drained to the log file by the background loop.
     /// </summary>
     class LoggingBO : ThreadBase
@@ -48,7 +48,8 @@ namespace lanlevex
         int _processId;
 
         /// <summary>
-        /// Must be set to the UI dispatcher, because Log drops every message while this is null.
+        /// The UI dispatcher; entries logged on other threads reach the on-screen list through it.
+        /// Until it is set, entries go into the list on the calling thread.
         /// </summary>
         public Dispatcher Dispatcher { get; set; }
 
@@ -84,12 +85,6 @@ namespace lanlevex
 
         public void Log(string msg, int colorIndex = 1, Exception ex = null)
         {   
-            // With no dispatcher, nothing is recorded, neither on screen nor in the file.
-            if(Dispatcher == null)
-            {
-                return;
-            }
-
             if (Dispatcher != null && Dispatcher.Thread != Thread.CurrentThread)
             {
                 // Entries from other threads reach the list later than entries added directly on

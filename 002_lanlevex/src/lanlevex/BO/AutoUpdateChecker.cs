@@ -42,7 +42,7 @@ namespace lanlevex.BO
         {
             try
             {
-                string url = string.Format("http://update.example/v2?version={0}&build={1}", guid, Assembly.GetExecutingAssembly().GetName().Version);
+                string url = string.Format("{2}?version={0}&build={1}", guid, Assembly.GetExecutingAssembly().GetName().Version, AntConfigManager.GetInstance().UpdateServer2());
 
                 WebClient wc = new WebClient();
                 string content = wc.DownloadString(url);

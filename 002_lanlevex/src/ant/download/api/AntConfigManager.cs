@@ -22,7 +22,7 @@ namespace ant.download.api
     /// ConfigData under syncRoot and then rewrites the whole settings file through Save, so each
     /// change is on disk as soon as the setter returns.
     /// </summary>
-    public sealed class AntConfigManager : Singleton<AntConfigManager>
+    public sealed partial class AntConfigManager : Singleton<AntConfigManager>
     {
 
         protected bool loaded = false;
@@ -1473,7 +1473,7 @@ namespace ant.download.api
         /// The serialised form of all settings. The constructor provides the defaults that a
         /// brand-new settings object starts with.
         /// </summary>
-        public sealed class ConfigData
+        public sealed partial class ConfigData
         {
             private Dictionary<string, GridColumn> gridColumns;
 
