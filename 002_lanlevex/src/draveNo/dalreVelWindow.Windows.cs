@@ -132,18 +132,14 @@ namespace draveNo
         private void Clipboard_Changed(ClipboardFormat format, object data)
         {
             string text = data as string;
-            if (text == null || !Config.MonitorClipboard3())
+            if (text == null)
                 return;
 
-            string url = Misc.GetUrl(text);
-            Uri uri;
-            if (url == string.Empty || !Uri.TryCreate(url, UriKind.Absolute, out uri))
-                return;
-
-            string extension = Path.GetExtension(uri.AbsolutePath).TrimStart('.');
-            if (InList(Config.ClipboardMediaSites2(), site => url.IndexOf(site, StringComparison.OrdinalIgnoreCase) >= 0))
+            string url;
+            Misc.ClipboardLink action = Misc.ClipboardLinkAction(text, out url);
+            if (action == Misc.ClipboardLink.AddMedia)
                 Dispatcher.BeginInvoke(new Action(() => OpenAddMedia(url)));
-            else if (InList(Config.ClipboardMonitorExtensions2(), ext => Misc.StringContains(extension, ext)))
+            else if (action == Misc.ClipboardLink.AddDownload)
                 Dispatcher.BeginInvoke(new Action(() => ShowAddDownload(url, null, false, null, "", "", false, false)));
         }
     }
