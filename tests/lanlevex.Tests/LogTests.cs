@@ -1,0 +1,49 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using Xunit;
+
+namespace lanlevex.Tests
+{
+    /// <summary>The log file lives in the user's application-data folder, which Mono takes from XDG_CONFIG_HOME.</summary>
+    [Collection("settings file")]
+    public class LogTests : IDisposable
+    {
+        readonly string dir = Path.Combine(Path.GetTempPath(), "lvx-log-" + Guid.NewGuid().ToString("N"));
+        readonly string oldConfigHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+
+        public LogTests()
+        {
+            Directory.CreateDirectory(dir);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", dir);
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", oldConfigHome);
+            try { Directory.Delete(dir, true); } catch (IOException) { }
+        }
+
+        [Fact]
+        public void LogWritesMessageWithExceptionChainToFileBeforeAnyDispatcherIsSet()
+        {
+            Assert.Null(LoggingBO.Instance.Dispatcher);
+            string message = "check " + Guid.NewGuid().ToString("N");
+            LoggingBO.Instance.Log(message, 3, new InvalidOperationException("outer failure", new IOException("inner failure")));
+
+            string path = LoggingBO.BasePath + "\\lanlevex.log";
+            string text = string.Empty;
+            for (int i = 0; i < 60 && !text.Contains("------"); i++)
+            {
+                Thread.Sleep(100);
+                try { text = File.ReadAllText(path); } catch (IOException) { }
+            }
+            Assert.Contains("(" + Process.GetCurrentProcess().Id + "): " + message, text);
+            Assert.True(text.IndexOf("outer failure") < text.IndexOf("inner failure"));
+            Assert.Contains("------", text);
+            Assert.Contains(LoggingBO.Instance.LogEntries, e => e.Message == message && e.ColorIndex == 3);
+            try { Directory.Delete(LoggingBO.BasePath, true); File.Delete(path); } catch (IOException) { }
+        }
+    }
+}
