@@ -399,8 +399,14 @@ namespace ant.download.api
         {
             var e = Get(guid);
             if (e == null) return;
-            if (File.Exists(e.Destination)) Process.Start("explorer.exe", "/select,\"" + e.Destination + "\"");
-            else Process.Start("explorer.exe", "\"" + Path.GetDirectoryName(e.Destination) + "\"");
+            try
+            {
+                if (File.Exists(e.Destination)) Process.Start("explorer.exe", "/select,\"" + e.Destination + "\"");
+                else Process.Start("explorer.exe", "\"" + Path.GetDirectoryName(e.Destination) + "\"");
+            }
+            catch (Exception)
+            {
+            }
         }
 
         /// <summary>Opens a finished file with its program; elevated asks to run it as administrator.</summary>
@@ -408,7 +414,13 @@ namespace ant.download.api
         {
             var e = Get(guid);
             if (e == null || !File.Exists(e.Destination)) return;
-            Process.Start(new ProcessStartInfo(e.Destination) { UseShellExecute = true, Verb = elevated ? "runas" : string.Empty });
+            try
+            {
+                Process.Start(new ProcessStartInfo(e.Destination) { UseShellExecute = true, Verb = elevated ? "runas" : string.Empty });
+            }
+            catch (Exception)
+            {
+            }
         }
 
         /// <summary>
@@ -720,7 +732,9 @@ namespace ant.download.api
         {
             lock (_sync) _disposed = true;
             _timer.Dispose();
-            foreach (var guid in _running.Keys.ToList()) StopProcess(guid);
+            List<string> running;
+            lock (_sync) running = _running.Keys.ToList();
+            foreach (var guid in running) StopProcess(guid);
             Save();
         }
 
