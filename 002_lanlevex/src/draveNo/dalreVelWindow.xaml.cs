@@ -131,6 +131,7 @@ namespace draveNo
             }
 
             _listStyle = e.Mode();
+            Config.ApplyListStyle(_listStyle);
             ShowList(_listStyle);
             UpdateDownloadList(true);
         }
