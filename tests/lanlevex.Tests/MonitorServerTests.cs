@@ -40,11 +40,16 @@ namespace lanlevex.Tests
 
         string Send(string request)
         {
+            return Send(request, server.Port);
+        }
+
+        static string Send(string request, int port)
+        {
             for (int i = 0; ; i++)
             {
                 try
                 {
-                    using (var c = new TcpClient("127.0.0.1", server.Port))
+                    using (var c = new TcpClient("127.0.0.1", port))
                     {
                         var s = c.GetStream();
                         var bytes = Encoding.UTF8.GetBytes(request);
@@ -122,6 +127,21 @@ namespace lanlevex.Tests
             Assert.Throws<SocketException>(() => new TcpClient("127.0.0.1", server.Port).Close());
             server.Start();
             Assert.StartsWith("HTTP/1.0 200 OK", Send("GET / HTTP/1.1\r\n\r\n"));
+        }
+
+        [Fact]
+        public void AddressThatDoesNotParseFallsBackToLocalhost()
+        {
+            var other = new AddDownloadMonitorServer { IPAddress = "no address", Port = FileServer.FreePort() };
+            other.Start();
+            try
+            {
+                Assert.StartsWith("HTTP/1.0 200 OK", Send("GET / HTTP/1.1\r\n\r\n", other.Port));
+            }
+            finally
+            {
+                other.Stop();
+            }
         }
     }
 }
