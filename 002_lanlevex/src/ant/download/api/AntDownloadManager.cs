@@ -153,6 +153,8 @@ namespace ant.download.api
         public event EventHandler<DownloadEventArgs> OnProgress;
         public event EventHandler<DownloadEventArgs> OnDownloadCompleted;
         public event EventHandler<DownloadEventArgs> OnDownloadError;
+        /// <summary>A checksum did not match and the settings say to ask (the answer may call Restart).</summary>
+        public event EventHandler<DownloadEventArgs> OnChecksumFailed;
         public event EventHandler<QueueEventArgs> OnQueueFinished;
         /// <summary>A finished queue asks to turn the computer off; the main window warns first.</summary>
         public event EventHandler<ShutdownRequestEventArgs> OnShutdownRequested;
@@ -397,8 +399,14 @@ namespace ant.download.api
         {
             var e = Get(guid);
             if (e == null) return;
-            if (File.Exists(e.Destination)) Process.Start("explorer.exe", "/select,\"" + e.Destination + "\"");
-            else Process.Start("explorer.exe", "\"" + Path.GetDirectoryName(e.Destination) + "\"");
+            try
+            {
+                if (File.Exists(e.Destination)) Process.Start("explorer.exe", "/select,\"" + e.Destination + "\"");
+                else Process.Start("explorer.exe", "\"" + Path.GetDirectoryName(e.Destination) + "\"");
+            }
+            catch (Exception)
+            {
+            }
         }
 
         /// <summary>Opens a finished file with its program; elevated asks to run it as administrator.</summary>
@@ -406,7 +414,13 @@ namespace ant.download.api
         {
             var e = Get(guid);
             if (e == null || !File.Exists(e.Destination)) return;
-            Process.Start(new ProcessStartInfo(e.Destination) { UseShellExecute = true, Verb = elevated ? "runas" : string.Empty });
+            try
+            {
+                Process.Start(new ProcessStartInfo(e.Destination) { UseShellExecute = true, Verb = elevated ? "runas" : string.Empty });
+            }
+            catch (Exception)
+            {
+            }
         }
 
         /// <summary>
@@ -596,6 +610,18 @@ namespace ant.download.api
                 try { MediaConversionHook(e); }
                 catch (Exception ex) { e.Error = ex.Message; }
             }
+            if (e.Completed && !e.Verified && !string.IsNullOrEmpty(e.MD5))
+            {
+                // A mismatch restarts the download as often as the settings allow, or asks.
+                var cfg = AntSingleton<AntConfigManager>.Instance;
+                if (cfg.ChecksumFailOption2() == ChecksumFailOptionsEnum.Restart && e.GetRetryCount() < cfg.MaxChecksumFailRestarts2())
+                {
+                    Restart(e.Guid);
+                    return;
+                }
+                if (cfg.ChecksumFailOption2() == ChecksumFailOptionsEnum.Ask)
+                    Raise(OnChecksumFailed, new DownloadEventArgs { Guid = e.Guid, Entry = e });
+            }
             Save();
             if (e.Error != null) Raise(OnDownloadError, new DownloadEventArgs { Guid = e.Guid, Entry = e });
             else if (e.Completed) Raise(OnDownloadCompleted, new DownloadEventArgs { Guid = e.Guid, Entry = e });
@@ -706,7 +732,9 @@ namespace ant.download.api
         {
             lock (_sync) _disposed = true;
             _timer.Dispose();
-            foreach (var guid in _running.Keys.ToList()) StopProcess(guid);
+            List<string> running;
+            lock (_sync) running = _running.Keys.ToList();
+            foreach (var guid in running) StopProcess(guid);
             Save();
         }
 
