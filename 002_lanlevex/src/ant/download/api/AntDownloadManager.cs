@@ -84,8 +84,8 @@ namespace ant.download.api
         /// <summary>Settings folder the list, the queues and the logins are saved in.</summary>
         public static string DataFolder { get { return AntHelpers.UserDataFolder; } }
 
-        /// <summary>Converts or combines a finished media download (set by the media part).</summary>
-        public static Action<AntDownloadEntry> MediaConversionHook;
+        /// <summary>Converts or combines a finished media download.</summary>
+        public static Action<AntDownloadEntry> MediaConversionHook = AntMediaConverter.Convert;
 
         public static AntDownloadManager Instance
         {
@@ -604,11 +604,18 @@ namespace ant.download.api
                 var q = _queues.FirstOrDefault(x => x.Guid == (e.QueueGuid ?? string.Empty));
                 if (q != null && (e.Completed || e.Error != null)) q.HadWork = true;
             }
-            if (e.Completed && (e.MediaConversion != null && e.MediaConversion.Type != AntMediaConversionType.None || e.Combine != null)
-                && MediaConversionHook != null)
+            if (e.Completed && MediaConversionHook != null)
             {
-                try { MediaConversionHook(e); }
-                catch (Exception ex) { e.Error = ex.Message; }
+                // The download's own conversion, and the combine of a download waiting for this one.
+                List<AntDownloadEntry> media;
+                lock (_sync)
+                    media = _downloads.Where(d => d == e && (d.MediaConversion != null && d.MediaConversion.Type != AntMediaConversionType.None || d.Combine != null)
+                        || d != e && d.Completed && d.Combine != null && d.CombineItems != null && d.CombineItems.Contains(e.Guid)).ToList();
+                foreach (var d in media)
+                {
+                    try { MediaConversionHook(d); }
+                    catch (Exception ex) { d.Error = ex.Message; }
+                }
             }
             if (e.Completed && !e.Verified && !string.IsNullOrEmpty(e.MD5))
             {
