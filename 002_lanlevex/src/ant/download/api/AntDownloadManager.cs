@@ -197,20 +197,37 @@ namespace ant.download.api
             return e.Guid;
         }
 
-        /// <summary>Adds a download of the media window; returns its guid.</summary>
+        /// <summary>
+        /// Adds a download of the media window; returns its guid. A relative save location lies
+        /// under the general one; an incremental name gets " (2)", " (3)" ... while the name is taken.
+        /// </summary>
         public string addDownloadingItem(DownloadRequest request)
         {
             var folder = request.getSaveLocation() ?? string.Empty;
+            if (!Path.IsPathRooted(folder))
+            {
+                var general = AntSingleton<AntConfigManager>.Instance.SaveLocationCopies().FirstOrDefault(l => l.IsGeneral);
+                if (general != null) folder = Path.Combine(general.Location, folder);
+            }
+            var name = request.getFilename();
+            for (int n = 2; request.getIncremental() && Taken(Path.Combine(folder, name)); n++)
+                name = string.Format("{0} ({1}){2}", Path.GetFileNameWithoutExtension(request.getFilename()), n, Path.GetExtension(request.getFilename()));
+            var cc = request.getCombineConfig();
             return AddDownload(new AntNewDownloadInfo
             {
                 Url = request.getUrl(),
                 DestFolder = folder,
-                DestFilename = request.getFilename(),
+                DestFilename = name,
                 Length = request.getLength(),
                 CanResume = request.getLength() > 0,
-                MediaConversion = request.getCombineConfig() == null ? null
-                    : new AntDownloadProcess.AntMediaConversionInfo { Type = request.getCombineConfig().Type == MediaFormat.WMA ? AntMediaConversionType.wma : AntMediaConversionType.mp3, DeleteOriginalFiles = request.getCombineConfig().DeleteOriginalFiles }
+                MediaConversion = cc == null || (cc.Type != MediaFormat.MP3 && cc.Type != MediaFormat.WMA) ? null
+                    : new AntDownloadProcess.AntMediaConversionInfo { Type = cc.Type == MediaFormat.WMA ? AntMediaConversionType.wma : AntMediaConversionType.mp3, DeleteOriginalFiles = cc.DeleteOriginalFiles }
             });
+        }
+
+        bool Taken(string path)
+        {
+            lock (_sync) return File.Exists(path) || _downloads.Any(d => string.Equals(d.Destination, path, StringComparison.OrdinalIgnoreCase));
         }
 
         /// <summary>Attaches files to be combined with the download id when all are done.</summary>
@@ -242,12 +259,12 @@ namespace ant.download.api
             return _downloads.FirstOrDefault(d => d.Guid == guid);
         }
 
-        /// <summary>Changes the given fields; a download that is running is restarted with them.</summary>
+        /// <summary>Changes the given (non-null) fields of a download.</summary>
         public void UpdateDownload(string guid, UpdateDownloadInfo u)
         {
             var e = Get(guid);
             if (e == null) return;
-            WhileStopped(guid, delegate
+            Action change = delegate
             {
                 if (u.Url != null) e.Source = u.Url;
                 if (u.DestFolder != null || u.DestFilename != null)
@@ -270,7 +287,12 @@ namespace ant.download.api
                     e.MaxDownloadRateKbps = u.MaxDownloadRate.Rate;
                 }
                 if (u.Url != null && !e.Completed) e.Error = null;
-            });
+            };
+            // Limits, queue, category and checks apply to a running download as it goes; a new
+            // address, file, login or header needs new connections.
+            if (u.Url != null || u.DestFolder != null || u.DestFilename != null || u.Username != null
+                || u.Password != null || u.Referer != null || u.Headers != null) WhileStopped(guid, change);
+            else lock (_sync) change();
             Changed();
         }
 
