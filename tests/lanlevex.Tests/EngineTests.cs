@@ -308,6 +308,23 @@ namespace lanlevex.Tests
             }
         }
 
+        [Fact]
+        public void MediaDownloadsTakeAFreeName()
+        {
+            manager.MaxDownloads = 0;
+            File.WriteAllText(Path.Combine(dir, "clip.mp4"), "");
+            var names = new[] { 1, 2 }.Select(i =>
+            {
+                var request = new DownloadRequest();
+                request.setUrl("http://127.0.0.1:1/clip.mp4");
+                request.setFilename("clip.mp4");
+                request.setIncremental(true);
+                request.setSaveLocation(dir);
+                return Path.GetFileName(manager.Get(manager.addDownloadingItem(request)).Destination);
+            });
+            Assert.Equal(new[] { "clip (2).mp4", "clip (3).mp4" }, names.ToArray());
+        }
+
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
