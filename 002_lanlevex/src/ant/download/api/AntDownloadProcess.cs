@@ -167,7 +167,12 @@ namespace ant.download.api
         {
             var chunks = _entry.Chunks;
             bool ranged = _entry.CanResume && _entry.Length > 0;
-            if (ranged && chunks.Count > 0 && chunks.All(c => c.End >= 0)) return chunks;
+            if (ranged && chunks.Count > 0 && chunks.All(c => c.End >= 0) && chunks.Max(c => c.End) == _entry.Length - 1)
+            {
+                // Without the part file the bytes counted as done are gone.
+                if (!File.Exists(PartPath(_entry))) chunks.ForEach(c => c.Done = 0);
+                return chunks;
+            }
 
             chunks = new List<AntDownloadEntry.Chunk>();
             if (!ranged)
