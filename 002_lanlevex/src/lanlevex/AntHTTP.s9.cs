@@ -12,29 +12,6 @@ namespace lanlevex
     {
         public enum UriScheme { FTP, HTTP, UNKNOWN }
 
-        /// <summary>
-        /// The cookie helpers AntHTTP calls, on top of CookieContainerExtension.
-        /// </summary>
-        static class CookieHelper
-        {
-            public static IEnumerable<Cookie> GetCookies(CookieContainer container)
-            {
-                try { return container.List(); }
-                catch (Exception) { return new List<Cookie>(); }
-            }
-
-            public static void SetCookies(CookieContainer container, string header, string host)
-            {
-                // "a=1; b=2" is split into cookies for the host; SetCookies itself takes commas.
-                foreach (var part in header.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
-                {
-                    var kv = part.Split(new[] { '=' }, 2);
-                    if (kv.Length == 2 && kv[0].Trim().Length > 0)
-                        container.Add(new Cookie(kv[0].Trim(), kv[1].Trim(), "/", host));
-                }
-            }
-        }
-
         public sealed partial class ResponseInfo
         {
             public void SetContentLength(long length) { _contentLength = length; }
