@@ -19,22 +19,22 @@ namespace App.Views
 
             this.Loaded += new RoutedEventHandler(AboutWindow_Loaded);
             this.Unloaded += new RoutedEventHandler(AboutWindow_Unloaded);
-            this.Title = LanguageEngine.getInstance().GetTextByKey(StringLookup.Get(-1412750834));
+            this.Title = LanguageEngine.GetInstance().TranslationByKey(StringLookup.Get(-1412750834));
         }
 
         void AboutWindow_Unloaded(object sender, RoutedEventArgs e)
         {
-            LanguageEngine.getInstance().removeAPropertyChangedEventHandler(Localise);
+            LanguageEngine.GetInstance().RemoveLanguageChanged(Localise);
         }
 
         void Localise(object sender, ninja.LanguageEngine.LanguageChangedArgs e)
         {
-            this.Title = LanguageEngine.getInstance().GetTextByKey(StringLookup.Get(-1412750834));
+            this.Title = LanguageEngine.GetInstance().TranslationByKey(StringLookup.Get(-1412750834));
         }
 
         void AboutWindow_Loaded(object sender, RoutedEventArgs e)
         {
-            LanguageEngine.getInstance().AddAPropertyChangedEventHandler(Localise);
+            LanguageEngine.GetInstance().AddLanguageChanged(Localise);
         }
 
         private void CloseButton_Click(object sender, EventArgs e)

@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
+using ProcessAction = ant.download.BO.enums.DownloadExistsActionEnum;
 namespace App.Views
 {
 	public sealed class CommandPanel : UserControl, System.Windows.Markup.IComponentConnector

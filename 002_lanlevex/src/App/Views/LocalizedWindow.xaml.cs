@@ -5,6 +5,7 @@ using System.CodeDom.Compiler;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Markup;
+using ShellState = ant.download.BO.enums.DownloadExistsActionEnum;
 
 namespace App.Views
 {
@@ -34,19 +35,19 @@ namespace App.Views
 
         void LocalizedWindow_Unloaded2(object sender, RoutedEventArgs e)
         {
-            LanguageEngine.getInstance().removeAPropertyChangedEventHandler(Localise);
+            LanguageEngine.GetInstance().RemoveLanguageChanged(Localise);
         }
 
 
         void Localise(object sender, ninja.LanguageEngine.LanguageChangedArgs e)
         {
-            this.Title = LanguageEngine.getInstance().GetTextByKey("wd.title");
+            this.Title = LanguageEngine.GetInstance().TranslationByKey("wd.title");
         }
         void LocalizedWindow_Loaded(object sender, RoutedEventArgs e)
         {
-            LanguageEngine.getInstance().AddAPropertyChangedEventHandler(Localise);
+            LanguageEngine.GetInstance().AddLanguageChanged(Localise);
 
-            this.Title = LanguageEngine.getInstance().GetTextByKey("wd.title");
+            this.Title = LanguageEngine.GetInstance().TranslationByKey("wd.title");
         }
 
         public ShellState GetViewModel()
