@@ -64,7 +64,19 @@ namespace draveNo
         partial void OpenLog()
         {
             if (_logWindow == null)
-                _logWindow = Place(new global::App.Views.SettingsWindow(), Config.LogWindow2());
+            {
+                try
+                {
+                    _logWindow = Place(new global::App.Views.SettingsWindow(), Config.LogWindow2());
+                }
+                catch (Exception ex)
+                {
+                    // The log window's layout is named through the hidden string table and may
+                    // not load; the program goes on without it.
+                    LoggingBO.Instance.Log(ex.Message, 3, ex);
+                    return;
+                }
+            }
             _logWindow.Show();
             _logWindow.Activate();
             Config.LogWindowVisible2(true);
