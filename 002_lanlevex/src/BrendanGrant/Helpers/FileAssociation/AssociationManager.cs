@@ -20,8 +20,8 @@ namespace BrendanGrant.Helpers.FileAssociation {
 			// ProgID; an empty list yields an empty array.
 			List<string> unassociated = new List<string>();
 			foreach (string extension in extensions) {
-				FileAssociationInfo fai = new FileAssociationInfo(extension);
-				if (!fai.Exists || fai.ProgID != progId) {
+				ShellVerb fai = new ShellVerb(extension);
+				if (!fai.Exists() || fai.Description != progId) {
 					unassociated.Add(extension);
 				}
 			}
@@ -37,22 +37,22 @@ namespace BrendanGrant.Helpers.FileAssociation {
 		/// <param name="extensions">Extensions this app should handle</param>
 		public void Associate(string progId, string executablePath, params string[] extensions) {
 			foreach (string extension in extensions) {
-				FileAssociationInfo fai = new FileAssociationInfo(extension);
-				// Create is given the ProgID, and ProgID is set again regardless, so existing
+				ShellVerb fai = new ShellVerb(extension);
+				// The ProgID (the key's default value) is set whether or not the key existed, so existing
 				// entries are also repointed.
-				if (!fai.Exists) {
-					fai.Create(progId);
+				if (!fai.Exists()) {
+					fai.Create();
 				}
-				fai.ProgID = progId;
+				fai.Description = progId;
 			}
 
 			// The program entry is created only once, but an open verb using executablePath is
 			// added on every call.
-			ProgramAssociationInfo pai = new ProgramAssociationInfo(progId);
-			if (!pai.Exists) {
+			ShellVerb pai = new ShellVerb(progId);
+			if (!pai.Exists()) {
 				pai.Create();
 			}
-			pai.AddVerb(new ProgramVerb("open", executablePath));
+			pai.WriteHandler(new HandlerEntry("open", executablePath));
 		}
 
 
@@ -63,11 +63,11 @@ namespace BrendanGrant.Helpers.FileAssociation {
 		/// <param name="extensions">Extensions this app should handle</param>
 		public void Associate(string progId, params string[] extensions) {
 			foreach (string extension in extensions) {
-				FileAssociationInfo fai = new FileAssociationInfo(extension);
-				if (!fai.Exists) {
-					fai.Create(progId);
+				ShellVerb fai = new ShellVerb(extension);
+				if (!fai.Exists()) {
+					fai.Create();
 				}
-				fai.ProgID = progId;
+				fai.Description = progId;
 			}
 		}
 
