@@ -101,12 +101,12 @@ namespace ant.download
 
             SetupBoxes();
 
-            if (DataContext == null || !(DataContext is List<AntDownloadEntry.ChunkInfo>))
+            if (DataContext == null || !(DataContext is List<AntDownloadEntry.Chunk>))
             {
                 return;
             }
 
-            var data = DataContext as List<AntDownloadEntry.ChunkInfo>;
+            var data = DataContext as List<AntDownloadEntry.Chunk>;
 
             // A forced call redraws even when no part changed, because a theme change swaps the
             // brushes without touching the state.
@@ -188,7 +188,7 @@ namespace ant.download
             }
         }
 
-        private bool StateChanged(List<AntDownloadEntry.ChunkInfo> data)
+        private bool StateChanged(List<AntDownloadEntry.Chunk> data)
         {
             // Every part's state and percent go into this string, so a change in either one
             // triggers a redraw.
