@@ -84,8 +84,8 @@ namespace ant.download.api
         /// <summary>Settings folder the list, the queues and the logins are saved in.</summary>
         public static string DataFolder { get { return AntHelpers.UserDataFolder; } }
 
-        /// <summary>Converts or combines a finished media download (set by the media part).</summary>
-        public static Action<AntDownloadEntry> MediaConversionHook;
+        /// <summary>Converts or combines a finished media download.</summary>
+        public static Action<AntDownloadEntry> MediaConversionHook = AntMediaConverter.Convert;
 
         public static AntDownloadManager Instance
         {
@@ -197,20 +197,37 @@ namespace ant.download.api
             return e.Guid;
         }
 
-        /// <summary>Adds a download of the media window; returns its guid.</summary>
+        /// <summary>
+        /// Adds a download of the media window; returns its guid. A relative save location lies
+        /// under the general one; an incremental name gets " (2)", " (3)" ... while the name is taken.
+        /// </summary>
         public string addDownloadingItem(DownloadRequest request)
         {
             var folder = request.getSaveLocation() ?? string.Empty;
+            if (!Path.IsPathRooted(folder))
+            {
+                var general = AntSingleton<AntConfigManager>.Instance.SaveLocationCopies().FirstOrDefault(l => l.IsGeneral);
+                if (general != null) folder = Path.Combine(general.Location, folder);
+            }
+            var name = request.getFilename();
+            for (int n = 2; request.getIncremental() && Taken(Path.Combine(folder, name)); n++)
+                name = string.Format("{0} ({1}){2}", Path.GetFileNameWithoutExtension(request.getFilename()), n, Path.GetExtension(request.getFilename()));
+            var cc = request.getCombineConfig();
             return AddDownload(new AntNewDownloadInfo
             {
                 Url = request.getUrl(),
                 DestFolder = folder,
-                DestFilename = request.getFilename(),
+                DestFilename = name,
                 Length = request.getLength(),
                 CanResume = request.getLength() > 0,
-                MediaConversion = request.getCombineConfig() == null ? null
-                    : new AntDownloadProcess.AntMediaConversionInfo { Type = request.getCombineConfig().Type == MediaFormat.WMA ? AntMediaConversionType.wma : AntMediaConversionType.mp3, DeleteOriginalFiles = request.getCombineConfig().DeleteOriginalFiles }
+                MediaConversion = cc == null || (cc.Type != MediaFormat.MP3 && cc.Type != MediaFormat.WMA) ? null
+                    : new AntDownloadProcess.AntMediaConversionInfo { Type = cc.Type == MediaFormat.WMA ? AntMediaConversionType.wma : AntMediaConversionType.mp3, DeleteOriginalFiles = cc.DeleteOriginalFiles }
             });
+        }
+
+        bool Taken(string path)
+        {
+            lock (_sync) return File.Exists(path) || _downloads.Any(d => string.Equals(d.Destination, path, StringComparison.OrdinalIgnoreCase));
         }
 
         /// <summary>Attaches files to be combined with the download id when all are done.</summary>
@@ -242,12 +259,12 @@ namespace ant.download.api
             return _downloads.FirstOrDefault(d => d.Guid == guid);
         }
 
-        /// <summary>Changes the given fields; a download that is running is restarted with them.</summary>
+        /// <summary>Changes the given (non-null) fields of a download.</summary>
         public void UpdateDownload(string guid, UpdateDownloadInfo u)
         {
             var e = Get(guid);
             if (e == null) return;
-            WhileStopped(guid, delegate
+            Action change = delegate
             {
                 if (u.Url != null) e.Source = u.Url;
                 if (u.DestFolder != null || u.DestFilename != null)
@@ -270,7 +287,12 @@ namespace ant.download.api
                     e.MaxDownloadRateKbps = u.MaxDownloadRate.Rate;
                 }
                 if (u.Url != null && !e.Completed) e.Error = null;
-            });
+            };
+            // Limits, queue, category and checks apply to a running download as it goes; a new
+            // address, file, login or header needs new connections.
+            if (u.Url != null || u.DestFolder != null || u.DestFilename != null || u.Username != null
+                || u.Password != null || u.Referer != null || u.Headers != null) WhileStopped(guid, change);
+            else lock (_sync) change();
             Changed();
         }
 
@@ -399,8 +421,14 @@ namespace ant.download.api
         {
             var e = Get(guid);
             if (e == null) return;
-            if (File.Exists(e.Destination)) Process.Start("explorer.exe", "/select,\"" + e.Destination + "\"");
-            else Process.Start("explorer.exe", "\"" + Path.GetDirectoryName(e.Destination) + "\"");
+            try
+            {
+                if (File.Exists(e.Destination)) Process.Start("explorer.exe", "/select,\"" + e.Destination + "\"");
+                else Process.Start("explorer.exe", "\"" + Path.GetDirectoryName(e.Destination) + "\"");
+            }
+            catch (Exception)
+            {
+            }
         }
 
         /// <summary>Opens a finished file with its program; elevated asks to run it as administrator.</summary>
@@ -408,7 +436,13 @@ namespace ant.download.api
         {
             var e = Get(guid);
             if (e == null || !File.Exists(e.Destination)) return;
-            Process.Start(new ProcessStartInfo(e.Destination) { UseShellExecute = true, Verb = elevated ? "runas" : string.Empty });
+            try
+            {
+                Process.Start(new ProcessStartInfo(e.Destination) { UseShellExecute = true, Verb = elevated ? "runas" : string.Empty });
+            }
+            catch (Exception)
+            {
+            }
         }
 
         /// <summary>
@@ -592,11 +626,18 @@ namespace ant.download.api
                 var q = _queues.FirstOrDefault(x => x.Guid == (e.QueueGuid ?? string.Empty));
                 if (q != null && (e.Completed || e.Error != null)) q.HadWork = true;
             }
-            if (e.Completed && (e.MediaConversion != null && e.MediaConversion.Type != AntMediaConversionType.None || e.Combine != null)
-                && MediaConversionHook != null)
+            if (e.Completed && MediaConversionHook != null)
             {
-                try { MediaConversionHook(e); }
-                catch (Exception ex) { e.Error = ex.Message; }
+                // The download's own conversion, and the combine of a download waiting for this one.
+                List<AntDownloadEntry> media;
+                lock (_sync)
+                    media = _downloads.Where(d => d == e && (d.MediaConversion != null && d.MediaConversion.Type != AntMediaConversionType.None || d.Combine != null)
+                        || d != e && d.Completed && d.Combine != null && d.CombineItems != null && d.CombineItems.Contains(e.Guid)).ToList();
+                foreach (var d in media)
+                {
+                    try { MediaConversionHook(d); }
+                    catch (Exception ex) { d.Error = ex.Message; }
+                }
             }
             if (e.Completed && !e.Verified && !string.IsNullOrEmpty(e.MD5))
             {
@@ -720,7 +761,9 @@ namespace ant.download.api
         {
             lock (_sync) _disposed = true;
             _timer.Dispose();
-            foreach (var guid in _running.Keys.ToList()) StopProcess(guid);
+            List<string> running;
+            lock (_sync) running = _running.Keys.ToList();
+            foreach (var guid in running) StopProcess(guid);
             Save();
         }
 
