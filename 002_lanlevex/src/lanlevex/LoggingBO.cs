@@ -210,9 +210,7 @@ namespace lanlevex
 
                 foreach(var entry in _log)
                 {
-                    // "hh" is a 12-hour clock with no AM/PM marker, so 14:05:09 shows as
-                    // "02:05:09".
-                    builder.AppendLine(string.Format("[{0}] {1}", entry.DateTime.ToString("hh:mm:ss"), entry.Message));
+                    builder.AppendLine(string.Format("[{0}] {1}", entry.DateTime.ToString("HH:mm:ss"), entry.Message));
                 }
 
                 return builder.ToString();
