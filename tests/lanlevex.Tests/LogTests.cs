@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Xunit;
 
@@ -42,7 +43,9 @@ namespace lanlevex.Tests
             Assert.Contains("(" + Process.GetCurrentProcess().Id + "): " + message, text);
             Assert.True(text.IndexOf("outer failure") < text.IndexOf("inner failure"));
             Assert.Contains("------", text);
-            Assert.Contains(LoggingBO.Instance.LogEntries, e => e.Message == message && e.ColorIndex == 3);
+            var entry = LoggingBO.Instance.LogEntries.Single(e => e.Message == message);
+            Assert.Equal(3, entry.ColorIndex);
+            Assert.Contains("[" + entry.DateTime.ToString("HH:mm:ss") + "] " + message, LoggingBO.Instance.GetText());
             try { Directory.Delete(LoggingBO.BasePath, true); File.Delete(path); } catch (IOException) { }
         }
     }
