@@ -363,6 +363,7 @@ namespace DownLoad
                         string text3 = jObject["Url"].ToString();
                         if (text3.Contains("http"))
                         {
+                            DownHelper.LoadData.DownLoadUrl = text3;
                             DownHelper.LoadData.FileName = text;
                             this.textPathEx1.SetPathText(text2);
                             DownHelper.LoadData.Install = jObject["install"].ToString();
@@ -431,6 +432,7 @@ namespace DownLoad
             {
                 this.ShowMsg("下载任务启动失败，请重试", false);
                 this.SetSendState("初始化完毕点击开始下载游戏........", false);
+                this.DownState = DownStates.开始;
                 return;
             }
             XL.TaskInfo taskInfo = new XL.TaskInfo();
@@ -551,7 +553,7 @@ namespace DownLoad
             if (nState == 2)
             {
                 this.DownState = DownStates.开始;
-                this.LabDownState.SetState1("安装完毕 打开下载目录");
+                this.LabDownState.SetState1("安装完毕 点我打开目录");
                 string lnkPath = Path.Combine(DownHelper.LoadData.SavePath, DownHelper.LoadData.Lnk);
                 Shortcut.CreateDesktopShortcut(lnkPath, DownHelper.LoadData.LnkName, "", "");
                 this.OpenFolderAndSelectFile(DownHelper.LoadData.SavePath, DownHelper.LoadData.FileName);

@@ -77,7 +77,7 @@ namespace DownLoad.Mivoro
             Zip7zHelper.ZipFileName = Path.Combine(DownHelper.LoadData.SavePath, DownHelper.LoadData.FileName);
             Zip7zHelper.ZipDriFile = this.TextPath.Text;
             HTT callback = new HTT(LpArcProc);
-            SevenZipSetOwnerWindowEx64(0, callback, 0x822);
+            SevenZipSetOwnerWindowEx64(0, callback, 2146);
             // A nonzero return means extraction failed.
             int err = Zip7zHelper.SStart();
             if (err != 0)

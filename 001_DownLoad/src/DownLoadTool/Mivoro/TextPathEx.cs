@@ -74,7 +74,7 @@ namespace DownLoadTool.Mivoro
         {
             // A path that already contains \下载目录 anywhere is kept as is. Otherwise the subfolder
             // is appended, so D:\Files becomes D:\Files\下载目录.
-            if (!path.Contains("\\下载目录"))
+            if (!path.Contains(System.IO.Path.DirectorySeparatorChar + "下载目录"))
             {
                 path = System.IO.Path.Combine(path, "下载目录");
             }

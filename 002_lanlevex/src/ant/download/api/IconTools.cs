@@ -18,21 +18,6 @@ namespace ant.download.api
     {
         const uint SHGFI_ICON = 0x100, SHGFI_USEFILEATTRIBUTES = 0x10, FILE_ATTRIBUTE_NORMAL = 0x80;
 
-        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
-        struct SHFILEINFO
-        {
-            public IntPtr hIcon;
-            public int iIcon;
-            public uint dwAttributes;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
-            public string szDisplayName;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 80)]
-            public string szTypeName;
-        }
-
-        [DllImport("shell32.dll", CharSet = CharSet.Unicode)]
-        static extern IntPtr SHGetFileInfo(string pszPath, uint dwFileAttributes, ref SHFILEINFO psfi, uint cbFileInfo, uint uFlags);
-
         [DllImport("user32.dll")]
         static extern bool DestroyIcon(IntPtr hIcon);
 
@@ -48,12 +33,12 @@ namespace ant.download.api
 
         static Icon Get(string path, uint attributes, uint flags)
         {
-            var info = new SHFILEINFO();
-            SHGetFileInfo(path, attributes, ref info, (uint)Marshal.SizeOf(info), SHGFI_ICON | flags);
-            if (info.hIcon == IntPtr.Zero)
+            FileAssociationHelper.SHFILEINFO info;
+            FileAssociationHelper.SHGetFileInfo(path, attributes, out info, (uint)Marshal.SizeOf(typeof(FileAssociationHelper.SHFILEINFO)), SHGFI_ICON | flags);
+            if (info.hIcon == 0)
                 return null;
-            var icon = (Icon)Icon.FromHandle(info.hIcon).Clone();
-            DestroyIcon(info.hIcon);
+            var icon = (Icon)Icon.FromHandle(new IntPtr(info.hIcon)).Clone();
+            DestroyIcon(new IntPtr(info.hIcon));
             return icon;
         }
     }
