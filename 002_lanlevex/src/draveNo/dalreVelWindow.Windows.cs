@@ -82,12 +82,6 @@ namespace draveNo
             Config.LogWindowVisible2(true);
         }
 
-        partial void SetLogWindowOnTop(bool onTop)
-        {
-            if (_logWindow != null)
-                _logWindow.Topmost = onTop;
-        }
-
         /// <summary>Called by the log window when it hides itself.</summary>
         public void syncUI()
         {

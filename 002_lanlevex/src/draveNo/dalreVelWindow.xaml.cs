@@ -238,11 +238,6 @@ namespace draveNo
             LanguageEngine.GetInstance().SelectLanguage(Config.LanguageGuid2());
         }
 
-        public void SetLogOnTop(bool onTop)
-        {
-            SetLogWindowOnTop(onTop);
-        }
-
         public void SetSummaryWindowOpacity()
         {
             SetSummaryOpacity(Config.SummaryWindowOpacity2() / 100.0);
@@ -281,7 +276,6 @@ namespace draveNo
         partial void OpenQueueEditor(AntQueueInfo queue);
         partial void RemoveQueue(string guid);
         partial void OpenLocationEditor(AntConfigManager.SaveLocation location);
-        partial void SetLogWindowOnTop(bool onTop);
         partial void SetSummaryOpacity(double opacity);
         partial void SetDropOpacity(double opacity);
         partial void ShowDropBox(bool visible);

@@ -19,7 +19,6 @@ namespace lanlevex
             public void SetHeaders(Dictionary<String, String> headers) { _headers = headers; }
             public Dictionary<String, String> GetHeaders() { return _headers; }
             public void SetStatusCode(HttpStatusCode code) { _statusCode = code; }
-            public HttpStatusCode GetStatusCode() { return _statusCode; }
         }
 
         public sealed partial class DownloadInfo
@@ -29,11 +28,9 @@ namespace lanlevex
 
             public void SetError(ErrorKind kind) { responseError = kind; success = kind == ErrorKind.OK; }
             public ErrorKind GetError() { return responseError; }
-            public bool IsSuccess() { return success; }
             public void SetHttpStatusCode(HttpStatusCode? code) { httpStatusCode = code; }
             public HttpStatusCode? GetHttpStatusCode() { return httpStatusCode; }
             public void SetFtpStatusCode(FtpStatusCode? code) { ftpStatusCode = code; }
-            public FtpStatusCode? GetFtpStatusCode() { return ftpStatusCode; }
             public void SetErrorMessage(string message) { strErrorMessage = message; }
             public string GetErrorMessage() { return strErrorMessage; }
             public void SetSize(long value) { size = value; }
@@ -45,7 +42,6 @@ namespace lanlevex
 
             public void SetDifferentSession(bool value) { differentSession = value; }
             public void SetStatusDescription(string value) { statusDescription = value; }
-            public string GetStatusDescription() { return statusDescription; }
             public void SetNoCache(bool value) { noCache = value; }
             public void SetContentType(string value) { contentType = value; }
             public string GetContentType() { return contentType; }

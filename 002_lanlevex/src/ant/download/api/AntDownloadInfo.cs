@@ -28,9 +28,6 @@ namespace ant.download.api
             public string ContentType { get; set; }
             public DateTime? LastModified { get; set; }
             public string Referer { get; set; }
-
-            /// <summary>Content length.</summary>
-            public long dou() { return LengthBytes; }
         }
 
         public AntDownloadHeaderStatus Status { get; set; }
@@ -195,15 +192,12 @@ namespace ant.download.api
         public void setFilename(string v) { filename = v; }
         public string getFilename() { return filename; }
         public void setOriginalFilename(string v) { originalFilename = v; }
-        public string getOriginalFilename() { return originalFilename; }
         public void setIncremental(bool v) { incremental = v; }
         public bool getIncremental() { return incremental; }
         public void setUseTemp(bool v) { useTemp = v; }
-        public bool getUseTemp() { return useTemp; }
         public void setCombineConfig(AntDownloadProcess.CombineConfig v) { combine = v; }
         public AntDownloadProcess.CombineConfig getCombineConfig() { return combine; }
         public void setTitle(string v) { title = v; }
-        public string getTitle() { return title; }
         public void setLength(long v) { length = v; }
         public long getLength() { return length; }
         public void setSaveLocation(string v) { saveLocation = v; }

@@ -48,7 +48,6 @@ namespace ant.download.api
             public void setCombineConfig(AntDownloadProcess.CombineConfig v) { combine = v; }
             public AntDownloadProcess.CombineConfig getCombineConfig() { return combine; }
             public void setTitle(string v) { title = v; }
-            public string getTitle() { return title; }
             public void setItems(List<string> v) { items = v; }
             public List<string> getItems() { return items; }
         }
@@ -322,7 +321,6 @@ namespace ant.download.api
         public void ResumeTask(string guid) { TogglePause(guid, false); }
         public void RestartTask(string guid) { Restart(guid); }
         public void DeleteTask(string guid) { Delete(guid, false); }
-        public void PlayTask(string guid) { Execute(guid, false); }
 
         /// <summary>Downloads the file again from the start.</summary>
         public void Restart(string guid)

@@ -25,7 +25,6 @@ namespace ant.download.api
         /// <summary>Session details of a download (cookies handed over by the browser).</summary>
         public sealed class it
         {
-            public string SessionId { get; set; }
             public string Cookies { get; set; }
         }
 

@@ -45,8 +45,6 @@ namespace ant.download.api
         /// <summary>A download of the queue ended since it last finished.</summary>
         [JsonIgnore] internal bool HadWork { get; set; }
 
-        [JsonIgnore] internal DateTime LastScheduleCheck { get; set; }
-
         /// <summary>The scheduled start lies in (from, to].</summary>
         internal bool StartDue(DateTime from, DateTime to)
         {
