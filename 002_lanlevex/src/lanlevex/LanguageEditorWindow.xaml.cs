@@ -197,7 +197,6 @@ namespace lanlevex
         public class ListEntry : INotifyPropertyChanged
         {
             public LanguageEngine.TextEntry Entry { set; get; }
-            public string Key { get { return Entry.GetKey(); } }
             public bool ReadOnly { set; get; }
 
             public bool IsActive
