@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using ant.download.BO.enums;
 using easy.vpn.BO;
 using lanlevex.api;
@@ -77,13 +76,8 @@ namespace draveNo
                 return false;
 
             string extension = Path.GetExtension(string.IsNullOrEmpty(link.filename) ? uri.AbsolutePath : link.filename).TrimStart('.');
-            return InList(Config.MonitorIgnoreWebsites2(), site => Misc.IsSubDomain(uri.Host, site))
-                || InList(Config.MonitorIgnoreExtensions2(), ext => Misc.StringContains(extension, ext));
-        }
-
-        private static bool InList(string list, Func<string, bool> match)
-        {
-            return (list ?? string.Empty).Split(new[] { ' ', ',', ';' }, StringSplitOptions.RemoveEmptyEntries).Any(match);
+            return Misc.InList(Config.MonitorIgnoreWebsites2(), site => Misc.IsSubDomain(uri.Host, site))
+                || Misc.InList(Config.MonitorIgnoreExtensions2(), ext => Misc.StringContains(extension, ext));
         }
     }
 }

@@ -92,8 +92,7 @@ namespace ant.download.api
             if (string.IsNullOrEmpty(host)) return null;
             lock (_sync)
             {
-                return Logins.Where(l => !string.IsNullOrEmpty(l.Domain) && (string.Equals(l.Domain, host, StringComparison.OrdinalIgnoreCase)
-                        || host.EndsWith("." + l.Domain, StringComparison.OrdinalIgnoreCase)))
+                return Logins.Where(l => easy.vpn.BO.Misc.IsSubDomain(host, l.Domain))
                     .OrderByDescending(l => l.Domain.Length).FirstOrDefault();
             }
         }

@@ -32,7 +32,8 @@ namespace easy.vpn.BO
             return ClipboardLink.None;
         }
 
-        static bool InList(string list, Func<string, bool> match)
+        /// <summary>True when an entry of a list split on spaces, commas and semicolons matches.</summary>
+        internal static bool InList(string list, Func<string, bool> match)
         {
             return (list ?? string.Empty).Split(new[] { ' ', ',', ';' }, StringSplitOptions.RemoveEmptyEntries).Any(match);
         }
