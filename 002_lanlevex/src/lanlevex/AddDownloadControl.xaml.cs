@@ -821,7 +821,7 @@ namespace lanlevex
 
         protected bool SaveLogin(string url, AntLoginBox loginBox)
         {
-            // The result becomes GrayOutSaveButton. It is true only after the login was stored for
+            // The result goes to SuppressLoginRequest. It is true only after the login was stored for
             // the URL's host.
             if (!loginBox.RememberMe.IsChecked.Value) return false;
 

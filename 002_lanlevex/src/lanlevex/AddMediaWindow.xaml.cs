@@ -88,7 +88,7 @@ namespace lanlevex {
                 searchBox.CaretIndex = searchBox.Text.Length;
             }
 
-            // isUrl takes the address by ref, so the value passed to loadUrl is the one it
+            // GetValidUrl takes the address by ref, so the value passed to loadUrl is the one it
             // returns.
             if (!Misc.GetValidUrl(ref u)) {
                 ConfirmWithWindow(LanguageEngine.GetInstance().TranslationByKey("enter_valid_url"), LanguageEngine.GetInstance().TranslationByKey("error"), AntConfirmWindow.AntConfirmMode.OK);

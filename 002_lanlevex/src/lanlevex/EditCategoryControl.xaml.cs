@@ -16,7 +16,7 @@ namespace lanlevex
 
         /// <summary>
         /// Null starts a new category: all fields are cleared and the empty guid is passed on to
-        /// UpdateSaveLocation as is.
+        /// AddOrUpdateSaveLocation as is.
         /// </summary>
         public void Load(AntConfigManager.SaveLocation location)
         {

@@ -298,7 +298,7 @@ namespace lanlevex
 
         /// <summary>
         /// Text that is empty, not a number or negative stores 0. For example "abc" gives 0, "-5"
-        /// gives 0 and "30" gives 30. Each change is applied at once through SetConnectionTimeouts.
+        /// gives 0 and "30" gives 30. Each change is applied at once through ApplyNetworkTimeouts.
         /// </summary>
         private void ServerTimeout_TextChanged(object sender, TextChangedEventArgs e)
         {

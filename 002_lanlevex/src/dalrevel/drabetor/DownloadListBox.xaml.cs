@@ -120,7 +120,7 @@ namespace dalrevel.drabetor
                     return;
                 }
                 // Guids are taken before the task changes because the change can reset the
-                // selection, which MakeItemsSelected then restores.
+                // selection, which RaiseSortOrderChanged then restores.
                 var guids = Selected.Select(x => x.Guid).ToList();
                 AntDownloadManager.GetInstance().DeleteTask(data.Guid);
 
@@ -215,7 +215,7 @@ namespace dalrevel.drabetor
 
         private void lbx_Component_KeyUp(object sender, KeyEventArgs e)
         {
-            // Only the Delete key acts; the task is chosen in DeleteTask.
+            // Only the Delete key acts; the task is chosen in Menu_Delete_Click.
             if (e.Key == Key.Delete)
             {
                 Menu_Delete_Click(sender, e);
