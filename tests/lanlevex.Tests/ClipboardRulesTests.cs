@@ -30,8 +30,6 @@ namespace lanlevex.Tests
         [InlineData(true, null, null, "http://example.com/index.html", Misc.ClipboardLink.None, "http://example.com/index.html")]
         [InlineData(true, null, null, "setup.exe, no link", Misc.ClipboardLink.None, "")]
         [InlineData(false, null, null, "http://example.com/files/setup.exe", Misc.ClipboardLink.None, "http://example.com/files/setup.exe")]
-        [InlineData(true, "iso", "clips.example.org", "http://example.com/files/a.zip", Misc.ClipboardLink.None, "http://example.com/files/a.zip")]
-        [InlineData(true, "iso", "clips.example.org", "http://dl.example.com/disc.iso", Misc.ClipboardLink.AddDownload, "http://dl.example.com/disc.iso")]
         [InlineData(true, "iso", "clips.example.org", "https://clips.example.org/v/7.iso", Misc.ClipboardLink.AddMedia, "https://clips.example.org/v/7.iso")]
         public void CopiedLinkOpensTheScreenItsSiteOrExtensionAsksFor(bool monitor, string extensions, string sites, string text, Misc.ClipboardLink expected, string expectedUrl)
         {

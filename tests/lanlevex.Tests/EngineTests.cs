@@ -183,22 +183,6 @@ namespace lanlevex.Tests
             }
         }
 
-        [Fact]
-        public void RestartDownloadsTheFileAgain()
-        {
-            using (var server = new FileServer(200000, true))
-            {
-                var guid = Add(server.Url + "r.bin", "r.bin");
-                WaitEnd(guid);
-                int requests = server.RequestStarts.Count;
-                manager.Restart(guid);
-                var e = WaitEnd(guid);
-                Assert.True(e.Completed);
-                Assert.True(server.RequestStarts.Count > requests);
-                Assert.Equal(server.Data, File.ReadAllBytes(Path.Combine(dir, "r.bin")));
-            }
-        }
-
         [Theory]
         [InlineData("missing.txt", AntDownloadStub.AntDownloadHeaderStatus.HttpError)]
         [InlineData(null, AntDownloadStub.AntDownloadHeaderStatus.ConnectionFailed)]

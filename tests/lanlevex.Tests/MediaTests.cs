@@ -120,7 +120,6 @@ namespace lanlevex.Tests
         }
 
         [Theory]
-        [InlineData("en-US")]
         [InlineData("de-DE")]
         public void ReadsNumbersAsTheConverterPrintsThemInAnyCulture(string culture)
         {

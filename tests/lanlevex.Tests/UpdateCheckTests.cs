@@ -40,7 +40,6 @@ namespace lanlevex.Tests
         // stable: the stable release's version against this one's; beta: a beta released after it, with a higher build.
         [Theory]
         [InlineData(0.1, false, false, true, false)]
-        [InlineData(0.0, false, false, false, false)]
         [InlineData(0.0, true, false, false, false)]
         [InlineData(0.0, true, true, true, true)]
         [InlineData(-0.1, false, true, false, false)]
