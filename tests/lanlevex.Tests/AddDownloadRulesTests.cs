@@ -10,14 +10,8 @@ using Xunit;
 
 namespace lanlevex.Tests
 {
-    /// <summary>Tests that point the shared data folder at their own; they run alone.</summary>
-    [CollectionDefinition("Data folder", DisableParallelization = true)]
-    public class DataFolderCollection
-    {
-    }
-
     /// <summary>The rules under the add, edit and refresh-link screens, the login store and the save locations.</summary>
-    [Collection("Data folder")]
+    [Collection("settings file")]
     public class AddDownloadRulesTests : IDisposable
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "lvx-add-" + Guid.NewGuid().ToString("N"));

@@ -5,6 +5,7 @@ using Xunit;
 
 namespace lanlevex.Tests
 {
+    [Collection("settings file")]
     public class SettingsTests : IDisposable
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "lvx-settings-" + Guid.NewGuid().ToString("N"));
