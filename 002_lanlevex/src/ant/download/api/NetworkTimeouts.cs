@@ -3,8 +3,9 @@ using System.Net;
 namespace ant.download.api
 {
     /// <summary>
-    /// Network timeouts in milliseconds, pushed from the settings (AntConfigManager.ApplyNetworkTimeouts)
-    /// and read by the code that opens connections.
+    /// Network timeouts in milliseconds, pushed from the settings (AntConfigManager.ApplyNetworkTimeouts).
+    /// Only the idle time takes effect here (ServicePointManager); the download engine takes its timeout
+    /// from the settings when it starts.
     /// </summary>
     public static class NetworkTimeouts
     {
