@@ -50,6 +50,21 @@ namespace GameDownloader.Tests
         }
 
         [Fact]
+        public void ExpiredMembershipDownloadsNothing()
+        {
+            using (var app = new App("expired"))
+            {
+                app.WaitReady();
+                app.Choose(0);
+                app.Click("BtDownStart_Click");
+                Env.Until(() => DownHelper.LoadData.State?.Contains("下载器会员已到期") == true);
+                app.WaitReady();
+                Thread.Sleep(1000);
+                Assert.Empty(Directory.EnumerateFileSystemEntries(app.SavePath));
+            }
+        }
+
+        [Fact]
         public void DownloadsWithProgressPausesAndContinues()
         {
             using (var app = new App("demo"))

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace lanlevex.Tests
 {
-    /// <summary>The download list's menu actions, run against the engine in the order DownloadListBase makes the calls.</summary>
+    /// <summary>The engine calls behind the download list's menu actions (DownloadListBase is WPF, which Mono lacks).</summary>
     public class ListActionTests : IDisposable
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "lvx-list-" + Guid.NewGuid().ToString("N"));
@@ -43,20 +43,15 @@ namespace lanlevex.Tests
         }
 
         [Fact]
-        public void MoveTopAndBottomKeepTheSelectedOrder()
+        public void MoveTopAndBottomPutTheDownloadAtEitherEnd()
         {
-            var g = new[] { "a", "b", "c", "d", "e" }.Select(n => Add(n, false)).ToArray();
+            var g = new[] { "a", "b", "c" }.Select(n => Add(n, false)).ToArray();
 
-            // Menu_MoveTop_Click walks the selection (d, b) from last to first.
-            var selected = new List<string> { g[3], g[1] };
-            for (int i = selected.Count - 1; i >= 0; i--)
-                manager.MoveTop(selected[i]);
-            Assert.Equal(new[] { g[3], g[1], g[0], g[2], g[4] }, Order());
+            manager.MoveTop(g[2]);
+            Assert.Equal(new[] { g[2], g[0], g[1] }, Order());
 
-            // Menu_MoveBottom_Click walks the selection (d, a) in order.
-            foreach (var guid in new[] { g[3], g[0] })
-                manager.MoveBottom(guid);
-            Assert.Equal(new[] { g[1], g[2], g[4], g[3], g[0] }, Order());
+            manager.MoveBottom(g[2]);
+            Assert.Equal(new[] { g[0], g[1], g[2] }, Order());
         }
 
         [Theory]

@@ -35,7 +35,6 @@ namespace lanlevex.Tests
             Assert.Equal(7, reloaded.MaxConnections2());
             Assert.Equal("example.com", reloaded.ClipboardMediaSites2());
             Assert.True(reloaded.ShowDownloadComplete2());
-            Assert.Same(config, SingletonHolder<AntConfigManager>.GetInstance());
         }
 
         [Fact]

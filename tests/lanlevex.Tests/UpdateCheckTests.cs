@@ -59,9 +59,9 @@ namespace lanlevex.Tests
         }
 
         [Fact]
-        public void ServerAnswerThatIsNotJsonGivesNoVersion()
+        public void ServerThatDropsTheQueryGivesNoVersion()
         {
-            File.WriteAllText(data, "not json");
+            File.WriteAllText(data, "not json"); // the stand-in fails reading its data and closes the connection unanswered
             Assert.Null(AutoUpdateChecker.GetLatestVersion(AntSingleton<AntConfigManager>.Instance.AppVersion2()));
         }
     }
