@@ -10,7 +10,7 @@ using lanlevex.api;
 namespace ant.download.api
 {
     /// <summary>Media format a finished download is converted or combined to.</summary>
-    public enum MediaFormat { None, MP3, WMA, Combine }
+    public enum MediaFormat { None, MP3, WMA, Combine, Audio }
 
     /// <summary>Conversion picked in the add panel ("convertTo:mp3").</summary>
     public enum AntMediaConversionType { None, mp3, wma }
