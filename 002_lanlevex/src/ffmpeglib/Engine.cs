@@ -95,7 +95,7 @@ namespace ffmpeglib
         {
             // The probe uses a separate Engine with no subscribers, so it raises no events here.
             // Its options leave KeepAudioBitrate off, so it does not recurse. The first input's
-            // audio bitrate replaces AudioBitrateKbps only when it is nonzero.
+            // audio bitrate replaces AudioBitrateKbps only when it has audio and the bitrate is nonzero.
             if (options.KeepAudioBitrate)
             {
                 var engine = new Engine();
@@ -106,7 +106,7 @@ namespace ffmpeglib
                 opt.Input.AddRange(options.Input);
 
                 Result res = engine.Run(opt);
-                if (res != null && res.InputMetaData.Count > 0 && 
+                if (res != null && res.InputMetaData.Count > 0 && res.InputMetaData[0].AudioData != null &&
                     res.InputMetaData[0].AudioData.BitRateKbs != 0) {
                     options.AudioBitrateKbps = res.InputMetaData[0].AudioData.BitRateKbs;
                 }
