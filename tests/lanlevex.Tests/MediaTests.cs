@@ -18,13 +18,15 @@ namespace lanlevex.Tests
 {
     /// <summary>
     /// Puts the system ffmpeg beside the program under the name the engine runs, and makes the
-    /// inputs with it: a one-second clip (video with colour details, mp2 audio) and a minute of tone.
+    /// inputs with it: a one-second clip (video with colour details, mp2 audio), the same video
+    /// without sound and a minute of tone.
     /// </summary>
     public class MediaFiles : IDisposable
     {
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "media-" + Guid.NewGuid().ToString("N"));
         public string Clip { get { return Path.Combine(Dir, "clip.mkv"); } }
         public string Tone { get { return Path.Combine(Dir, "tone.wav"); } }
+        public string Silent { get { return Path.Combine(Dir, "silent.mkv"); } }
 
         public MediaFiles()
         {
@@ -34,6 +36,7 @@ namespace lanlevex.Tests
             Run(exe, "-f lavfi -i testsrc=size=320x240:rate=30000/1001 -f lavfi -i sine=sample_rate=44100 -t 1 -pix_fmt yuv420p -color_primaries bt709 "
                 + "-color_trc bt709 -colorspace bt709 -color_range tv -c:v mpeg4 -c:a mp2 \"" + Clip + "\"");
             Run(exe, "-f lavfi -i sine=sample_rate=44100 -t 60 \"" + Tone + "\"");
+            Run(exe, "-f lavfi -i testsrc=size=320x240 -t 1 -c:v mpeg4 \"" + Silent + "\"");
         }
 
         static void Run(string exe, string args)
@@ -136,17 +139,55 @@ namespace lanlevex.Tests
             }
         }
 
+        // The add-media window's "Mp3 Audio With ..." entry as startCombine hands it to the engine:
+        // downloaded, converted with the original deleted, then opened and converted again from the list.
         [Fact]
-        public void ConversionStepTurnsAFinishedDownloadIntoMp3()
+        public void MediaWindowAudioEntryBecomesMp3ThatTheListOpensAndConvertsAgain()
         {
-            string download = Path.Combine(files.Dir, "download.mkv");
-            File.Copy(files.Clip, download);
-            var entry = new AntDownloadEntry { Destination = download, MediaConversion = new AntDownloadProcess.AntMediaConversionInfo { Type = AntMediaConversionType.mp3, DeleteOriginalFiles = true } };
+            byte[] clip = File.ReadAllBytes(files.Clip);
+            string dir = Path.Combine(files.Dir, "list");
+            Directory.CreateDirectory(dir);
+            using (var server = new FileServer(clip.Length, true))
+            using (var manager = new AntDownloadManager(dir))
+            {
+                clip.CopyTo(server.Data, 0);
+                var ended = new ManualResetEvent(false);
+                manager.OnDownloadCompleted += (s, a) => ended.Set();
+                manager.OnDownloadError += (s, a) => ended.Set();
+                MediaFormat format;
+                Enum.TryParse("Mp4Compatible:Audio".Split(':')[1], out format);
+                var request = new DownloadRequest();
+                request.setUrl(server.Url + "clip.bin");
+                request.setFilename("clip.mkv");
+                request.setSaveLocation(dir);
+                request.setLength(clip.Length);
+                if (format != MediaFormat.None) request.setCombineConfig(new AntDownloadProcess.CombineConfig { DeleteOriginalFiles = true, Type = MediaFormat.MP3 });
+                string guid = manager.addDownloadingItem(request);
 
-            AntMediaConverter.Convert(entry);
+                Assert.True(ended.WaitOne(20000));
+                AntDownloadEntry e = manager.Get(guid);
+                Assert.Null(e.Error);
+                Assert.False(File.Exists(Path.Combine(dir, "clip.mkv")));
+                // Open (Execute) starts the file the entry names; Mono's shell cannot open an mp3.
+                Assert.Equal(Path.Combine(dir, "clip.mp3"), e.Destination);
+                Assert.StartsWith("mp3", new Engine().GetMetadata(e.Destination).AudioData.Format);
 
-            Assert.StartsWith("mp3", new Engine().GetMetadata(Path.Combine(files.Dir, "download.mp3")).AudioData.Format);
-            Assert.False(File.Exists(download));
+                // The converter cannot write the mp3 onto itself: the entry shows its message, the file stays.
+                manager.RerunConvert(guid);
+                Assert.Equal("FFmpeg cannot edit existing files in-place.", e.Error);
+                Assert.True(File.Exists(e.Destination));
+            }
+        }
+
+        [Fact]
+        public void VideoWithoutSoundEndsWithTheConvertersMessage()
+        {
+            var entry = new AntDownloadEntry { Destination = files.Silent, MediaConversion = new AntDownloadProcess.AntMediaConversionInfo { Type = AntMediaConversionType.mp3, DeleteOriginalFiles = true } };
+
+            Exception error = Record.Exception(() => AntMediaConverter.Convert(entry));
+
+            Assert.Contains("does not contain any stream", error.Message);
+            Assert.True(File.Exists(files.Silent));
         }
 
         [Theory]

@@ -64,6 +64,8 @@ namespace lanlevex.api
                 {
                     File.Move(options.Output, final);
                 }
+                // The entry names the file that is left, so it can be opened and converted again.
+                entry.Destination = final ?? options.Output;
             }
         }
     }

@@ -345,7 +345,10 @@ namespace ant.download.api
         public void RerunConvert(string guid)
         {
             var e = Get(guid);
-            if (e != null && e.Completed && MediaConversionHook != null) MediaConversionHook(e);
+            if (e == null || !e.Completed || MediaConversionHook == null) return;
+            try { MediaConversionHook(e); }
+            catch (Exception ex) { e.Error = ex.Message; }
+            Changed();
         }
 
         public void MoveTop(string guid) { Move(guid, true); }
