@@ -206,7 +206,7 @@ namespace dalrevel.drabetor
                     return;
                 }
 
-                AntDownloadManager.GetInstance().Delete(data.Guid, true);
+                AntDownloadManager.GetInstance().Execute(data.Guid, false);
                 RaiseSortOrderChanged(guids);
 
             } catch (System.Exception) {                
