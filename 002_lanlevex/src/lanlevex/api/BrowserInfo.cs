@@ -64,14 +64,14 @@ namespace lanlevex.api
         }
 
         /// <summary>
-        /// With no target browser, or if the executable cannot be resolved, the URL goes to the
-        /// shell's default handler. Any failure is ignored.
+        /// With no target browser, the first known browser is used. If the executable cannot be
+        /// resolved, the URL goes to the shell's default handler. Any failure is ignored.
         /// </summary>
         public static void OpenWithBrowser(string url, BrowserKind? targetBrowser, bool unused)
         {
             try
             {
-                BrowserInfo browserInfo = GetKnownBrowsers().FirstOrDefault((BrowserInfo x) => targetBrowser.HasValue && x.Browser == targetBrowser.Value);
+                BrowserInfo browserInfo = GetKnownBrowsers().FirstOrDefault((BrowserInfo x) => !targetBrowser.HasValue || x.Browser == targetBrowser.Value);
                 if (browserInfo != null)
                 {
                     string fileName = WindowsAppPaths.Get(browserInfo.GetArguments());
@@ -89,7 +89,8 @@ namespace lanlevex.api
         }
 
         /// <summary>
-        /// Built fresh on every call, in fixed order.
+        /// Built fresh on every call, in fixed order. That order matters: OpenWithBrowser takes the
+        /// first match when no browser is requested.
         /// </summary>
         public static List<BrowserInfo> GetKnownBrowsers()
         {
