@@ -258,17 +258,17 @@ namespace lanlevex
     /// </summary>
     protected void BaseInit()
     {
-      // Each command runs the menu handler of the same action.
+      // These bindings supply only CanExecute checks, with no Executed handler attached here.
       // CommandDeleteData reuses the single-selection check of CommandOpenFolder.
-      this.CommandBindings.Add(new CommandBinding(CommandOpenFolder, this.Menu_OpenLocation_Click, this.CanExecuteCustomCommand));
-      this.CommandBindings.Add(new CommandBinding(CommandExecuteFile, this.Menu_ExecFile_Click, this.CanExecuteFileCommand));
-      this.CommandBindings.Add(new CommandBinding(CommandPauseDownload, this.Menu_Pause, this.CanPauseDownloadCommand));
-      this.CommandBindings.Add(new CommandBinding(CommandResumeDownload, this.Menu_Resume, this.CanResumeDownloadCommand));
-      this.CommandBindings.Add(new CommandBinding(CommandEditDownload, this.Menu_EditDownload_Click, this.CanEditDownloadCommand));
-      this.CommandBindings.Add(new CommandBinding(CommandRefreshLink, this.Menu_RefreshLink_Click, this.CanRefreshLinkCommand));
-      this.CommandBindings.Add(new CommandBinding(CommandRerunMediaDownload, this.Menu_ReConvertDownload_Click, this.CanRerunMediaCommand));
-      this.CommandBindings.Add(new CommandBinding(CommandViewProperties, this.Menu_EditDownload_Click, this.CanViewPropertiesCommand));
-      this.CommandBindings.Add(new CommandBinding(CommandDeleteData, this.Menu_DeleteDownloadData_Click, this.CanExecuteCustomCommand));
+      this.CommandBindings.Add(new CommandBinding(CommandOpenFolder, null, this.CanExecuteCustomCommand));
+      this.CommandBindings.Add(new CommandBinding(CommandExecuteFile, null, this.CanExecuteFileCommand));
+      this.CommandBindings.Add(new CommandBinding(CommandPauseDownload, null, this.CanPauseDownloadCommand));
+      this.CommandBindings.Add(new CommandBinding(CommandResumeDownload, null, this.CanResumeDownloadCommand));
+      this.CommandBindings.Add(new CommandBinding(CommandEditDownload, null, this.CanEditDownloadCommand));
+      this.CommandBindings.Add(new CommandBinding(CommandRefreshLink, null, this.CanRefreshLinkCommand));
+      this.CommandBindings.Add(new CommandBinding(CommandRerunMediaDownload, null, this.CanRerunMediaCommand));
+      this.CommandBindings.Add(new CommandBinding(CommandViewProperties, null, this.CanViewPropertiesCommand));
+      this.CommandBindings.Add(new CommandBinding(CommandDeleteData, null, this.CanExecuteCustomCommand));
     }
 
     protected void ComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
