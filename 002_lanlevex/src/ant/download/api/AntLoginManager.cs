@@ -41,8 +41,6 @@ namespace ant.download.api
             }
 
             public string GetPassword() { return Password; }
-
-            public string unprotectPwd() { return Password; }
         }
 
         readonly object _sync = new object();

@@ -219,12 +219,6 @@ namespace easy.vpn.BO
             return string.Join(" ", items);
         }
 
-        /// <summary>The install id kept in the settings.</summary>
-        public static string GetUniqueClientIdForInstall()
-        {
-            return AntSingleton<AntConfigManager>.Instance.AppVersion2();
-        }
-
         public static bool IsAutoStart()
         {
             using (RegistryKey key = Registry.CurrentUser.OpenSubKey(RunKey))
