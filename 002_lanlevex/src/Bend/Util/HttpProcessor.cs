@@ -7,136 +7,76 @@ namespace Bend.Util {
     using System.Text;
 
     /// <summary>
-    /// Handles one client of HttpServer: reads the request line and headers, reads the body of a
-    /// POST (Content-Length bytes) and hands the request to the server's GET or POST handler, which
-    /// answers through outputStream after writeSuccess or writeFailure.
+    /// One browser connection of HttpServer, run on its own thread: reads the request, hands a GET,
+    /// or a POST with its body, to the server and closes the connection. The server's handler answers
+    /// through outputStream after writeSuccess or writeFailure.
     /// </summary>
     public class HttpProcessor {
 
-        public TcpClient socket;
-        public HttpServer srv;
+        private TcpClient client;
+        private HttpServer server;
 
-        private Stream inputStream;
+        /// <summary>The answer, sent to the browser when process ends.</summary>
         public StreamWriter outputStream;
 
-        public String http_method;
-        public String http_url;
-        public String http_protocol_versionstring;
-
-        /// <summary>
-        /// Header names are matched without regard to case, as HTTP defines them.
-        /// </summary>
+        /// <summary>The request's headers by name, in any case (HTTP does not tell them apart).</summary>
         public Hashtable httpHeaders = new Hashtable(StringComparer.OrdinalIgnoreCase);
 
         public HttpProcessor(TcpClient s, HttpServer srv) {
-            this.socket = s;
-            this.srv = srv;
+            client = s;
+            server = srv;
+        }
+
+        public void process() {
+            try {
+                Stream request = new BufferedStream(client.GetStream());
+                outputStream = new StreamWriter(client.GetStream()) { NewLine = "\r\n" };
+                try {
+                    string method = readLine(request).Split(' ')[0];
+                    for (string line = readLine(request); line.Length > 0; line = readLine(request)) {
+                        int colon = line.IndexOf(':');
+                        if (colon > 0) httpHeaders[line.Substring(0, colon)] = line.Substring(colon + 1).Trim();
+                    }
+                    if (method == "GET") {
+                        server.handleGETRequest(this);
+                    } else if (method == "POST") {
+                        // The body is Content-Length bytes, none without the header.
+                        byte[] body = new BinaryReader(request).ReadBytes(Convert.ToInt32(httpHeaders["Content-Length"]));
+                        server.handlePOSTRequest(this, new StreamReader(new MemoryStream(body), Encoding.UTF8));
+                    } else {
+                        writeFailure();
+                    }
+                } catch (Exception) {
+                    writeFailure();
+                }
+                outputStream.Flush();
+            } catch (Exception) {
+                // The browser has closed the connection: there is no one to answer.
+            } finally {
+                client.Close();
+            }
         }
 
         /// <summary>
-        /// Reads one line byte by byte, so that the body after the headers stays in the stream.
+        /// One line of the request head without its line end; at the end of the stream, what was left.
+        /// Read a byte at a time, so the body after the head stays in the stream.
         /// </summary>
-        private string streamReadLine(Stream inputStream) {
+        private static string readLine(Stream request) {
             MemoryStream line = new MemoryStream();
-            while (true) {
-                int next_char = inputStream.ReadByte();
-                if (next_char == '\n') { break; }
-                if (next_char == '\r') { continue; }
-                if (next_char == -1) {
-                    if (line.Length == 0) { return null; }
-                    break;
-                }
-                line.WriteByte((byte)next_char);
+            for (int b = request.ReadByte(); b != -1 && b != '\n'; b = request.ReadByte()) {
+                if (b != '\r') line.WriteByte((byte)b);
             }
             return Encoding.UTF8.GetString(line.ToArray());
         }
 
-        public void process() {
-            inputStream = new BufferedStream(socket.GetStream());
-            outputStream = new StreamWriter(new BufferedStream(socket.GetStream()));
-            outputStream.NewLine = "\r\n";
-            try {
-                parseRequest();
-                readHeaders();
-                if (http_method.Equals("GET")) {
-                    srv.handleGETRequest(this);
-                } else if (http_method.Equals("POST")) {
-                    handlePOSTRequest();
-                } else {
-                    writeFailure();
-                }
-            } catch (Exception) {
-                writeFailure();
-            }
-            try {
-                outputStream.Flush();
-            } catch (Exception) {
-            }
-            inputStream = null; outputStream = null;
-            socket.Close();
+        /// <summary>Starts a successful answer; the handler writes its body after it.</summary>
+        public void writeSuccess(string contentType = "text/html") {
+            outputStream.Write("HTTP/1.0 200 OK\r\nContent-Type: " + contentType + "\r\n\r\n");
         }
 
-        public void parseRequest() {
-            String request = streamReadLine(inputStream);
-            string[] tokens = request == null ? new string[0] : request.Split(' ');
-            if (tokens.Length != 3) {
-                throw new Exception("invalid http request line");
-            }
-            http_method = tokens[0].ToUpper();
-            http_url = tokens[1];
-            http_protocol_versionstring = tokens[2];
-        }
-
-        public void readHeaders() {
-            String line;
-            while ((line = streamReadLine(inputStream)) != null) {
-                if (line.Length == 0) {
-                    return;
-                }
-                int separator = line.IndexOf(':');
-                if (separator == -1) {
-                    throw new Exception("invalid http header line: " + line);
-                }
-                String name = line.Substring(0, separator);
-                String value = line.Substring(separator + 1).Trim();
-                httpHeaders[name] = value;
-            }
-        }
-
-        /// <summary>
-        /// Reads the Content-Length bytes of the body into memory and passes them to the server
-        /// as a UTF-8 reader.
-        /// </summary>
-        public void handlePOSTRequest() {
-            MemoryStream ms = new MemoryStream();
-            if (httpHeaders.ContainsKey("Content-Length")) {
-                int content_len = Convert.ToInt32(httpHeaders["Content-Length"]);
-                byte[] buf = new byte[4096];
-                int to_read = content_len;
-                while (to_read > 0) {
-                    int numread = inputStream.Read(buf, 0, Math.Min(buf.Length, to_read));
-                    if (numread == 0) {
-                        throw new Exception("client disconnected during post");
-                    }
-                    to_read -= numread;
-                    ms.Write(buf, 0, numread);
-                }
-                ms.Seek(0, SeekOrigin.Begin);
-            }
-            srv.handlePOSTRequest(this, new StreamReader(ms, Encoding.UTF8));
-        }
-
-        public void writeSuccess(string content_type = "text/html") {
-            outputStream.WriteLine("HTTP/1.0 200 OK");
-            outputStream.WriteLine("Content-Type: " + content_type);
-            outputStream.WriteLine("Connection: close");
-            outputStream.WriteLine("");
-        }
-
+        /// <summary>Starts the answer to a request that could not be served.</summary>
         public void writeFailure() {
-            outputStream.WriteLine("HTTP/1.0 400 Bad Request");
-            outputStream.WriteLine("Connection: close");
-            outputStream.WriteLine("");
+            outputStream.Write("HTTP/1.0 400 Bad Request\r\n\r\n");
         }
     }
 }
