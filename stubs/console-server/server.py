@@ -3,13 +3,12 @@
 # account's settings and download links (DownInt) and for one link's download data (GetDownLoadData), and
 # for the file host that serves the game archive and the background music (GET/HEAD /files/<name> with
 # HTTP Range). Accounts, links and files come from a JSON data file (see data.json).
-# Usage: python3 server.py --port 8765 --data data.json [--files DIR]
+# Usage: python3 server.py --port 8765 --data data.json
 import argparse, io, json, os, random, re, threading, zipfile
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 from urllib.parse import urlsplit, parse_qs, quote, unquote
 
 DATA = {}
-FILES_DIR = None
 CACHE = {}
 LOCK = threading.Lock()
 
@@ -40,8 +39,7 @@ class Handler(BaseHTTPRequestHandler):
     protocol_version = "HTTP/1.1"
 
     def log_message(self, fmt, *args):
-        if DATA.get("log"):
-            BaseHTTPRequestHandler.log_message(self, fmt, *args)
+        pass  # requests are not logged
 
     def send_json(self, obj):
         body = json.dumps(obj, ensure_ascii=False).encode("utf-8")
@@ -83,14 +81,7 @@ class Handler(BaseHTTPRequestHandler):
         self.send_error(404)
 
     def send_file(self, name, head):
-        body = None
-        if "/" not in name and "\\" not in name and name not in ("", ".", ".."):
-            path = os.path.join(FILES_DIR, name) if FILES_DIR else None
-            if path and os.path.isfile(path):
-                with open(path, "rb") as f:
-                    body = f.read()
-            else:
-                body = make_file(name)
+        body = make_file(name)
         if body is None:
             return self.send_error(404)
         total, start, end = len(body), 0, len(body) - 1
@@ -130,18 +121,16 @@ class Handler(BaseHTTPRequestHandler):
 
 
 def main():
-    global DATA, FILES_DIR
+    global DATA
     ap = argparse.ArgumentParser(description=__doc__)
     ap.add_argument("--port", type=int, default=8765)
     ap.add_argument("--data", default=os.path.join(os.path.dirname(os.path.abspath(__file__)), "data.json"))
-    ap.add_argument("--files", default=None, help="folder of files served under /files/ before the generated ones")
     ap.add_argument("--rate", type=int, default=None, help="limit of bytes per second per download")
     a = ap.parse_args()
     with open(a.data, encoding="utf-8") as f:
         DATA = json.load(f)
     if a.rate is not None:
         DATA["rate"] = a.rate
-    FILES_DIR = a.files
     srv = ThreadingHTTPServer(("127.0.0.1", a.port), Handler)
     srv.daemon_threads = True
     print("console server on http://127.0.0.1:%d" % srv.server_address[1], flush=True)
