@@ -83,8 +83,18 @@ namespace lanlevex
 
         public SaveLocationsControl()
         {
+            try
+            {
+                this.InitializeComponent();
+            }
+            catch (Exception ex)
+            {
+                // The layout is named through the hidden string table and cannot be loaded; the
+                // control stays empty and the screen that holds it still opens.
+                LoggingBO.Instance.Log(ex.Message, 3, ex);
+                return;
+            }
             base.Loaded += new RoutedEventHandler(this.OnLoaded);
-            this.InitializeComponent();
         }
 
         public bool IsEditMode
