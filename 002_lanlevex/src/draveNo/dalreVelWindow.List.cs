@@ -111,6 +111,7 @@ namespace draveNo
             row.ETA = entry.IsDownloading ? entry.ETA.ToString(@"hh\:mm\:ss") : string.Empty;
             row.Description = entry.Error ?? string.Empty;
             row.Chunks = entry.Chunks;
+            row.RaiseAllChanged();
         }
 
         private void List_EditDownloadClicked(object sender, EditDownloadEventArgs e)

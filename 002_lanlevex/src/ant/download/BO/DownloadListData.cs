@@ -739,6 +739,18 @@ namespace ant.download.BO
 				this.DownloadRate.RemoveAt(this.DownloadRate.Count - 1);
 			}
 		}
+
+		/// <summary>
+		/// The properties announce their changes under hidden names that no binding knows; an
+		/// empty name tells the bindings that every property changed.
+		/// </summary>
+		public void RaiseAllChanged()
+		{
+			if(null != this.PropertyChanged)
+			{
+				this.PropertyChanged(this, new PropertyChangedEventArgs(string.Empty));
+			}
+		}
 		#endregion
 
 		private List<AntDownloadEntry.Chunk> _objChunks= new List<AntDownloadEntry.Chunk>();
