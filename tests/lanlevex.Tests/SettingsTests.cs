@@ -47,6 +47,16 @@ namespace lanlevex.Tests
             Assert.Equal(3, config.MaxConcurrentDownloads2());
         }
 
+        [Fact]
+        public void ListStyleIsKeptAcrossANewSettingsStore()
+        {
+            // The main window reads the stored style at start and stores the toggled one.
+            var config = new AntConfigManager();
+            Assert.Equal(App.Views.DownloadList.ListStyle.Grid, config.DefaultListStyle());
+            config.ApplyListStyle(App.Views.DownloadList.ListStyle.Console);
+            Assert.Equal(App.Views.DownloadList.ListStyle.Console, new AntConfigManager().DefaultListStyle());
+        }
+
         [Theory]
         [InlineData("song.MP3", "Music")]
         [InlineData("backup.rar", "Archives")]

@@ -1199,16 +1199,17 @@ namespace ant.download.api
 
 
         /// <summary>
-        /// Always returns Console. The stored ListStyle setting is not consulted here.
+        /// The list style stored by ApplyListStyle (Grid until one is stored).
         /// </summary>
         public App.Views.DownloadList.ListStyle DefaultListStyle()
         {
-            return App.Views.DownloadList.ListStyle.Console;
+            lock (syncRoot) { return settings.ListStyle; }
         }
 
 
         public void ApplyListStyle(App.Views.DownloadList.ListStyle listStyle)
         {
+            lock (syncRoot) { settings.ListStyle = listStyle; Save(); }
         }
 
 
