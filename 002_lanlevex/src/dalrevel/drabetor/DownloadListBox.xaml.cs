@@ -24,6 +24,7 @@ namespace dalrevel.drabetor
 
             RightClickMenu = listBox.ContextMenu;
             listBox.MouseDown += lbx_Component_MouseDown;
+            listBox.KeyUp += lbx_Component_KeyUp;
         }
 
         /// <summary>
