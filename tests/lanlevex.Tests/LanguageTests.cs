@@ -30,6 +30,20 @@ namespace lanlevex.Tests
         }
 
         [Fact]
+        public void SummaryMadeAfterTheLanguagesLoadShowsTheirText()
+        {
+            // The main window loads and selects the languages before it makes the summary.
+            var old = LanguageEngine.GetInstance();
+            LanguageEngine.SetInstance(engine);
+            try
+            {
+                engine.SelectLanguage(null);
+                Assert.Equal("No downloads", new AntDownloadSummaryData().DownloadCountText);
+            }
+            finally { LanguageEngine.SetInstance(old); }
+        }
+
+        [Fact]
         public void ImportedLanguageIsSelectedAndExported()
         {
             Directory.CreateDirectory(dir);

@@ -16,7 +16,7 @@ namespace draveNo
     public partial class dalreVelWindow
     {
         private AntSummaryWindow _summaryWindow;
-        private readonly AntDownloadSummaryData _summary = new AntDownloadSummaryData();
+        private AntDownloadSummaryData _summary;
         private DispatcherTimer _summaryTimer;
         private TransparentDropWindow _dropBox;
         private global::App.Views.SettingsWindow _logWindow;
@@ -26,6 +26,8 @@ namespace draveNo
             if (_summaryWindow == null && visible)
             {
                 _summaryWindow = Place(new AntSummaryWindow(), Config.SummaryWindow2());
+                // Made once the languages have loaded, so its first text is translated.
+                _summary = new AntDownloadSummaryData();
                 _summaryWindow.Summary.DataContext = _summary;
                 SetSummaryWindowOpacity();
 
