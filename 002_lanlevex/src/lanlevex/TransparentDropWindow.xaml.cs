@@ -77,6 +77,8 @@ namespace lanlevex
 
 		private void MetroWindow_Drop(object sender, DragEventArgs e)
 		{
+			if (!e.Data.GetDataPresent(DataFormats.Text))
+				return;
 			var s = e.Data.GetData(DataFormats.Text).ToString();
 			string url = Misc.GetUrl(s);
 			// An empty result means no URL was found in the dropped text, so nothing is opened.
