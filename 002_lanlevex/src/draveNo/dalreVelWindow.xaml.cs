@@ -231,11 +231,18 @@ namespace draveNo
             UpdateDownloadList(true);
         }
 
-        /// <summary>Called by the language editor after it changed the languages.</summary>
+        /// <summary>Called by the language editor after it changed the languages; the open settings screen follows.</summary>
         public void ReloadLanguages()
         {
             LanguageEngine.GetInstance().Reload();
             LanguageEngine.GetInstance().SelectLanguage(Config.LanguageGuid2());
+
+            foreach (Window w in OwnedWindows)
+            {
+                lanlevex.SettingsWindow settings = w as lanlevex.SettingsWindow;
+                if (settings != null)
+                    settings.Details.ReloadLanguages();
+            }
         }
 
         public void SetSummaryWindowOpacity()
