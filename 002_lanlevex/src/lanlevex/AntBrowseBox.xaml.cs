@@ -148,11 +148,11 @@ namespace lanlevex
 
         /// <summary>
         /// Marking the event handled drops the typed text when it has characters invalid in a
-        /// filename; pasted text does not pass here.
+        /// path; pasted text does not pass here.
         /// </summary>
         private void Folder_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            e.Handled = Misc.HasInvalidSystemFilenameChars(e.Text);
+            e.Handled = e.Text.IndexOfAny(System.IO.Path.GetInvalidPathChars()) >= 0;
         }
 
         private void Folder_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
