@@ -1,8 +1,10 @@
 using System;
+using System.CodeDom.Compiler;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using Microsoft.CSharp;
 using Xunit;
 
 namespace lanlevex.Tests
@@ -47,6 +49,25 @@ namespace lanlevex.Tests
             Assert.Equal(3, entry.ColorIndex);
             Assert.Contains("[" + entry.DateTime.ToString("HH:mm:ss") + "] " + message, LoggingBO.Instance.GetText());
             try { Directory.Delete(LoggingBO.BasePath, true); File.Delete(path); } catch (IOException) { }
+        }
+
+        [Fact]
+        public void ProcessEndsWhenMainReturnsWithTheLogWriterRunning()
+        {
+            // Once the main window has closed, App.Main returns while the log writer still runs.
+            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ends-" + Guid.NewGuid().ToString("N") + ".exe");
+            var built = new CSharpCodeProvider().CompileAssemblyFromSource(new CompilerParameters { GenerateExecutable = true, OutputAssembly = exe },
+                "class P { static void Main() { System.Type.GetType(\"lanlevex.LoggingBO, lanlevex\").GetProperty(\"Instance\").GetValue(null, null); } }");
+            Assert.Empty(built.Errors);
+            using (var p = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\"") { UseShellExecute = false }))
+            {
+                bool ended = p.WaitForExit(10000);
+                if (!ended)
+                    p.Kill();
+                File.Delete(exe);
+                Assert.True(ended);
+                Assert.Equal(0, p.ExitCode);
+            }
         }
     }
 }

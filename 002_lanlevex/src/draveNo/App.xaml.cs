@@ -352,7 +352,8 @@ namespace draveNo
         #endregion
 
         /// <summary>
-        /// Once the report has been shown the exception counts as handled, so the program keeps running.
+        /// Once the report has been shown the exception counts as handled, so the program keeps running
+        /// unless the report's Quit ends it.
         /// </summary>
         private void Application_DispatcherUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
         {

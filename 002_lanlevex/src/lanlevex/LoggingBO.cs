@@ -68,6 +68,8 @@ namespace lanlevex
         public LoggingBO()
         {
             Start();
+            // The writer must not keep the process alive once Main has returned.
+            _thread.IsBackground = true;
         }
 
         /// <summary>

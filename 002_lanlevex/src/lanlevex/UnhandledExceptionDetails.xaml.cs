@@ -68,6 +68,7 @@ namespace lanlevex
 		private void Button_QuitClick(object sender, RoutedEventArgs e)
 		{
 			Close();
+			Application.Current.Shutdown();
 		}
 
 		private void Button_CopyClick(object sender, RoutedEventArgs e)
