@@ -1,6 +1,9 @@
 using System;
+using ant.download;
 using ant.download.api;
+using easy.vpn.BO;
 using lanlevex.BO;
+using ninja;
 
 namespace draveNo
 {
@@ -17,6 +20,7 @@ namespace draveNo
             manager.OnProgress += Engine_OnDownloadChanged;
             manager.OnDownloadCompleted += Engine_OnDownloadChanged;
             manager.OnDownloadError += Engine_OnDownloadChanged;
+            manager.OnChecksumFailed += Engine_OnChecksumFailed;
             manager.OnShutdownRequested += Engine_OnShutdownRequested;
             manager.OnExitRequested += Engine_OnExitRequested;
 
@@ -34,6 +38,7 @@ namespace draveNo
             manager.OnProgress -= Engine_OnDownloadChanged;
             manager.OnDownloadCompleted -= Engine_OnDownloadChanged;
             manager.OnDownloadError -= Engine_OnDownloadChanged;
+            manager.OnChecksumFailed -= Engine_OnChecksumFailed;
             manager.OnShutdownRequested -= Engine_OnShutdownRequested;
             manager.OnExitRequested -= Engine_OnExitRequested;
             manager.Dispose();
@@ -62,6 +67,16 @@ namespace draveNo
         private void Engine_OnDownloadChanged(object sender, AntDownloadManager.DownloadEventArgs e)
         {
             Dispatcher.BeginInvoke(new Action(() => RefreshEntry(e.Entry)));
+        }
+
+        /// <summary>A finished file whose checksum does not match (setting Ask): restarted if the user says yes.</summary>
+        private void Engine_OnChecksumFailed(object sender, AntDownloadManager.DownloadEventArgs e)
+        {
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                if (Misc.ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Confirm"), e.Entry.Error + "\n\n" + LanguageEngine.GetInstance().TranslationByKey("Menu_ConfirmRestart"), AntConfirmWindow.AntConfirmMode.YesNo, this))
+                    AntDownloadManager.Instance.Restart(e.Guid);
+            }));
         }
 
         /// <summary>A finished queue asks to turn the computer off: the warning counts down first.</summary>
