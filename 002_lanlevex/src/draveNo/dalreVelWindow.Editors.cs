@@ -1,6 +1,9 @@
+using ant.download;
 using ant.download.api;
+using easy.vpn.BO;
 using lanlevex;
 using lanlevex.BO;
+using ninja;
 
 namespace draveNo
 {
@@ -17,6 +20,23 @@ namespace draveNo
 
             UpdateDownloadList(true);
             BackToReturnWindow();
+        }
+
+        /// <summary>The queue picker beside Start/Stop adds, edits and deletes queues.</summary>
+        private void Queue_OnAdd(object sender, DownloadQueueControl.DownloadQueueEventArgs e)
+        {
+            OpenEditQueue(null);
+        }
+
+        private void Queue_OnEdit(object sender, DownloadQueueControl.DownloadQueueEventArgs e)
+        {
+            OpenEditQueue(e.Entry);
+        }
+
+        private void Queue_OnDelete(object sender, DownloadQueueControl.DownloadQueueEventArgs e)
+        {
+            if (Misc.ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Confirm"), LanguageEngine.GetInstance().TranslationByKey("EditQueue_ConfirmDelete"), AntConfirmWindow.AntConfirmMode.YesNo, this))
+                DeleteQueue(e.Guid);
         }
 
         partial void OpenLocationEditor(AntConfigManager.SaveLocation location)

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using ant.download;
 using ant.download.api;
 using easy.vpn.BO;
@@ -9,7 +10,8 @@ namespace draveNo
 {
     /// <summary>
     /// The main window and the download engine: the engine starts with the window, its events come
-    /// back on the UI thread, the toolbar starts and stops the main queue, and closing saves the list.
+    /// back on the UI thread, the toolbar starts and stops the queue chosen beside its buttons, and
+    /// closing saves the list.
     /// </summary>
     public partial class dalreVelWindow
     {
@@ -44,14 +46,21 @@ namespace draveNo
             manager.Dispose();
         }
 
+        /// <summary>The queue chosen beside the buttons, or every queue for its "all" row.</summary>
         partial void StartQueue(bool start)
         {
-            if (start)
-                AntDownloadManager.Instance.StartQueue(string.Empty);
-            else
-                AntDownloadManager.Instance.StopQueue(string.Empty);
+            string chosen = QueueSelector.SelectedGuid ?? string.Empty;
+            foreach (AntQueueInfo queue in AntDownloadManager.Instance.ListQueues().Where(q => QueueSelector.IsAllSelected || q.Guid == chosen))
+            {
+                if (start)
+                    AntDownloadManager.Instance.StartQueue(queue.Guid);
+                else
+                    AntDownloadManager.Instance.StopQueue(queue.Guid);
+            }
 
-            Config.QueueRunning2(start);
+            // The main queue's state is kept for the next start.
+            if (QueueSelector.IsAllSelected || chosen.Length == 0)
+                Config.QueueRunning2(start);
         }
 
         partial void RemoveQueue(string guid)

@@ -198,10 +198,12 @@ namespace draveNo
             OpenAddDownload(url, headers, straightToVerify, filename, referer, options, isMedia, ignoreDuplicate);
         }
 
-        /// <summary>Reloads the download list from the engine; true also tells the open pickers.</summary>
+        /// <summary>Reloads the download list from the engine; true also reloads the queue picker and tells the open pickers.</summary>
         public void UpdateDownloadList(bool notify)
         {
             FillList();
+            if (notify)
+                QueueSelector.ReloadCurrent();
 
             if (notify && OnListUpdated != null)
                 OnListUpdated(this, new EventArgs());
