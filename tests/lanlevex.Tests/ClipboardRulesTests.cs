@@ -42,5 +42,13 @@ namespace lanlevex.Tests
             Assert.Equal(expected, Misc.ClipboardLinkAction(text, out url));
             Assert.Equal(expectedUrl, url);
         }
+
+        [Fact]
+        public void MediaSiteOpensNothingWhileMediaParsingIsOff()
+        {
+            AntSingleton<AntConfigManager>.Instance.EnableMediaParsing2(false);
+            string url;
+            Assert.Equal(Misc.ClipboardLink.None, Misc.ClipboardLinkAction("https://www.youtube.com/watch?v=abc", out url));
+        }
     }
 }

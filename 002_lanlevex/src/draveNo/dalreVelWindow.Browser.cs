@@ -38,9 +38,9 @@ namespace draveNo
         private void TakeBrowserDownload(AddDownloadMonitorEventArgs e)
         {
             // The force keys, or a download the user sent on purpose, take it whatever the
-            // browser, ignore lists and disable keys say.
+            // browser, ignore lists and disable keys say. "All browsers" takes every browser's.
             bool force = e.Request.UserInitiated || KeysPressed(Config.ForceDNKeys3());
-            if (!force && (!Config.IsBrowserEnabled(e.Browser) || KeysPressed(Config.DisableDNKeys2())))
+            if (!force && (!(Config.AllBrowsersEnabled3() || Config.IsBrowserEnabled(e.Browser)) || KeysPressed(Config.DisableDNKeys2())))
             {
                 e.Response.Success = false;
                 return;

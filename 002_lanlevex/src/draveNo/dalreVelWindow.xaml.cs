@@ -60,6 +60,8 @@ namespace draveNo
                 Height = rect.Height;
             }
             Topmost = Config.MainAlwaysOnTop3();
+            if (Config.StartMinimized3())
+                WindowState = WindowState.Minimized;
 
             // Raises ModeChanged, which puts the list of that style in place.
             _listStyle = Config.DefaultListStyle();

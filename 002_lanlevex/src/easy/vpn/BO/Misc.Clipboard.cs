@@ -12,8 +12,9 @@ namespace easy.vpn.BO
 
         /// <summary>
         /// What the clipboard monitor does with a copied text. While MonitorClipboard is set, a link
-        /// to one of the ClipboardMediaSites opens the add-media screen, and a link to a file with one
-        /// of the ClipboardMonitorExtensions opens the add screen; url gets the link found in the text.
+        /// to one of the ClipboardMediaSites opens the add-media screen (while EnableMediaParsing is
+        /// set), and a link to a file with one of the ClipboardMonitorExtensions opens the add screen;
+        /// url gets the link found in the text.
         /// </summary>
         public static ClipboardLink ClipboardLinkAction(string text, out string url)
         {
@@ -25,7 +26,7 @@ namespace easy.vpn.BO
 
             string link = url;
             string extension = Path.GetExtension(uri.AbsolutePath).TrimStart('.');
-            if (InList(config.ClipboardMediaSites2(), site => link.IndexOf(site, StringComparison.OrdinalIgnoreCase) >= 0))
+            if (config.EnableMediaParsing3() && InList(config.ClipboardMediaSites2(), site => link.IndexOf(site, StringComparison.OrdinalIgnoreCase) >= 0))
                 return ClipboardLink.AddMedia;
             if (InList(config.ClipboardMonitorExtensions2(), ext => StringContains(extension, ext)))
                 return ClipboardLink.AddDownload;
