@@ -46,13 +46,15 @@ namespace lanlevex.Tests
             Assert.Equal(new List<Key> { Key.LeftCtrl, Key.RightShift }, reloaded.Keys);
         }
 
-        [Theory]
-        [InlineData(false, false)]
-        [InlineData(true, true)]
-        public void ConfigWithoutKeysCountsAsPressedOnlyWhenPresent(bool present, bool pressed)
+        // The browser rules ask with the stored selectors: an enabled one with no key ticked is not pressed.
+        [Fact]
+        public void SelectorWithoutKeysIsNotPressed()
         {
-            KeyPressConfig config = present ? new KeyPressConfig() : null;
-            Assert.Equal(pressed, KeyPressManager.IsPressed(config));
+            KeyPressConfig keys = new AntConfigManager().ForceDNKeys3();
+            keys.Enabled = true;
+            keys.Keys.Clear();
+            Assert.False(KeyPressManager.IsPressed(keys));
+            Assert.False(KeyPressManager.IsPressed(null));
         }
 
         [Fact]
