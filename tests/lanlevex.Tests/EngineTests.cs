@@ -238,17 +238,17 @@ namespace lanlevex.Tests
         {
             using (var server = new FileServer(20000, true))
             {
-                var at = DateTime.Now.AddSeconds(2);
+                var at = DateTime.UtcNow.AddSeconds(2);
                 var q = new AntQueueInfo { Name = "timed", StartAtEnabled = true, StartType = AntQueueInfo.StartTypeEnum.StartEvery, StartAtTime = at.TimeOfDay,
                     StartMon = true, StartTue = true, StartWed = true, StartThu = true, StartFri = true, StartSat = true, StartSun = true };
                 manager.AddUpdateQueue(q);
                 var guid = Add(server.Url + "s.bin", "s.bin", queue: q.Guid);
                 while (!(manager.Get(guid).Completed || manager.Get(guid).IsDownloading))
                 {
-                    Assert.True(DateTime.Now < at.AddSeconds(5), "queue did not start");
+                    Assert.True(DateTime.UtcNow < at.AddSeconds(5), "queue did not start");
                     Thread.Sleep(20);
                 }
-                Assert.True(DateTime.Now >= at);
+                Assert.True(DateTime.UtcNow >= at);
                 Assert.True(WaitEnd(guid).Completed);
             }
         }

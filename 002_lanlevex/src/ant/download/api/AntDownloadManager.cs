@@ -108,7 +108,7 @@ namespace ant.download.api
         ConnectionSpeedLog _globalLog = new ConnectionSpeedLog();
         readonly Dictionary<string, ConnectionSpeedLog> _queueLogs = new Dictionary<string, ConnectionSpeedLog>();
         readonly Timer _timer;
-        DateTime _lastSave = DateTime.UtcNow, _lastTick = DateTime.Now;
+        DateTime _lastSave = DateTime.UtcNow, _lastTick = DateTime.UtcNow;
         bool _disposed;
 
         public AntDownloadManager(string dataFolder)
@@ -552,7 +552,8 @@ namespace ant.download.api
         {
             try
             {
-                var now = DateTime.Now;
+                // In UTC, as the schedule screen (AntScheduleSettings) puts its dates and times.
+                var now = DateTime.UtcNow;
                 var from = _lastTick;
                 _lastTick = now;
                 foreach (var q in ListQueues())
