@@ -185,8 +185,12 @@ namespace lanlevex
             AntLoginManager.AntLoginDetails details = Singleton<AntLoginManager>.GetInstance().FindLogin(domain);
             if (details != null)
             {
-                // Uses the stored Domain string; an unknown domain leaves the selection unchanged.
+                // Uses the stored Domain string; a host with no stored login gets "no login".
                 DomainBox.SelectedValue = details.Domain;
+            }
+            else
+            {
+                DomainBox.SelectedIndex = 0;
             }
         }
 
