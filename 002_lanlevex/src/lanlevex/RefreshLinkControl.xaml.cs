@@ -102,11 +102,17 @@ namespace lanlevex
 
             var parent = this.GetParentMetroWindow();
 
-            // The guard flag is cleared only inside this callback, so if CheckDownload never
-            // invokes it, later confirms return early until the control is recreated.
+            // The guard flag is cleared by this callback, or by the last argument when the check is
+            // cancelled or fails.
             Misc.CheckDownload(url, username, password, referer, delegate(AntDownloadStub downloadInfo)
                 {
                     _inConfirmRefresh = false;
+                    // A link the server does not serve (for example HTTP 404) is not stored.
+                    if (downloadInfo.Status != AntDownloadStub.AntDownloadHeaderStatus.OK)
+                    {
+                        ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Error"), downloadInfo.ErrorText, AntConfirmWindow.AntConfirmMode.OK);
+                        return false;
+                    }
                     // A size mismatch (for example 1048576 reported against 1048000 stored) needs
                     // a Yes before the entry is updated; returning false leaves it unchanged and
                     // the control open.
@@ -129,7 +135,8 @@ namespace lanlevex
 
                     return true;
                 }, 
-                parent
+                parent,
+                delegate { _inConfirmRefresh = false; }
             );
 
         }

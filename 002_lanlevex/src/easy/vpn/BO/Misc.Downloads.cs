@@ -45,9 +45,9 @@ namespace easy.vpn.BO
 
         /// <summary>
         /// Asks the server about the URL behind a cancellable progress dialog, then calls onFinish on the UI
-        /// thread with the answer (not called when cancelled; an error shows a message instead).
+        /// thread with the answer; when cancelled, or after the message an error shows, onCancel instead.
         /// </summary>
-        public static void CheckDownload(string url, string username, string password, string referer, Func<AntDownloadStub, bool> onFinish, MetroWindow parent)
+        public static void CheckDownload(string url, string username, string password, string referer, Func<AntDownloadStub, bool> onFinish, MetroWindow parent, Action onCancel = null)
         {
             LanguageEngine lang = LanguageEngine.GetInstance();
             parent.ShowProgressAsync(lang.TranslationByKey("Misc_PleaseWait"), lang.TranslationByKey("AddDownload_Checking"), false)
@@ -61,7 +61,11 @@ namespace easy.vpn.BO
                         AntDownloadStub downloadInfo = AntDownloadInfo.GetInfoAsync(url, username, password, referer, null,
                             delegate(object s, AntDownloadInfo.GetInfoAsyncEventArgs args) { args.Cancelled = controller.IsCanceled; });
                         controller.CloseAsync();
-                        if (downloadInfo == null) return;
+                        if (downloadInfo == null)
+                        {
+                            if (onCancel != null) parent.Dispatcher.BeginInvoke(onCancel);
+                            return;
+                        }
                         if (downloadInfo.Info.FinalLocation == null)
                             downloadInfo.Info.FinalLocation = url;
                         parent.Dispatcher.BeginInvoke(new Action(() => onFinish(downloadInfo)));
@@ -70,7 +74,10 @@ namespace easy.vpn.BO
                     {
                         try { controller.CloseAsync(); } catch (Exception) { }
                         parent.Dispatcher.BeginInvoke(new Action(() =>
-                            ShowConfirm(lang.TranslationByKey("Message_Error"), lang.TranslationByKey("Error_Unknown"), AntConfirmWindow.AntConfirmMode.OK, parent)));
+                        {
+                            ShowConfirm(lang.TranslationByKey("Message_Error"), lang.TranslationByKey("Error_Unknown"), AntConfirmWindow.AntConfirmMode.OK, parent);
+                            if (onCancel != null) onCancel();
+                        }));
                     }
                 });
         }
