@@ -136,22 +136,23 @@ namespace draveNo
                 return;
             }
 
-            DeleteDownloads(e);
+            DeleteDownloads(e, false);
         }
 
-        /// <summary>Removes the downloads the event names from the list, keeping their files.</summary>
-        private void DeleteDownloads(DeleteDownloadEventArgs e)
+        /// <summary>Removes the downloads the event names from the list; with deleteData their files go too
+        /// (shredded as the stored remove choices say).</summary>
+        private void DeleteDownloads(DeleteDownloadEventArgs e, bool deleteData)
         {
             switch (e.Type)
             {
                 case DeleteDownloadEventArgs.DeleteType.All:
-                    AntDownloadManager.Instance.DeleteAll(false);
+                    AntDownloadManager.Instance.DeleteAll(deleteData);
                     break;
                 case DeleteDownloadEventArgs.DeleteType.Completed:
-                    AntDownloadManager.Instance.DeleteAllCompleted(false);
+                    AntDownloadManager.Instance.DeleteAllCompleted(deleteData);
                     break;
                 default:
-                    AntDownloadManager.Instance.Delete(e.DownloadDetails.Select(d => d.Guid).ToList(), false);
+                    AntDownloadManager.Instance.Delete(e.DownloadDetails.Select(d => d.Guid).ToList(), deleteData);
                     break;
             }
             UpdateDownloadList(false);

@@ -56,11 +56,12 @@ namespace draveNo
             catch (Exception)
             {
                 // The dialog's layout is named through the hidden string table and cannot be
-                // loaded; a plain confirmation removes the downloads and keeps their files.
+                // loaded; a plain confirmation removes the downloads with the stored remove choices
+                // (DeleteData; ShredData and ShredPasses through the engine).
                 if (!Misc.ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Confirm"), LanguageEngine.GetInstance().TranslationByKey("Menu_ConfirmDelete"), AntConfirmWindow.AntConfirmMode.YesNo, this))
                     return;
 
-                DeleteDownloads(e);
+                DeleteDownloads(e, Config.DeleteData3());
                 return;
             }
 
