@@ -1,12 +1,17 @@
 using System;
+using System.Linq;
+using ant.download;
 using ant.download.api;
+using easy.vpn.BO;
 using lanlevex.BO;
+using ninja;
 
 namespace draveNo
 {
     /// <summary>
     /// The main window and the download engine: the engine starts with the window, its events come
-    /// back on the UI thread, the toolbar starts and stops the main queue, and closing saves the list.
+    /// back on the UI thread, the toolbar starts and stops the queue chosen beside its buttons, and
+    /// closing saves the list.
     /// </summary>
     public partial class dalreVelWindow
     {
@@ -17,6 +22,7 @@ namespace draveNo
             manager.OnProgress += Engine_OnDownloadChanged;
             manager.OnDownloadCompleted += Engine_OnDownloadChanged;
             manager.OnDownloadError += Engine_OnDownloadChanged;
+            manager.OnChecksumFailed += Engine_OnChecksumFailed;
             manager.OnShutdownRequested += Engine_OnShutdownRequested;
             manager.OnExitRequested += Engine_OnExitRequested;
 
@@ -34,19 +40,27 @@ namespace draveNo
             manager.OnProgress -= Engine_OnDownloadChanged;
             manager.OnDownloadCompleted -= Engine_OnDownloadChanged;
             manager.OnDownloadError -= Engine_OnDownloadChanged;
+            manager.OnChecksumFailed -= Engine_OnChecksumFailed;
             manager.OnShutdownRequested -= Engine_OnShutdownRequested;
             manager.OnExitRequested -= Engine_OnExitRequested;
             manager.Dispose();
         }
 
+        /// <summary>The queue chosen beside the buttons, or every queue for its "all" row.</summary>
         partial void StartQueue(bool start)
         {
-            if (start)
-                AntDownloadManager.Instance.StartQueue(string.Empty);
-            else
-                AntDownloadManager.Instance.StopQueue(string.Empty);
+            string chosen = QueueSelector.SelectedGuid ?? string.Empty;
+            foreach (AntQueueInfo queue in AntDownloadManager.Instance.ListQueues().Where(q => QueueSelector.IsAllSelected || q.Guid == chosen))
+            {
+                if (start)
+                    AntDownloadManager.Instance.StartQueue(queue.Guid);
+                else
+                    AntDownloadManager.Instance.StopQueue(queue.Guid);
+            }
 
-            Config.QueueRunning2(start);
+            // The main queue's state is kept for the next start.
+            if (QueueSelector.IsAllSelected || chosen.Length == 0)
+                Config.QueueRunning2(start);
         }
 
         partial void RemoveQueue(string guid)
@@ -62,6 +76,16 @@ namespace draveNo
         private void Engine_OnDownloadChanged(object sender, AntDownloadManager.DownloadEventArgs e)
         {
             Dispatcher.BeginInvoke(new Action(() => RefreshEntry(e.Entry)));
+        }
+
+        /// <summary>A finished file whose checksum does not match (setting Ask): restarted if the user says yes.</summary>
+        private void Engine_OnChecksumFailed(object sender, AntDownloadManager.DownloadEventArgs e)
+        {
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                if (Misc.ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Confirm"), e.Entry.Error + "\n\n" + LanguageEngine.GetInstance().TranslationByKey("Menu_ConfirmRestart"), AntConfirmWindow.AntConfirmMode.YesNo, this))
+                    AntDownloadManager.Instance.Restart(e.Guid);
+            }));
         }
 
         /// <summary>A finished queue asks to turn the computer off: the warning counts down first.</summary>

@@ -60,6 +60,8 @@ namespace draveNo
                 Height = rect.Height;
             }
             Topmost = Config.MainAlwaysOnTop3();
+            if (Config.StartMinimized3())
+                WindowState = WindowState.Minimized;
 
             // Raises ModeChanged, which puts the list of that style in place.
             _listStyle = Config.DefaultListStyle();
@@ -198,10 +200,12 @@ namespace draveNo
             OpenAddDownload(url, headers, straightToVerify, filename, referer, options, isMedia, ignoreDuplicate);
         }
 
-        /// <summary>Reloads the download list from the engine; true also tells the open pickers.</summary>
+        /// <summary>Reloads the download list from the engine; true also reloads the queue picker and tells the open pickers.</summary>
         public void UpdateDownloadList(bool notify)
         {
             FillList();
+            if (notify)
+                QueueSelector.ReloadCurrent();
 
             if (notify && OnListUpdated != null)
                 OnListUpdated(this, new EventArgs());
