@@ -46,15 +46,13 @@ namespace lanlevex.Tests
             Assert.Equal(new List<Key> { Key.LeftCtrl, Key.RightShift }, reloaded.Keys);
         }
 
-        // The browser rules ask with the stored selectors: an enabled one with no key ticked is not pressed.
-        [Fact]
-        public void SelectorWithoutKeysIsNotPressed()
+        [Theory]
+        [InlineData(false, false)]
+        [InlineData(true, true)]
+        public void ConfigWithoutKeysCountsAsPressedOnlyWhenPresent(bool present, bool pressed)
         {
-            KeyPressConfig keys = new AntConfigManager().ForceDNKeys3();
-            keys.Enabled = true;
-            keys.Keys.Clear();
-            Assert.False(KeyPressManager.IsPressed(keys));
-            Assert.False(KeyPressManager.IsPressed(null));
+            KeyPressConfig config = present ? new KeyPressConfig() : null;
+            Assert.Equal(pressed, KeyPressManager.IsPressed(config));
         }
 
         [Fact]

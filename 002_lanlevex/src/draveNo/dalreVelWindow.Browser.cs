@@ -63,9 +63,10 @@ namespace draveNo
             e.Response.Success = taken;
         }
 
+        /// <summary>An enabled selector with its keys held; one with no key ticked is not pressed.</summary>
         private static bool KeysPressed(KeyPressConfig keys)
         {
-            return keys != null && keys.Enabled && KeyPressManager.IsPressed(keys);
+            return keys != null && keys.Enabled && keys.Keys.Count > 0 && KeyPressManager.IsPressed(keys);
         }
 
         /// <summary>A link whose site or file extension is on the settings' ignore lists stays with the browser.</summary>

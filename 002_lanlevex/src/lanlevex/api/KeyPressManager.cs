@@ -28,12 +28,12 @@ namespace lanlevex.api
         }
 
         /// <summary>
-        /// A null config or an empty Keys list gives false. Enabled is not checked, and toggle keys
-        /// count while on.
+        /// A null config gives false, and an empty Keys list gives true. Enabled is not checked,
+        /// and toggle keys count while on.
         /// </summary>
         public static bool IsPressed(KeyPressConfig config)
         {
-            if (config == null || config.Keys.Count == 0) return false;
+            if (config == null) return false;
             bool finalConfig = true;
             foreach (var item in config.Keys)
             {
