@@ -268,6 +268,32 @@ namespace lanlevex.Tests
         }
 
         [Fact]
+        public void QueueLimitHoldsForAllItsConnections()
+        {
+            // Two queues with the same limit, run side by side: one connection in the first, eight
+            // in the second; the eight together take about as long as the one.
+            using (var server = new FileServer(600000, true))
+            {
+                var seconds = new Dictionary<int, double>();
+                var started = new Dictionary<int, DateTime>();
+                var guids = new Dictionary<int, string>();
+                foreach (int connections in new[] { 1, 8 })
+                {
+                    var q = new AntQueueInfo { Name = "q" + connections, StartAtStartup = true, MaxDownloadRate = new AntMaxDownloadRate { Enabled = true, Rate = 300 } };
+                    manager.AddUpdateQueue(q);
+                    manager.MaxConnections = connections;
+                    started[connections] = DateTime.UtcNow;
+                    guids[connections] = Add(server.Url + connections + ".bin", connections + ".bin", queue: q.Guid);
+                    for (int i = 0; i < 500 && manager.Get(guids[connections]).Chunks.Count != connections; i++) Thread.Sleep(10);
+                }
+                for (int i = 0; i < 400 && seconds.Count < 2; i++, Thread.Sleep(20))
+                    foreach (var g in guids.Where(g => !seconds.ContainsKey(g.Key) && manager.Get(g.Value).Completed))
+                        seconds[g.Key] = (DateTime.UtcNow - started[g.Key]).TotalSeconds;
+                Assert.True(seconds[8] > 0.75 * seconds[1], string.Format("1 connection {0:F2} s, 8 connections {1:F2} s", seconds[1], seconds[8]));
+            }
+        }
+
+        [Fact]
         public void ListAndQueuesSurviveReload()
         {
             var q = new AntQueueInfo { Name = "later", StopAtEnabled = true, StopAtTime = new TimeSpan(6, 30, 0) };

@@ -106,7 +106,6 @@ namespace ant.download.api
         readonly HashSet<string> _held = new HashSet<string>();
         readonly object _globalLock = new object();
         ConnectionSpeedLog _globalLog = new ConnectionSpeedLog();
-        readonly Dictionary<string, ConnectionSpeedLog> _queueLogs = new Dictionary<string, ConnectionSpeedLog>();
         readonly Timer _timer;
         DateTime _lastSave = DateTime.UtcNow, _lastTick = DateTime.Now;
         bool _disposed;
@@ -668,11 +667,7 @@ namespace ant.download.api
             if (g != null && g.Enabled && g.Rate > 0) BandwidthThrottle.DelayDownloadTime(ref _globalLog, _globalLock, bytes, g.Rate);
             var q = GetQueue(e.QueueGuid);
             if (q == null || q.MaxDownloadRate == null || !q.MaxDownloadRate.Enabled || q.MaxDownloadRate.Rate <= 0) return;
-            ConnectionSpeedLog log;
-            lock (_queueLogs)
-                if (!_queueLogs.TryGetValue(q.Guid, out log)) _queueLogs[q.Guid] = log = new ConnectionSpeedLog();
-            BandwidthThrottle.DelayDownloadTime(ref log, _queueLogs, bytes, q.MaxDownloadRate.Rate);
-            lock (_queueLogs) _queueLogs[q.Guid] = log;
+            BandwidthThrottle.DelayDownloadTime(ref q.SpeedLog, q, bytes, q.MaxDownloadRate.Rate);
         }
 
         /// <summary>Stops the download and keeps the runner from starting it until the change is made.</summary>

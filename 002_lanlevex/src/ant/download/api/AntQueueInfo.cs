@@ -1,5 +1,6 @@
 using System;
 using lanlevex.BO;
+using lanlevex.api;
 using Newtonsoft.Json;
 
 namespace ant.download.api
@@ -41,6 +42,9 @@ namespace ant.download.api
 
         /// <summary>Downloads of the queue are started only while it runs.</summary>
         [JsonIgnore] public bool Running { get; set; }
+
+        /// <summary>Bytes of all the queue's connections, for its limit.</summary>
+        internal ConnectionSpeedLog SpeedLog = new ConnectionSpeedLog();
 
         /// <summary>A download of the queue ended since it last finished.</summary>
         [JsonIgnore] internal bool HadWork { get; set; }
