@@ -89,6 +89,7 @@ namespace lanlevex.Tests
         public void Dispose() { listener.Close(); }
     }
 
+    [Collection("settings file")]
     public class EngineTests : IDisposable
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "lvx-engine-" + Guid.NewGuid().ToString("N"));
@@ -97,6 +98,7 @@ namespace lanlevex.Tests
         public EngineTests()
         {
             Directory.CreateDirectory(dir);
+            AntHelpers.UserDataFolder = dir;
             manager = new AntDownloadManager(dir) { MaxConnections = 4, MaxDownloads = 3, TimeoutMilliseconds = 5000 };
         }
 
@@ -290,6 +292,44 @@ namespace lanlevex.Tests
                     foreach (var g in guids.Where(g => !seconds.ContainsKey(g.Key) && manager.Get(g.Value).Completed))
                         seconds[g.Key] = (DateTime.UtcNow - started[g.Key]).TotalSeconds;
                 Assert.True(seconds[8] > 0.75 * seconds[1], string.Format("1 connection {0:F2} s, 8 connections {1:F2} s", seconds[1], seconds[8]));
+            }
+        }
+
+        [Fact]
+        public void DownloadRequestsGoThroughTheProxyOfTheSettings()
+        {
+            var proxy = new TcpListener(IPAddress.Loopback, 0);
+            proxy.Start();
+            var requests = new List<string>();
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                        using (var client = proxy.AcceptTcpClient())
+                        {
+                            var stream = client.GetStream();
+                            var reader = new StreamReader(stream);
+                            lock (requests) requests.Add(reader.ReadLine());
+                            while (reader.ReadLine().Length > 0) { }
+                            var answer = System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 5\r\nConnection: close\r\n\r\nproxy");
+                            stream.Write(answer, 0, answer.Length);
+                        }
+                }
+                catch (Exception) { }
+            }) { IsBackground = true }.Start();
+            var config = AntSingleton<AntConfigManager>.Instance;
+            config.ProxyConfig3(new AntProxyEntry { ProxyType = AntProxyEntry.ProxyTypes.HTTP, Address = "127.0.0.1", Port = ((IPEndPoint)proxy.LocalEndpoint).Port });
+            try
+            {
+                Assert.True(WaitEnd(Add("http://files.test/x.bin", "x.bin")).Completed);
+                Assert.Equal("proxy", File.ReadAllText(Path.Combine(dir, "x.bin")));
+                Assert.Equal(new[] { "GET http://files.test/x.bin HTTP/1.1", "GET http://files.test/x.bin HTTP/1.1" }, requests);
+            }
+            finally
+            {
+                config.ProxyConfig3(new AntProxyEntry());
+                proxy.Stop();
             }
         }
 

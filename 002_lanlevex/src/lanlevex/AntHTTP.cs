@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Threading;
 using System.Text.RegularExpressions;
+using ant.download.api;
 
 namespace lanlevex
 {
@@ -685,8 +686,19 @@ namespace lanlevex
             req.Headers.Add("Authorization", "Basic " + authInfo);
         }
 
+        /// <summary>
+        /// Applies the proxy of the settings (ProxyConfig2, as the media resolver reads it): Disabled
+        /// connects directly, UseIE keeps the system proxy, HTTP goes through the address and port,
+        /// with the user name and password when a user name is set.
+        /// </summary>
         public void PrepareRequest(string url, ref WebRequest reqSender)
         {
+            var proxy = AntSingleton<AntConfigManager>.Instance.ProxyConfig2();
+            if (proxy == null || proxy.ProxyType == AntProxyEntry.ProxyTypes.UseIE || proxy.ProxyType == AntProxyEntry.ProxyTypes.HTTP && string.IsNullOrEmpty(proxy.Address)) return;
+            reqSender.Proxy = proxy.ProxyType == AntProxyEntry.ProxyTypes.Disabled ? null : new WebProxy(proxy.Address, proxy.Port)
+            {
+                Credentials = string.IsNullOrEmpty(proxy.Username) ? null : new NetworkCredential(proxy.Username, proxy.Password)
+            };
         }
 
         public DownloadInfo CreateDownloadInfo(string u, string name, string pass)
