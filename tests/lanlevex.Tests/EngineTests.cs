@@ -20,6 +20,7 @@ namespace lanlevex.Tests
         public readonly byte[] Data;
         public readonly bool Ranges, IgnoreRange;
         public int DelayPer16K;
+        public DateTime? LastModified;
         public readonly List<long> RequestStarts = new List<long>();
         public readonly string Url;
 
@@ -75,6 +76,7 @@ namespace lanlevex.Tests
                     }
                 }
                 lock (RequestStarts) RequestStarts.Add(from);
+                if (LastModified != null) res.AddHeader("Last-Modified", LastModified.Value.ToString("R"));
                 res.ContentLength64 = to - from + 1;
                 for (long i = from; i <= to; i += 16384)
                 {
@@ -330,6 +332,42 @@ namespace lanlevex.Tests
             {
                 config.ProxyConfig3(new AntProxyEntry());
                 proxy.Stop();
+            }
+        }
+
+        [Fact]
+        public void FinishedFileLeavesTheListTakesTheServerDateAndIsScanned()
+        {
+            var config = AntSingleton<AntConfigManager>.Instance;
+            var log = Path.Combine(dir, "scan.log");
+            var date = new DateTime(2020, 5, 4, 3, 2, 1, DateTimeKind.Utc);
+            config.AutoRemoveCompletedDownloads2(true);
+            config.UseLastModifiedDate2(true);
+            config.VirusScannerProgram3("/bin/sh");
+            config.VirusScannerParams3("-c \"echo $0 > " + log + "\"");
+            try
+            {
+                using (var server = new FileServer(100000, true) { LastModified = date })
+                {
+                    AntDownloadManager.DownloadEventArgs done = null;
+                    manager.OnDownloadCompleted += (s, a) => done = a;
+                    var guid = Add(server.Url + "a.bin", "a.bin");
+                    for (int i = 0; i < 200 && (done == null || !File.Exists(log)); i++) Thread.Sleep(50);
+                    var path = Path.Combine(dir, "a.bin");
+                    Assert.Equal(guid, done.Guid);
+                    Assert.Null(manager.Get(guid));
+                    Assert.Equal(server.Data, File.ReadAllBytes(path));
+                    Assert.Equal(date, File.GetLastWriteTimeUtc(path));
+                    for (int i = 0; i < 40 && File.ReadAllText(log).Length == 0; i++) Thread.Sleep(50);
+                    Assert.Equal(path, File.ReadAllText(log).Trim());
+                }
+            }
+            finally
+            {
+                config.AutoRemoveCompletedDownloads2(false);
+                config.UseLastModifiedDate2(false);
+                config.VirusScannerProgram3(null);
+                config.VirusScannerParams3(null);
             }
         }
 

@@ -648,6 +648,10 @@ namespace ant.download.api
                 if (cfg.ChecksumFailOption2() == ChecksumFailOptionsEnum.Ask)
                     Raise(OnChecksumFailed, new DownloadEventArgs { Guid = e.Guid, Entry = e });
             }
+            // A finished download leaves the list when the settings say so, unless a combine waits for it.
+            if (e.Completed && e.Error == null && AntSingleton<AntConfigManager>.Instance.AutoRemoveCompletedDownloads3())
+                lock (_sync)
+                    if (e.Combine == null && !_downloads.Any(d => d.CombineItems != null && d.CombineItems.Contains(e.Guid))) _downloads.Remove(e);
             Save();
             if (e.Error != null) Raise(OnDownloadError, new DownloadEventArgs { Guid = e.Guid, Entry = e });
             else if (e.Completed) Raise(OnDownloadCompleted, new DownloadEventArgs { Guid = e.Guid, Entry = e });

@@ -72,6 +72,7 @@ namespace ant.download.api
         FileStream _file;
         string _error;
         bool _fatal, _rangeRefused;
+        DateTime? _lastModified;
 
         public AntDownloadProcess(AntDownloadManager manager, AntDownloadEntry entry)
         {
@@ -114,6 +115,8 @@ namespace ant.download.api
                 Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(_entry.Destination)));
                 var chunks = Plan();
                 _file = new FileStream(PartPath(_entry), FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite);
+                if (AntSingleton<AntConfigManager>.Instance.HideNonCompletedDownloadFiles3())
+                    File.SetAttributes(PartPath(_entry), File.GetAttributes(PartPath(_entry)) | FileAttributes.Hidden);
                 if (chunks.Count == 1 && chunks[0].End < 0) _file.SetLength(0);
 
                 var workers = chunks.Where(c => c.End < 0 || c.Done < c.Length)
@@ -258,6 +261,7 @@ namespace ant.download.api
                     _fatal = _rangeRefused = true;
                     return "The server did not send the requested range";
                 }
+                _lastModified = info.GetLastModified();
 
                 chunk.State = AntDownloadEntry.ChunkState.Downloading;
                 while (!_stop)
@@ -333,6 +337,9 @@ namespace ant.download.api
             if (chunks.Count == 1 && chunks[0].End < 0) _entry.Length = chunks[0].Done;
             if (File.Exists(_entry.Destination)) File.Delete(_entry.Destination);
             File.Move(PartPath(_entry), _entry.Destination);
+            File.SetAttributes(_entry.Destination, File.GetAttributes(_entry.Destination) & ~FileAttributes.Hidden);
+            var cfg = AntSingleton<AntConfigManager>.Instance;
+            if (cfg.UseLastModifiedDate3() && _lastModified != null) File.SetLastWriteTime(_entry.Destination, _lastModified.Value);
             _entry.Completed = true;
 
             if (!string.IsNullOrEmpty(_entry.MD5))
@@ -342,6 +349,12 @@ namespace ant.download.api
                 lock (checksumLock) sum = FileChecksumAlgo.GetChecksum(_entry.Destination, _entry.ChecksumAlgo);
                 _entry.Verified = string.Equals(sum, _entry.MD5.Trim(), StringComparison.OrdinalIgnoreCase);
                 if (!_entry.Verified) _entry.Error = string.Format("Checksum mismatch: expected {0}, got {1}", _entry.MD5.Trim(), sum);
+            }
+            // The virus scanner of the settings is started on the file, after its parameters.
+            if (_entry.Error == null && !string.IsNullOrEmpty(cfg.VirusScannerProgram2()))
+            {
+                try { System.Diagnostics.Process.Start(cfg.VirusScannerProgram2(), (cfg.VirusScannerParams2() + " \"" + _entry.Destination + "\"").Trim()); }
+                catch (Exception) { }
             }
         }
     }
