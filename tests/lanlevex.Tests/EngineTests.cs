@@ -372,6 +372,31 @@ namespace lanlevex.Tests
         }
 
         [Fact]
+        public void ConnectionTimeoutOfTheSettingsEndsASilentRequest()
+        {
+            var silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            var config = AntSingleton<AntConfigManager>.Instance;
+            config.ConnectionTimeoutRetry3(1);
+            AntConfigManager.ApplyNetworkTimeouts();
+            try
+            {
+                manager.TimeoutMilliseconds = 60000;
+                var e = WaitEnd(manager.AddDownload(new AntNewDownloadInfo
+                {
+                    Url = "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/s.bin", DestFolder = dir, DestFilename = "s.bin"
+                }));
+                Assert.Equal("No response from server", e.Error);
+            }
+            finally
+            {
+                config.ConnectionTimeoutRetry3(20);
+                AntConfigManager.ApplyNetworkTimeouts();
+                silent.Stop();
+            }
+        }
+
+        [Fact]
         public void ListAndQueuesSurviveReload()
         {
             var q = new AntQueueInfo { Name = "later", StopAtEnabled = true, StopAtTime = new TimeSpan(6, 30, 0) };

@@ -117,6 +117,7 @@ namespace ant.download.api
             MaxDownloads = cfg.MaxConcurrentDownloads2();
             MaxConnections = cfg.MaxConnections2();
             TimeoutMilliseconds = cfg.ConnectionTimeout2() > 0 ? cfg.ConnectionTimeout2() * 1000 : 30000;
+            AntConfigManager.ApplyNetworkTimeouts();
             UserAgent = DefaultUserAgent;
             Load();
             _timer = new Timer(delegate { Tick(); }, null, 500, 500);

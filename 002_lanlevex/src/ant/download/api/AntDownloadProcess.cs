@@ -242,7 +242,8 @@ namespace ant.download.api
             try
             {
                 http.StartDownload(_entry.Source);
-                var until = DateTime.UtcNow.AddMilliseconds(_manager.TimeoutMilliseconds);
+                // The wait for the answer is the connection timeout of the settings (NetworkTimeouts).
+                var until = DateTime.UtcNow.AddMilliseconds(NetworkTimeouts.ConnectionTimeout > 0 ? NetworkTimeouts.ConnectionTimeout : _manager.TimeoutMilliseconds);
                 while (!http.IsResponseReceived() && !_stop && DateTime.UtcNow < until) Thread.Sleep(10);
                 if (_stop) return null;
 

@@ -3,9 +3,10 @@ using System.Net;
 namespace ant.download.api
 {
     /// <summary>
-    /// Network timeouts in milliseconds, pushed from the settings (AntConfigManager.ApplyNetworkTimeouts).
-    /// Only the idle time takes effect here (ServicePointManager); the download engine takes its timeout
-    /// from the settings when it starts.
+    /// Network timeouts in milliseconds, pushed from the settings (AntConfigManager.ApplyNetworkTimeouts,
+    /// also when the download engine starts). The idle time takes effect here (ServicePointManager), the
+    /// connection timeout is the engine's wait for an answer; the engine's wait for data is the
+    /// ConnectionTimeout it takes from the settings when it starts.
     /// </summary>
     public static class NetworkTimeouts
     {
