@@ -20,6 +20,7 @@ namespace lanlevex.Tests
         public readonly byte[] Data;
         public readonly bool Ranges, IgnoreRange;
         public int DelayPer16K;
+        public DateTime? LastModified;
         public readonly List<long> RequestStarts = new List<long>();
         public readonly string Url;
 
@@ -75,6 +76,7 @@ namespace lanlevex.Tests
                     }
                 }
                 lock (RequestStarts) RequestStarts.Add(from);
+                if (LastModified != null) res.AddHeader("Last-Modified", LastModified.Value.ToString("R"));
                 res.ContentLength64 = to - from + 1;
                 for (long i = from; i <= to; i += 16384)
                 {
@@ -89,6 +91,7 @@ namespace lanlevex.Tests
         public void Dispose() { listener.Close(); }
     }
 
+    [Collection("settings file")]
     public class EngineTests : IDisposable
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "lvx-engine-" + Guid.NewGuid().ToString("N"));
@@ -97,6 +100,7 @@ namespace lanlevex.Tests
         public EngineTests()
         {
             Directory.CreateDirectory(dir);
+            AntHelpers.UserDataFolder = dir;
             manager = new AntDownloadManager(dir) { MaxConnections = 4, MaxDownloads = 3, TimeoutMilliseconds = 5000 };
         }
 
@@ -264,6 +268,131 @@ namespace lanlevex.Tests
                 manager.TogglePause(guid, false);
                 Assert.True(WaitEnd(guid).Completed);
                 Assert.True(DateTime.UtcNow - started > TimeSpan.FromSeconds(0.9));
+            }
+        }
+
+        [Fact]
+        public void QueueLimitHoldsForAllItsConnections()
+        {
+            // Two queues with the same limit, run side by side: one connection in the first, eight
+            // in the second; the eight together take about as long as the one.
+            using (var server = new FileServer(600000, true))
+            {
+                var seconds = new Dictionary<int, double>();
+                var started = new Dictionary<int, DateTime>();
+                var guids = new Dictionary<int, string>();
+                foreach (int connections in new[] { 1, 8 })
+                {
+                    var q = new AntQueueInfo { Name = "q" + connections, StartAtStartup = true, MaxDownloadRate = new AntMaxDownloadRate { Enabled = true, Rate = 300 } };
+                    manager.AddUpdateQueue(q);
+                    manager.MaxConnections = connections;
+                    started[connections] = DateTime.UtcNow;
+                    guids[connections] = Add(server.Url + connections + ".bin", connections + ".bin", queue: q.Guid);
+                    for (int i = 0; i < 500 && manager.Get(guids[connections]).Chunks.Count != connections; i++) Thread.Sleep(10);
+                }
+                for (int i = 0; i < 400 && seconds.Count < 2; i++, Thread.Sleep(20))
+                    foreach (var g in guids.Where(g => !seconds.ContainsKey(g.Key) && manager.Get(g.Value).Completed))
+                        seconds[g.Key] = (DateTime.UtcNow - started[g.Key]).TotalSeconds;
+                Assert.True(seconds[8] > 0.75 * seconds[1], string.Format("1 connection {0:F2} s, 8 connections {1:F2} s", seconds[1], seconds[8]));
+            }
+        }
+
+        [Fact]
+        public void DownloadRequestsGoThroughTheProxyOfTheSettings()
+        {
+            var proxy = new TcpListener(IPAddress.Loopback, 0);
+            proxy.Start();
+            var requests = new List<string>();
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                        using (var client = proxy.AcceptTcpClient())
+                        {
+                            var stream = client.GetStream();
+                            var reader = new StreamReader(stream);
+                            lock (requests) requests.Add(reader.ReadLine());
+                            while (reader.ReadLine().Length > 0) { }
+                            var answer = System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 5\r\nConnection: close\r\n\r\nproxy");
+                            stream.Write(answer, 0, answer.Length);
+                        }
+                }
+                catch (Exception) { }
+            }) { IsBackground = true }.Start();
+            var config = AntSingleton<AntConfigManager>.Instance;
+            config.ProxyConfig3(new AntProxyEntry { ProxyType = AntProxyEntry.ProxyTypes.HTTP, Address = "127.0.0.1", Port = ((IPEndPoint)proxy.LocalEndpoint).Port });
+            try
+            {
+                Assert.True(WaitEnd(Add("http://files.test/x.bin", "x.bin")).Completed);
+                Assert.Equal("proxy", File.ReadAllText(Path.Combine(dir, "x.bin")));
+                Assert.Equal(new[] { "GET http://files.test/x.bin HTTP/1.1", "GET http://files.test/x.bin HTTP/1.1" }, requests);
+            }
+            finally
+            {
+                config.ProxyConfig3(new AntProxyEntry());
+                proxy.Stop();
+            }
+        }
+
+        [Fact]
+        public void FinishedFileLeavesTheListTakesTheServerDateAndIsScanned()
+        {
+            var config = AntSingleton<AntConfigManager>.Instance;
+            var log = Path.Combine(dir, "scan.log");
+            var date = new DateTime(2020, 5, 4, 3, 2, 1, DateTimeKind.Utc);
+            config.AutoRemoveCompletedDownloads2(true);
+            config.UseLastModifiedDate2(true);
+            config.VirusScannerProgram3("/bin/sh");
+            config.VirusScannerParams3("-c \"echo $0 > " + log + "\"");
+            try
+            {
+                using (var server = new FileServer(100000, true) { LastModified = date })
+                {
+                    AntDownloadManager.DownloadEventArgs done = null;
+                    manager.OnDownloadCompleted += (s, a) => done = a;
+                    var guid = Add(server.Url + "a.bin", "a.bin");
+                    for (int i = 0; i < 200 && (done == null || !File.Exists(log)); i++) Thread.Sleep(50);
+                    var path = Path.Combine(dir, "a.bin");
+                    Assert.Equal(guid, done.Guid);
+                    Assert.Null(manager.Get(guid));
+                    Assert.Equal(server.Data, File.ReadAllBytes(path));
+                    Assert.Equal(date, File.GetLastWriteTimeUtc(path));
+                    for (int i = 0; i < 40 && File.ReadAllText(log).Length == 0; i++) Thread.Sleep(50);
+                    Assert.Equal(path, File.ReadAllText(log).Trim());
+                }
+            }
+            finally
+            {
+                config.AutoRemoveCompletedDownloads2(false);
+                config.UseLastModifiedDate2(false);
+                config.VirusScannerProgram3(null);
+                config.VirusScannerParams3(null);
+            }
+        }
+
+        [Fact]
+        public void ConnectionTimeoutOfTheSettingsEndsASilentRequest()
+        {
+            var silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            var config = AntSingleton<AntConfigManager>.Instance;
+            config.ConnectionTimeoutRetry3(1);
+            AntConfigManager.ApplyNetworkTimeouts();
+            try
+            {
+                manager.TimeoutMilliseconds = 60000;
+                var e = WaitEnd(manager.AddDownload(new AntNewDownloadInfo
+                {
+                    Url = "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/s.bin", DestFolder = dir, DestFilename = "s.bin"
+                }));
+                Assert.Equal("No response from server", e.Error);
+            }
+            finally
+            {
+                config.ConnectionTimeoutRetry3(20);
+                AntConfigManager.ApplyNetworkTimeouts();
+                silent.Stop();
             }
         }
 

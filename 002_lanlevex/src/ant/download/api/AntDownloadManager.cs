@@ -106,7 +106,6 @@ namespace ant.download.api
         readonly HashSet<string> _held = new HashSet<string>();
         readonly object _globalLock = new object();
         ConnectionSpeedLog _globalLog = new ConnectionSpeedLog();
-        readonly Dictionary<string, ConnectionSpeedLog> _queueLogs = new Dictionary<string, ConnectionSpeedLog>();
         readonly Timer _timer;
         DateTime _lastSave = DateTime.UtcNow, _lastTick = DateTime.UtcNow;
         bool _disposed;
@@ -118,6 +117,7 @@ namespace ant.download.api
             MaxDownloads = cfg.MaxConcurrentDownloads2();
             MaxConnections = cfg.MaxConnections2();
             TimeoutMilliseconds = cfg.ConnectionTimeout2() > 0 ? cfg.ConnectionTimeout2() * 1000 : 30000;
+            AntConfigManager.ApplyNetworkTimeouts();
             UserAgent = DefaultUserAgent;
             Load();
             _timer = new Timer(delegate { Tick(); }, null, 500, 500);
@@ -653,6 +653,10 @@ namespace ant.download.api
                 if (cfg.ChecksumFailOption2() == ChecksumFailOptionsEnum.Ask)
                     Raise(OnChecksumFailed, new DownloadEventArgs { Guid = e.Guid, Entry = e });
             }
+            // A finished download leaves the list when the settings say so, unless a combine waits for it.
+            if (e.Completed && e.Error == null && AntSingleton<AntConfigManager>.Instance.AutoRemoveCompletedDownloads3())
+                lock (_sync)
+                    if (e.Combine == null && !_downloads.Any(d => d.CombineItems != null && d.CombineItems.Contains(e.Guid))) _downloads.Remove(e);
             Save();
             if (e.Error != null) Raise(OnDownloadError, new DownloadEventArgs { Guid = e.Guid, Entry = e });
             else if (e.Completed) Raise(OnDownloadCompleted, new DownloadEventArgs { Guid = e.Guid, Entry = e });
@@ -672,11 +676,7 @@ namespace ant.download.api
             if (g != null && g.Enabled && g.Rate > 0) BandwidthThrottle.DelayDownloadTime(ref _globalLog, _globalLock, bytes, g.Rate);
             var q = GetQueue(e.QueueGuid);
             if (q == null || q.MaxDownloadRate == null || !q.MaxDownloadRate.Enabled || q.MaxDownloadRate.Rate <= 0) return;
-            ConnectionSpeedLog log;
-            lock (_queueLogs)
-                if (!_queueLogs.TryGetValue(q.Guid, out log)) _queueLogs[q.Guid] = log = new ConnectionSpeedLog();
-            BandwidthThrottle.DelayDownloadTime(ref log, _queueLogs, bytes, q.MaxDownloadRate.Rate);
-            lock (_queueLogs) _queueLogs[q.Guid] = log;
+            BandwidthThrottle.DelayDownloadTime(ref q.SpeedLog, q, bytes, q.MaxDownloadRate.Rate);
         }
 
         /// <summary>Stops the download and keeps the runner from starting it until the change is made.</summary>
