@@ -55,6 +55,8 @@ namespace DownLoad
 
         private bool SendGo = false;
 
+        private DownLoad.HTT lpArcProcHold;
+
         private System.ComponentModel.IContainer components = null;
 
         private DownStates DownState
@@ -334,6 +336,10 @@ namespace DownLoad
                     {
                     }
                 }
+                else
+                {
+                    this.ShowMsg(loadData.State, false);
+                }
             }
             catch (Exception ex2)
             {
@@ -487,8 +493,8 @@ namespace DownLoad
                                 }
                                 Zip7zHelper.ZipFileName = Path.Combine(DownHelper.LoadData.SavePath, DownHelper.LoadData.FileName);
                                 Zip7zHelper.ZipDriFile = DownHelper.LoadData.SavePath;
-                                DownLoad.HTT lpArcProc = new DownLoad.HTT(this.LpArcProc);
-                                DownLoad.SevenZipSetOwnerWindowEx64(0, lpArcProc, 2146);
+                                this.lpArcProcHold = new DownLoad.HTT(this.LpArcProc);
+                                DownLoad.SevenZipSetOwnerWindowEx64(0, this.lpArcProcHold, 2146);
                                 int num = Zip7zHelper.SStart();
                                 if (num != 0)
                                 {
