@@ -76,7 +76,7 @@ namespace DownLoad.Mivoro
             // the text box holds.
             Zip7zHelper.ZipFileName = Path.Combine(DownHelper.LoadData.SavePath, DownHelper.LoadData.FileName);
             Zip7zHelper.ZipDriFile = this.TextPath.Text;
-            HTT callback = new HTT(LpArcProc);
+            callback = new HTT(LpArcProc);
             SevenZipSetOwnerWindowEx64(0, callback, 2146);
             // A nonzero return means extraction failed.
             int err = Zip7zHelper.SStart();
@@ -86,6 +86,7 @@ namespace DownLoad.Mivoro
             }
         }
         private delegate bool HTT(int hWnd, int uMsg, int nState, int lpEis);
+        private HTT callback;
         unsafe private bool LpArcProc(int hWnd, int uMsg, int nState, int lpEis)
         {
             float rate;
