@@ -469,6 +469,9 @@ namespace App.Views {
             // keep 2. The first item is compared with itself, so it never changes the value.
             foreach (var item in this.SelectedDownloads) {
                 var dlentry = AntDownloadManager.bmp().dla(item.Guid);
+                if (dlentry == null) {
+                    continue;
+                }
                 if (priority != dlentry.GetPriority()) {
                     priority = -1;
                 }
