@@ -247,7 +247,7 @@ namespace App.Views
                         }
                     }
 
-                    if (GetSavePath() != string.Empty)
+                    if (!string.IsNullOrEmpty(GetSavePath()))
                         urlTextBox.Text = GetSavePath();
                     ApplyMediaSettings(GetMediaSettings());
                     // A queued panel starts the lookup at once, without waiting for the user to
