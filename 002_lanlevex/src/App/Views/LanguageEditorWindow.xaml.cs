@@ -394,26 +394,30 @@ namespace App.Views
 						{
 							targetIndex = index;
 
-							if (backwards)
+							// Rows collapsed by the search or filter are skipped.
+							do
 							{
-								targetIndex--;
+								if (backwards)
+								{
+									targetIndex--;
+								}
+								else
+								{
+									targetIndex++;
+								}
 							}
-							else
-							{
-								targetIndex++;
-							}
+							while (targetIndex >= 0 && targetIndex < items.Count && !items[targetIndex].IsActive);
 
-							// The target is clamped to the list ends. With 10 items, Tab on index
-							// 9 gives 10, clamped to 9, which equals the current index, so focus
-							// stays put.
+							// A target past either list end falls back to the current index, so
+							// focus stays put.
 							if (targetIndex < 0)
 							{
-								targetIndex = 0;
+								targetIndex = index;
 							}
 
 							if (targetIndex >= items.Count)
 							{
-								targetIndex = items.Count - 1;
+								targetIndex = index;
 							}
 
 							if (index == targetIndex)
