@@ -407,8 +407,8 @@ namespace lanlevex
 
                     var list = this.List2.ItemsSource as List<ListEntry>;
                     if( list == null || ourItem == null ) { return; }
-                    // Neighbours are chosen by list index, so collapsed rows count as neighbours
-                    // too. The index is clamped to the range 0 to Count - 1.
+                    // Neighbours are chosen by list index; rows collapsed by the filter are
+                    // skipped. Past either list end the focus stays put.
                     for (int i = 0; i < list.Count; i++)
                     {
                         if (list[i] == ourItem)
@@ -416,19 +416,23 @@ namespace lanlevex
                             int found = i;
 
                             // focus the next or previous entry
-                            if( shiftModifier )
+                            do
                             {
-                                found--;
+                                if( shiftModifier )
+                                {
+                                    found--;
+                                }
+                                else
+                                {
+                                    found++;
+                                }
                             }
-                            else
-                            {
-                                found++;
-                            }
+                            while (found >= 0 && found < list.Count && !list[found].IsActive);
 
-                            if( found < 0 ) { found = 0; }
+                            if( found < 0 ) { found = i; }
                             if (found >= list.Count)
                             {
-                                found = list.Count - 1;
+                                found = i;
                             }
                             if( i == found )    { return; }
 
