@@ -33,6 +33,8 @@ namespace App.Views
             timer.Tick += new EventHandler(LineChart_DataContextChanged);
             timer.Interval = new TimeSpan(0, 0, 0, 0, 250);
             timer.Start();
+            this.Loaded += (s, e) => timer.Start();
+            this.Unloaded += (s, e) => timer.Stop();
         }
 
 
