@@ -80,7 +80,7 @@ namespace App.Views
             {
                 case MessageDialog.DialogMode.QuestionYesNo:
                     this.CancelButton.Visibility = Visibility.Visible;
-                    this.OkButton.Visibility = Visibility.Collapsed;
+                    this.OkButton.Visibility = Visibility.Visible;
                     this.SecondaryCancelButton.Visibility = Visibility.Collapsed;
                     this.SecondaryOkButton.Visibility = Visibility.Collapsed;
                     break;
