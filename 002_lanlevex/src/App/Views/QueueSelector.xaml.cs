@@ -93,11 +93,14 @@ namespace App.Views {
     }
 
     private void OnChooseClick(object sender, RoutedEventArgs e) {
+      QueueItem item = queueCombo.SelectedItem as QueueItem;
+
       if (Chosen == null)
         return;
 
       Chosen(this, new QueueEventArgs {
         Guid = queueCombo.SelectedValue as string,
+        Entry = item == null ? null : item.Entry,
       });
     }
 
