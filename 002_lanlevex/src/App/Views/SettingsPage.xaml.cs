@@ -124,7 +124,7 @@ namespace App.Views
             Singleton<AntConfigManager>.GetInstance().VirusScannerProgram3(this.pathTextBox.Text);
             Singleton<AntConfigManager>.GetInstance().VirusScannerParams3(this.tempPathTextBox.Text);
             Singleton<AntConfigManager>.GetInstance().EnableMediaParsing2(this.pauseCheckBox.IsChecked.Value);
-            Singleton<AntConfigManager>.GetInstance().ShowDownloadComplete2(this.sortCheckBox.IsChecked.Value);
+            Singleton<AntConfigManager>.GetInstance().ShowDownloadComplete3(this.sortCheckBox.IsChecked.Value);
             Singleton<AntConfigManager>.GetInstance().UseLastModifiedDate2(this.hideCheckBox.IsChecked.Value);
 
             // This must run after EnableMediaParsing2 above, because it reads the value back from
