@@ -103,7 +103,7 @@ internal sealed class HostDomainResolver
 		{
 			// The comparison ignores case under invariant rules, so a mixed-case host still
 			// matches lower-case entries and the result does not depend on the user's culture.
-			if (url.Host.EndsWith(suffix, System.StringComparison.InvariantCultureIgnoreCase))
+			if (url.Host.Equals(suffix, System.StringComparison.InvariantCultureIgnoreCase) || url.Host.EndsWith("." + suffix, System.StringComparison.InvariantCultureIgnoreCase))
 			{
 				// Strictly longer wins, so among matches the most specific ending is kept. For a
 				// host such as a.example.co.uk, if both uk and co.uk were listed, co.uk would win
@@ -136,7 +136,7 @@ internal sealed class HostDomainResolver
 		// The loop starts takeCount labels from the end and runs to the last label. For
 		// a.b.example.co.uk, with 5 labels and takeCount 3, the start index is 5 - 3 = 2, giving
 		// example, co, uk.
-		for (index = hostParts.Length - takeCount; index < hostParts.Length; index++)
+		for (index = Math.Max(0, hostParts.Length - takeCount); index < hostParts.Length; index++)
 		{
 			// The StringTable entry is written only between labels. Checking for an empty buffer
 			// first keeps it from appearing before the first label or after the last.
