@@ -216,6 +216,8 @@ public sealed partial class HttpDownloader : IDisposable
         catch (WebException ex)
         {
             Console.WriteLine(ex.ToString());
+            if (ex.Response != null)
+                ex.Response.Close();
         }
         catch (Exception)
         {
@@ -269,6 +271,12 @@ public sealed partial class HttpDownloader : IDisposable
         }
         catch (Exception)
         {
+            lock (_syncRoot)
+            {
+                SetResponseData(new byte[0]);
+                SetEndOfStream(true);
+                SetReading(true);
+            }
         }
     }
 
