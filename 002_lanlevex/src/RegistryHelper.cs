@@ -271,7 +271,7 @@ public sealed class ShellVerb
         if (Exists() == false)
             throw new Exception("File type not defined");
 
-        object val = _regProvider.ReadValue(keyPath + "\\OpenWithList", string.Empty);
+        object val = _regProvider.ReadValue(keyPath, "OpenWithProgids");
 
         if (val == null)
             return IconReference.Empty;
