@@ -626,9 +626,25 @@ namespace ant.download.api
             }
             catch (System.IO.FileNotFoundException)
             {
+                lock (syncRoot)
+                {
+                    CheckForDefaultKeys();
+                    if (this.settings.BrowsersEnabled == null)
+                    {
+                        this.settings.BrowsersEnabled = new Dictionary<BrowserEnum, Boolean>();
+                    }
+                }
             }
             catch (Exception)
             {
+                lock (syncRoot)
+                {
+                    CheckForDefaultKeys();
+                    if (this.settings.BrowsersEnabled == null)
+                    {
+                        this.settings.BrowsersEnabled = new Dictionary<BrowserEnum, Boolean>();
+                    }
+                }
             }
 
         }
