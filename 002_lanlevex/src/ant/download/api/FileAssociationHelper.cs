@@ -16,7 +16,7 @@ namespace ant.download.api {
 
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
         public struct SHFILEINFO {
-            public int hIcon;
+            public IntPtr hIcon;
             public int iIcon;
             public uint dwAttributes;
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
@@ -28,7 +28,7 @@ namespace ant.download.api {
         /// <summary>
         /// Returns nonzero on success and writes the type name into szTypeName.
         /// </summary>
-        [DllImport("shell32.dll", EntryPoint = "SHGetFileInfo")]
+        [DllImport("shell32.dll", EntryPoint = "SHGetFileInfo", CharSet = CharSet.Unicode)]
         internal static extern IntPtr SHGetFileInfo(string pszPath, uint
             dwFileAttributes, out
             SHFILEINFO psfi, uint cbSizeFileInfo, uint uFlags);

@@ -35,10 +35,10 @@ namespace ant.download.api
         {
             FileAssociationHelper.SHFILEINFO info;
             FileAssociationHelper.SHGetFileInfo(path, attributes, out info, (uint)Marshal.SizeOf(typeof(FileAssociationHelper.SHFILEINFO)), SHGFI_ICON | flags);
-            if (info.hIcon == 0)
+            if (info.hIcon == IntPtr.Zero)
                 return null;
-            var icon = (Icon)Icon.FromHandle(new IntPtr(info.hIcon)).Clone();
-            DestroyIcon(new IntPtr(info.hIcon));
+            var icon = (Icon)Icon.FromHandle(info.hIcon).Clone();
+            DestroyIcon(info.hIcon);
             return icon;
         }
     }
