@@ -8,6 +8,8 @@ namespace ant.youtube {
 
 		private Process _p = null;
 
+		private Exception _error = null;
+
 		public String ExePath { get; set; }
 
 		public Int32 RunTimeout { get; set; }
@@ -39,6 +41,7 @@ namespace ant.youtube {
 		/// passes or a callback cancels.
 		/// </summary>
 		public String RunGetOutput() {
+			this._error = null;
 			Thread thrd = new Thread(new ThreadStart(RunProcess));
 			thrd.Start();
 
@@ -77,6 +80,9 @@ namespace ant.youtube {
 				}
 				throw new TimeoutProcessException();
 			} else {
+				if (this._error != null) {
+					throw this._error;
+				}
 				// Return output
 				return OutputString;
 			}
@@ -110,7 +116,8 @@ namespace ant.youtube {
 				if(this._p.IsRunning()) {
 					this._p.Kill();
 				}
-			} catch (Exception) {
+			} catch (Exception ex) {
+				this._error = ex;
 			}
 		}
 
