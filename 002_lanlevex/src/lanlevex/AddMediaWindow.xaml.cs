@@ -241,14 +241,14 @@ namespace lanlevex {
             string x = e.AddedItems[0] as string;
 
             if (m_selectedCodec.Type == FilterKind.All) {
-                List<AntMediaEntry> coll = m_screenData.Children.Where(y => y.Extension == x).OrderBy(y => y.Resolution).ThenBy(y => y.AudioBitrate).ToList();
+                List<AntMediaEntry> coll = m_screenData.Children.Where(y => y.Extension.ToUpper() == x).OrderBy(y => y.Resolution).ThenBy(y => y.AudioBitrate).ToList();
 
                 mediaPicker.updateListView(coll);
             }
             else {
                 // For the Audio filter this keeps only AudioOnly entries. For the Video filter it
                 // keeps everything else, video-only streams included.
-                List<AntMediaEntry> querry = m_screenData.Children.Where(y => y.Extension == x && y.AudioOnly == (m_selectedCodec.Type == FilterKind.Audio)).OrderBy(y => y.Resolution).ThenBy(y => y.AudioBitrate).ToList();
+                List<AntMediaEntry> querry = m_screenData.Children.Where(y => y.Extension.ToUpper() == x && y.AudioOnly == (m_selectedCodec.Type == FilterKind.Audio)).OrderBy(y => y.Resolution).ThenBy(y => y.AudioBitrate).ToList();
 
                 mediaPicker.updateListView(querry);
             }
