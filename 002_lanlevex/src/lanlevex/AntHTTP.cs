@@ -290,10 +290,10 @@ namespace lanlevex
         public void AddHeader(string key, string value)
         {
             // HttpRequestHeader.UserAgent.ToString() is "UserAgent", without a hyphen. Only that
-            // exact key takes this branch, and it stores the value through SetReferer.
+            // exact key takes this branch, and it stores the value through SetUserAgent.
             if (key == HttpRequestHeader.UserAgent.ToString())
             {
-                SetReferer(value);
+                SetUserAgent(value);
                 return;
             }
 
@@ -348,12 +348,12 @@ namespace lanlevex
                     }
                 }
 
-                // A Range header is sent only when both ends are set and start is below end.
+                // A Range header is sent only when both ends are set and start is not above end.
                 // AddRange is inclusive: 0..999 requests 1000 bytes, matching GetRangeLength. A
-                // one-byte range with start equal to end sends no Range header.
+                // one-byte range with start equal to end requests that single byte.
                 if (GetRangeStart() != null && GetRangeEnd() != null)
                 {
-                    if (GetRangeStart() < GetRangeEnd())
+                    if (GetRangeStart() <= GetRangeEnd())
                     {
                         httpReq.AddRange((long)GetRangeStart(), (long)GetRangeEnd());
                     }
@@ -476,6 +476,8 @@ namespace lanlevex
                     ftpStatusCode = ftpResp.StatusCode;
                 }
 
+                if (we.Response != null) we.Response.Close();
+
                 var inf = new DownloadInfo();
                 inf.SetError(prot);
                 inf.SetHttpStatusCode(httpStatusCode);
@@ -580,6 +582,14 @@ namespace lanlevex
             catch (Exception ex)
             {
                 PRINT("ReadCallback() : " + ex.Message);
+                SetData(new byte[0]);
+                SetCancelled(true);
+                SetEndOfStream(true);
+
+                if (FinishEvt != null)
+                {
+                    FinishEvt.Set();
+                }
             }
         }
 

@@ -222,12 +222,9 @@ namespace ant.download.api
                 foreach (var h in _entry.Headers)
                     if (!WebHeaderCollection.IsRestricted(h.Key)) http.AddHeader(h.Key, h.Value);
 
-            long from = chunk.Start + chunk.Done, skip = 0;
+            long from = chunk.Start + chunk.Done;
             if (chunk.End >= 0)
             {
-                // AntHTTP sends no Range header for a one-byte range, so the last byte is asked
-                // for together with the one before it.
-                if (from == chunk.End && from > 0) { from--; skip = 1; }
                 http.SetRangeStart(from);
                 http.SetRangeEnd(chunk.End);
             }
@@ -275,17 +272,15 @@ namespace ant.download.api
                         if (DateTime.UtcNow > readUntil) return "Timed out reading data";
                     }
                     var data = http.GetData() ?? new byte[0];
-                    int off = (int)Math.Min(skip, data.Length);
-                    skip -= off;
-                    if (data.Length > off)
+                    if (data.Length > 0)
                     {
                         lock (_fileLock)
                         {
                             if (_file == null) return null;
                             _file.Position = chunk.Start + chunk.Done;
-                            _file.Write(data, off, data.Length - off);
+                            _file.Write(data, 0, data.Length);
                         }
-                        chunk.Done += data.Length - off;
+                        chunk.Done += data.Length;
                         http.RecordProgress(data.Length);
                         lock (_connections) _rate[chunk] = http.DownloadRate;
                         Throttle(data.Length);
@@ -293,7 +288,7 @@ namespace ant.download.api
                     if (http.IsEndOfStream()) break;
                 }
                 if (_stop) return null;
-                if (chunk.End >= 0 && chunk.Done < chunk.Length) return "Connection closed early";
+                if (http.IsCancelled() || chunk.End >= 0 && chunk.Done < chunk.Length) return "Connection closed early";
                 chunk.State = AntDownloadEntry.ChunkState.Downloaded;
                 chunk.PercentComplete = 100;
                 return null;
