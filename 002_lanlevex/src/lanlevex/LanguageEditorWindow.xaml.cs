@@ -437,6 +437,7 @@ namespace lanlevex
                             if( i == found )    { return; }
 
                             var item = this.List2.ItemContainerGenerator.ContainerFromIndex(found) as ListViewItem;
+                            if( item == null ) { return; }
                             var list2 = GetFrameworkElementsByName<TextBox>(item, "TranslatedText" );
                             if( list2.Count > 0 )
                             {
