@@ -610,8 +610,8 @@ namespace ninja
 			if (this.GetLanguageFolder() == null || this.GetLanguageFolder().Length == 0) {
 				throw new Exception("Can't import language. Invalid MS preset file location");
 			}
-			// A file without a guid gets a fresh one.
-			if (ld.Guid == null || ld.Guid == String.Empty) {
+			// A file without a usable guid gets a fresh one.
+			if (ld.Guid == null || ld.Guid == String.Empty || ld.Guid.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0) {
 				ld.Guid = Guid.NewGuid().ToString();
 			}
 			LanguageFile cld;
