@@ -268,6 +268,7 @@ namespace XLDownload
                 }
                 catch (WebException ex)
                 {
+                    ex.Response?.Close();
                     task.Speed = 0;
                     task.FailCode = ex.Status == WebExceptionStatus.Timeout ? TaskError.Timeout : TaskError.DownInvalid;
                     task.State = TaskStatus.Error;
