@@ -33,9 +33,10 @@ namespace GameDownloader.Tests
         }
 
         [Theory]
-        [InlineData("nobody", null, "账号不存在")]
-        [InlineData("quiet", "99", "下载链接不存在或已被删除")]
-        public void ServerErrorsAreShown(string account, string link, string text)
+        [InlineData("nobody", null, "账号不存在", null)]
+        [InlineData("quiet", "99", "下载链接不存在或已被删除", "BtIEDown_Click")]
+        [InlineData("quiet", "99", "下载链接不存在或已被删除", "BtDownStart_Click")]
+        public void ServerErrorsAreShown(string account, string link, string text, string button)
         {
             using (var app = new App(account))
             {
@@ -43,7 +44,7 @@ namespace GameDownloader.Tests
                 {
                     app.WaitReady();
                     Env.Ui(() => { var c = (DownLoadTool.Mivoro.ComBoxEx)Env.Get(app.Form, "comBoxEx1"); c.AddCom(link, "x"); c.SetSelectIndex(1); return 0; });
-                    new Thread(() => app.Click("BtIEDown_Click")) { IsBackground = true }.Start();
+                    new Thread(() => app.Click(button)) { IsBackground = true }.Start();
                 }
                 Assert.Equal(text, Env.Answer(text));
             }
