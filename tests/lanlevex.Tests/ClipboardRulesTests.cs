@@ -34,9 +34,9 @@ namespace lanlevex.Tests
         public void CopiedLinkOpensTheScreenItsSiteOrExtensionAsksFor(bool monitor, string extensions, string sites, string text, Misc.ClipboardLink expected, string expectedUrl)
         {
             var config = AntSingleton<AntConfigManager>.Instance;
-            config.MonitorClipboard2(monitor);
-            if (extensions != null) config.ClipboardMonitorExtensions3(extensions);
-            if (sites != null) config.ClipboardMediaSites3(sites);
+            config.SetMonitorClipboard(monitor);
+            if (extensions != null) config.SetClipboardMonitorExtensions(extensions);
+            if (sites != null) config.SetClipboardMediaSites(sites);
 
             string url;
             Assert.Equal(expected, Misc.ClipboardLinkAction(text, out url));
@@ -46,7 +46,7 @@ namespace lanlevex.Tests
         [Fact]
         public void MediaSiteOpensNothingWhileMediaParsingIsOff()
         {
-            AntSingleton<AntConfigManager>.Instance.EnableMediaParsing2(false);
+            AntSingleton<AntConfigManager>.Instance.SetEnableMediaParsing(false);
             string url;
             Assert.Equal(Misc.ClipboardLink.None, Misc.ClipboardLinkAction("https://www.youtube.com/watch?v=abc", out url));
         }

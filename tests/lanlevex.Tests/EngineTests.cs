@@ -321,7 +321,7 @@ namespace lanlevex.Tests
                 catch (Exception) { }
             }) { IsBackground = true }.Start();
             var config = AntSingleton<AntConfigManager>.Instance;
-            config.ProxyConfig3(new AntProxyEntry { ProxyType = AntProxyEntry.ProxyTypes.HTTP, Address = "127.0.0.1", Port = ((IPEndPoint)proxy.LocalEndpoint).Port });
+            config.SetProxyConfig(new AntProxyEntry { ProxyType = AntProxyEntry.ProxyTypes.HTTP, Address = "127.0.0.1", Port = ((IPEndPoint)proxy.LocalEndpoint).Port });
             try
             {
                 Assert.True(WaitEnd(Add("http://files.test/x.bin", "x.bin")).Completed);
@@ -330,7 +330,7 @@ namespace lanlevex.Tests
             }
             finally
             {
-                config.ProxyConfig3(new AntProxyEntry());
+                config.SetProxyConfig(new AntProxyEntry());
                 proxy.Stop();
             }
         }
@@ -341,10 +341,10 @@ namespace lanlevex.Tests
             var config = AntSingleton<AntConfigManager>.Instance;
             var log = Path.Combine(dir, "scan.log");
             var date = new DateTime(2020, 5, 4, 3, 2, 1, DateTimeKind.Utc);
-            config.AutoRemoveCompletedDownloads2(true);
-            config.UseLastModifiedDate2(true);
-            config.VirusScannerProgram3("/bin/sh");
-            config.VirusScannerParams3("-c \"echo $0 > " + log + "\"");
+            config.SetAutoRemoveCompletedDownloads(true);
+            config.SetUseLastModifiedDate(true);
+            config.SetVirusScannerProgram("/bin/sh");
+            config.SetVirusScannerParams("-c \"echo $0 > " + log + "\"");
             try
             {
                 using (var server = new FileServer(100000, true) { LastModified = date })
@@ -364,10 +364,10 @@ namespace lanlevex.Tests
             }
             finally
             {
-                config.AutoRemoveCompletedDownloads2(false);
-                config.UseLastModifiedDate2(false);
-                config.VirusScannerProgram3(null);
-                config.VirusScannerParams3(null);
+                config.SetAutoRemoveCompletedDownloads(false);
+                config.SetUseLastModifiedDate(false);
+                config.SetVirusScannerProgram(null);
+                config.SetVirusScannerParams(null);
             }
         }
 
@@ -377,7 +377,7 @@ namespace lanlevex.Tests
             var silent = new TcpListener(IPAddress.Loopback, 0);
             silent.Start();
             var config = AntSingleton<AntConfigManager>.Instance;
-            config.ConnectionTimeoutRetry3(1);
+            config.SetConnectionTimeoutRetry(1);
             AntConfigManager.ApplyNetworkTimeouts();
             try
             {
@@ -390,7 +390,7 @@ namespace lanlevex.Tests
             }
             finally
             {
-                config.ConnectionTimeoutRetry3(20);
+                config.SetConnectionTimeoutRetry(20);
                 AntConfigManager.ApplyNetworkTimeouts();
                 silent.Stop();
             }

@@ -34,14 +34,14 @@ namespace lanlevex.Tests
         public void ChosenKeysAreKeptWithTheSettings()
         {
             var config = new AntConfigManager();
-            KeyPressConfig keys = config.DisableDNKeys2();
+            KeyPressConfig keys = config.GetDisableDNKeys();
             Assert.Equal(Key.Scroll, Assert.Single(keys.Keys));
             keys.Keys.Clear();
             keys.Keys.AddRange(new[] { Key.LeftCtrl, Key.RightShift });
             keys.Enabled = false;
             config.Save();
 
-            var reloaded = new AntConfigManager().DisableDNKeys2();
+            var reloaded = new AntConfigManager().GetDisableDNKeys();
             Assert.False(reloaded.Enabled);
             Assert.Equal(new List<Key> { Key.LeftCtrl, Key.RightShift }, reloaded.Keys);
         }

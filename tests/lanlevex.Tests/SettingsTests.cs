@@ -26,15 +26,15 @@ namespace lanlevex.Tests
         {
             var config = AntSingleton<AntConfigManager>.Instance;
             config.LoadSettings();
-            config.MaxConnections3(7);
-            config.ClipboardMediaSites3("example.com");
-            config.ShowDownloadComplete3(true);
+            config.SetMaxConnections(7);
+            config.SetClipboardMediaSites("example.com");
+            config.SetShowDownloadComplete(true);
             Assert.True(File.Exists(AntConfigManager.SettingsFilePath()));
 
             var reloaded = new AntConfigManager();
-            Assert.Equal(7, reloaded.MaxConnections2());
-            Assert.Equal("example.com", reloaded.ClipboardMediaSites2());
-            Assert.True(reloaded.ShowDownloadComplete2());
+            Assert.Equal(7, reloaded.GetMaxConnections());
+            Assert.Equal("example.com", reloaded.GetClipboardMediaSites());
+            Assert.True(reloaded.GetShowDownloadComplete());
         }
 
         [Fact]
@@ -42,8 +42,8 @@ namespace lanlevex.Tests
         {
             File.WriteAllText(AntConfigManager.SettingsFilePath(), "{\"MaxConnections\": 0, \"MaxConcurrentDownloads\": -2}");
             var config = new AntConfigManager();
-            Assert.Equal(10, config.MaxConnections2());
-            Assert.Equal(3, config.MaxConcurrentDownloads2());
+            Assert.Equal(10, config.GetMaxConnections());
+            Assert.Equal(3, config.GetMaxConcurrentDownloads());
         }
 
         [Fact]

@@ -27,7 +27,7 @@ namespace lanlevex.Tests
             server = Process.Start(new ProcessStartInfo("python3", string.Format("\"{0}\" --port 0 --data \"{1}\"", Path.Combine(root, "stubs", "update-server", "update_server.py"), data))
             { UseShellExecute = false, RedirectStandardOutput = true });
             int port = int.Parse(server.StandardOutput.ReadLine().Split(' ')[1]);
-            AntSingleton<AntConfigManager>.Instance.UpdateServer3("http://127.0.0.1:" + port + "/v2");
+            AntSingleton<AntConfigManager>.Instance.SetUpdateServer("http://127.0.0.1:" + port + "/v2");
         }
 
         public void Dispose()
@@ -50,9 +50,9 @@ namespace lanlevex.Tests
                 "{{\"releases\": [{{\"channel\": \"stable\", \"version\": {0}, \"url\": \"http://127.0.0.1/stable.exe\", \"released\": 100}}{1}]}}",
                 stable, newerBeta ? string.Format(", {{\"channel\": \"beta\", \"version\": {0}, \"url\": \"http://127.0.0.1/beta.exe\", \"released\": 200}}", Misc.BetaBuild + 1) : "");
             File.WriteAllText(data, releases);
-            AntSingleton<AntConfigManager>.Instance.OfferBetaUpgrades2(offerBeta);
+            AntSingleton<AntConfigManager>.Instance.SetOfferBetaUpgrades(offerBeta);
 
-            var version = AutoUpdateChecker.GetLatestVersion(AntSingleton<AntConfigManager>.Instance.AppVersion2());
+            var version = AutoUpdateChecker.GetLatestVersion(AntSingleton<AntConfigManager>.Instance.GetAppVersion());
             Assert.Equal(newer, version.IsNewer);
             Assert.Equal(beta, version.IsBeta);
             Assert.Equal(beta ? "http://127.0.0.1/beta.exe" : "http://127.0.0.1/stable.exe", version.Url);
@@ -62,7 +62,7 @@ namespace lanlevex.Tests
         public void ServerThatDropsTheQueryGivesNoVersion()
         {
             File.WriteAllText(data, "not json"); // the stand-in fails reading its data and closes the connection unanswered
-            Assert.Null(AutoUpdateChecker.GetLatestVersion(AntSingleton<AntConfigManager>.Instance.AppVersion2()));
+            Assert.Null(AutoUpdateChecker.GetLatestVersion(AntSingleton<AntConfigManager>.Instance.GetAppVersion()));
         }
     }
 }

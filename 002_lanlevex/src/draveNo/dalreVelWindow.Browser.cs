@@ -39,15 +39,15 @@ namespace draveNo
         {
             // The force keys, or a download the user sent on purpose, take it whatever the
             // browser, ignore lists and disable keys say. "All browsers" takes every browser's.
-            bool force = e.Request.UserInitiated || KeysPressed(Config.ForceDNKeys3());
-            if (!force && (!(Config.AllBrowsersEnabled3() || Config.IsBrowserEnabled(e.Browser)) || KeysPressed(Config.DisableDNKeys2())))
+            bool force = e.Request.UserInitiated || KeysPressed(Config.GetForceDNKeys());
+            if (!force && (!(Config.GetAllBrowsersEnabled() || Config.IsBrowserEnabled(e.Browser)) || KeysPressed(Config.GetDisableDNKeys())))
             {
                 e.Response.Success = false;
                 return;
             }
 
-            bool quickAdd = Config.DefaultAddDownloadAction2() == DefaultAddDownloadMode.QuickAdd;
-            if (KeysPressed(Config.ReverseDefaultDownloadActionKeys2()))
+            bool quickAdd = Config.GetDefaultAddDownloadAction() == DefaultAddDownloadMode.QuickAdd;
+            if (KeysPressed(Config.GetReverseDefaultDownloadActionKeys()))
                 quickAdd = !quickAdd;
 
             bool taken = false;
@@ -77,8 +77,8 @@ namespace draveNo
                 return false;
 
             string extension = Path.GetExtension(string.IsNullOrEmpty(link.filename) ? uri.AbsolutePath : link.filename).TrimStart('.');
-            return Misc.InList(Config.MonitorIgnoreWebsites2(), site => Misc.IsSubDomain(uri.Host, site))
-                || Misc.InList(Config.MonitorIgnoreExtensions2(), ext => Misc.StringContains(extension, ext));
+            return Misc.InList(Config.GetMonitorIgnoreWebsites(), site => Misc.IsSubDomain(uri.Host, site))
+                || Misc.InList(Config.GetMonitorIgnoreExtensions(), ext => Misc.StringContains(extension, ext));
         }
     }
 }

@@ -27,7 +27,7 @@ namespace draveNo
             manager.OnExitRequested += Engine_OnExitRequested;
 
             // The main queue (empty Guid) stays as the toolbar left it last time.
-            if (!Config.QueueRunning3())
+            if (!Config.GetQueueRunning())
                 manager.StopQueue(string.Empty);
 
             UpdateDownloadList(true);
@@ -60,7 +60,7 @@ namespace draveNo
 
             // The main queue's state is kept for the next start.
             if (QueueSelector.IsAllSelected || chosen.Length == 0)
-                Config.QueueRunning2(start);
+                Config.SetQueueRunning(start);
         }
 
         partial void RemoveQueue(string guid)

@@ -61,7 +61,7 @@ namespace draveNo
                 if (!Misc.ShowConfirm(LanguageEngine.GetInstance().TranslationByKey("Message_Confirm"), LanguageEngine.GetInstance().TranslationByKey("Menu_ConfirmDelete"), AntConfirmWindow.AntConfirmMode.YesNo, this))
                     return;
 
-                DeleteDownloads(e, Config.DeleteData3());
+                DeleteDownloads(e, Config.GetDeleteData());
                 return;
             }
 

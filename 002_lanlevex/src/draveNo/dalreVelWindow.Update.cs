@@ -13,7 +13,7 @@ namespace draveNo
         /// </summary>
         private void CheckForUpdatesAtStart()
         {
-            string appVersion = Config.AppVersion2();
+            string appVersion = Config.GetAppVersion();
             Task.Run(() =>
             {
                 AutoUpdateChecker.VersionInfo version = AutoUpdateChecker.GetLatestVersion(appVersion);

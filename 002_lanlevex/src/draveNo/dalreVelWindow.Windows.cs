@@ -25,7 +25,7 @@ namespace draveNo
         {
             if (_summaryWindow == null && visible)
             {
-                _summaryWindow = Place(new AntSummaryWindow(), Config.SummaryWindow2());
+                _summaryWindow = Place(new AntSummaryWindow(), Config.GetSummaryWindow());
                 // Made once the languages have loaded, so its first text is translated.
                 _summary = new AntDownloadSummaryData();
                 _summaryWindow.Summary.DataContext = _summary;
@@ -50,7 +50,7 @@ namespace draveNo
         {
             if (_dropBox == null && visible)
             {
-                _dropBox = Place(new TransparentDropWindow(), Config.DropWindow2());
+                _dropBox = Place(new TransparentDropWindow(), Config.GetDropWindow());
                 SetDropBoxOpacity();
             }
             if (_dropBox != null)
@@ -69,7 +69,7 @@ namespace draveNo
             {
                 try
                 {
-                    _logWindow = Place(new global::App.Views.SettingsWindow(), Config.LogWindow2());
+                    _logWindow = Place(new global::App.Views.SettingsWindow(), Config.GetLogWindow());
                 }
                 catch (Exception ex)
                 {
@@ -81,20 +81,20 @@ namespace draveNo
             }
             _logWindow.Show();
             _logWindow.Activate();
-            Config.LogWindowVisible2(true);
+            Config.SetLogWindowVisible(true);
         }
 
         /// <summary>Called by the log window when it hides itself.</summary>
         public void syncUI()
         {
-            Config.LogWindowVisible2(false);
+            Config.SetLogWindowVisible(false);
         }
 
         partial void SaveWindowPlaces()
         {
-            Keep(_summaryWindow, Config.SummaryWindow2());
-            Keep(_dropBox, Config.DropWindow2());
-            Keep(_logWindow, Config.LogWindow2());
+            Keep(_summaryWindow, Config.GetSummaryWindow());
+            Keep(_dropBox, Config.GetDropWindow());
+            Keep(_logWindow, Config.GetLogWindow());
         }
 
         /// <summary>Puts the window where it was last; with no stored size it keeps its own.</summary>

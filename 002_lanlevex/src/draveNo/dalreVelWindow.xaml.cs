@@ -45,13 +45,13 @@ namespace draveNo
             LanguageEngine.GetInstance().SetLanguageFolder(Path.Combine(AntHelpers.UserDataFolder, "languages"));
             LanguageEngine.GetInstance().RegisterDispatcher(Dispatcher);
             LanguageEngine.GetInstance().Reload();
-            LanguageEngine.GetInstance().SelectLanguage(Config.LanguageGuid2());
+            LanguageEngine.GetInstance().SelectLanguage(Config.GetLanguageGuid());
 
             // Raises OnThemeChanged, which builds the themed brushes and icons (App.ChangeMergedResources).
-            ThemeChanger.Instance.SetTheme(Config.CurrentTheme2());
+            ThemeChanger.Instance.SetTheme(Config.GetCurrentTheme());
 
             // A first start has no stored size yet and keeps the size and place of the XAML.
-            AntConfigManager.WindowRect rect = Config.MainWindow2();
+            AntConfigManager.WindowRect rect = Config.GetMainWindow();
             if (rect.Width > 0 && rect.Height > 0)
             {
                 Left = rect.Left;
@@ -59,8 +59,8 @@ namespace draveNo
                 Width = rect.Width;
                 Height = rect.Height;
             }
-            Topmost = Config.MainAlwaysOnTop3();
-            if (Config.StartMinimized3())
+            Topmost = Config.GetMainAlwaysOnTop();
+            if (Config.GetStartMinimized())
                 WindowState = WindowState.Minimized;
 
             // Raises ModeChanged, which puts the list of that style in place.
@@ -86,13 +86,13 @@ namespace draveNo
             StartClipboardMonitor();
             ShowHideSummary();
             ShowHideDropBox();
-            if (Config.LogWindowVisible3())
+            if (Config.GetLogWindowVisible())
                 OpenLog();
 
-            if (Config.ShowGettingStarted3())
+            if (Config.GetShowGettingStarted())
                 ShowWelcomeScreen();
 
-            if (Config.CheckUpdatesOnStartup3())
+            if (Config.GetCheckUpdatesOnStartup())
                 CheckForUpdatesAtStart();
         }
 
@@ -106,7 +106,7 @@ namespace draveNo
             StopEngine();
             SaveWindowPlaces();
 
-            AntConfigManager.WindowRect rect = Config.MainWindow2();
+            AntConfigManager.WindowRect rect = Config.GetMainWindow();
             rect.Left = RestoreBounds.Left;
             rect.Top = RestoreBounds.Top;
             rect.Width = RestoreBounds.Width;
@@ -239,7 +239,7 @@ namespace draveNo
         public void ReloadLanguages()
         {
             LanguageEngine.GetInstance().Reload();
-            LanguageEngine.GetInstance().SelectLanguage(Config.LanguageGuid2());
+            LanguageEngine.GetInstance().SelectLanguage(Config.GetLanguageGuid());
 
             foreach (Window w in OwnedWindows)
             {
@@ -251,22 +251,22 @@ namespace draveNo
 
         public void SetSummaryWindowOpacity()
         {
-            SetSummaryOpacity(Config.SummaryWindowOpacity2() / 100.0);
+            SetSummaryOpacity(Config.GetSummaryWindowOpacity() / 100.0);
         }
 
         public void SetDropBoxOpacity()
         {
-            SetDropOpacity(Config.DropWindowOpacity2() / 100.0);
+            SetDropOpacity(Config.GetDropWindowOpacity() / 100.0);
         }
 
         public void ShowHideDropBox()
         {
-            ShowDropBox(Config.DropWindowVisible3());
+            ShowDropBox(Config.GetDropWindowVisible());
         }
 
         public void ShowHideSummary()
         {
-            ShowSummary(Config.SummaryWindowVisible3());
+            ShowSummary(Config.GetSummaryWindowVisible());
         }
 
         public void ShowWelcomeScreen()

@@ -172,7 +172,7 @@ namespace lanlevex
 
                     // The clipboard is only used when no StartUrl was supplied. A non-empty
                     // StartUrl set below would replace it anyway.
-                    if (AntSingleton<AntConfigManager>.Instance.AutoFillDownloadFromClipboard3())
+                    if (AntSingleton<AntConfigManager>.Instance.GetAutoFillDownloadFromClipboard())
                     {
                         if (StartUrl == null || StartUrl.Length == 0)
                         {

@@ -40,7 +40,7 @@ namespace lanlevex
         {
             //Set the data context
             if(HasDropdown)
-                FolderDropdown.ItemsSource = AntSingleton<AntConfigManager>.Instance.RecentFolders2();            
+                FolderDropdown.ItemsSource = AntSingleton<AntConfigManager>.Instance.GetRecentFolders();            
         }
 
         public event EventHandler<TextChangedEventArgs> TextChanged;
@@ -83,7 +83,7 @@ namespace lanlevex
 
             //Set the data context
             if (HasDropdown)
-                FolderDropdown.ItemsSource = AntSingleton<AntConfigManager>.Instance.RecentFolders2();
+                FolderDropdown.ItemsSource = AntSingleton<AntConfigManager>.Instance.GetRecentFolders();
         }
 
         private void Folder_TextChanged(object sender, TextChangedEventArgs e)

@@ -697,13 +697,13 @@ namespace lanlevex
         }
 
         /// <summary>
-        /// Applies the proxy of the settings (ProxyConfig2, as the media resolver reads it): Disabled
+        /// Applies the proxy of the settings (GetProxyConfig, as the media resolver reads it): Disabled
         /// connects directly, UseIE keeps the system proxy, HTTP goes through the address and port,
         /// with the user name and password when a user name is set.
         /// </summary>
         public void PrepareRequest(string url, ref WebRequest reqSender)
         {
-            var proxy = AntSingleton<AntConfigManager>.Instance.ProxyConfig2();
+            var proxy = AntSingleton<AntConfigManager>.Instance.GetProxyConfig();
             if (proxy == null || proxy.ProxyType == AntProxyEntry.ProxyTypes.UseIE || proxy.ProxyType == AntProxyEntry.ProxyTypes.HTTP && string.IsNullOrEmpty(proxy.Address)) return;
             reqSender.Proxy = proxy.ProxyType == AntProxyEntry.ProxyTypes.Disabled ? null : new WebProxy(proxy.Address, proxy.Port)
             {

@@ -32,7 +32,7 @@ namespace lanlevex
             // While the app is shutting down the saved visibility flag is left unchanged, so the
             // window's visible state is kept for the next start.
             if (!AntSingleton<AntConfigManager>.Instance.Loaded())
-                AntSingleton<AntConfigManager>.Instance.SummaryWindowVisible2(false);
+                AntSingleton<AntConfigManager>.Instance.SetSummaryWindowVisible(false);
         }
 
         private void MetroWindow_MouseDown(object sender, MouseButtonEventArgs e)

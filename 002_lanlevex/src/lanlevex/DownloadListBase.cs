@@ -135,7 +135,7 @@ namespace lanlevex
     {
       // The configured action is read on every double click, so a change in configuration applies
       // at once. Values not listed do nothing.
-      switch (AntSingleton<AntConfigManager>.Instance.DoubleClickAction2())
+      switch (AntSingleton<AntConfigManager>.Instance.GetDoubleClickAction())
       {
         case DoubleClickActionEnum.ShowProperties:
           // ShowProperties reuses the edit event and does nothing when there are no subscribers.

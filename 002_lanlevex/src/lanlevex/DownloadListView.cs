@@ -100,7 +100,7 @@ namespace lanlevex
 					}
 					// The edited dictionary is written back to settings before the rebuild, so
 					// LoadConfigColumns reads the new state.
-					AntSingleton<AntConfigManager>.Instance.GridColumns3(dictionary);
+					AntSingleton<AntConfigManager>.Instance.SetGridColumns(dictionary);
 					LoadConfigColumns();
 				};
 				contextMenu.Items.Add(menuItem);
@@ -145,7 +145,7 @@ namespace lanlevex
 
 		private static Dictionary<string, AntListColumnConfig> GetConfigEntries()
 		{
-			Dictionary<string, AntListColumnConfig> dictionary = AntSingleton<AntConfigManager>.Instance.GridColumns2();
+			Dictionary<string, AntListColumnConfig> dictionary = AntSingleton<AntConfigManager>.Instance.GetGridColumns();
 			// If there are no saved settings, or the saved set is empty, every column is shown in
 			// the default order.
 			if (dictionary == null || dictionary.Count == 0)
@@ -202,7 +202,7 @@ namespace lanlevex
 					}
 				}
 			}
-			AntSingleton<AntConfigManager>.Instance.GridColumns3(dictionary);
+			AntSingleton<AntConfigManager>.Instance.SetGridColumns(dictionary);
 		}
 
 		private void List_SelectionChanged(object sender, SelectionChangedEventArgs e)

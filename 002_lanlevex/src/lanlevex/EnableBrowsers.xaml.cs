@@ -38,7 +38,7 @@ namespace lanlevex {
 			Entries = GetEntries(BrowserInfo.GetKnownBrowsers());
 			BrowserList.ItemsSource = Entries;
 
-			AllBrowsers.IsChecked = AntSingleton<AntConfigManager>.Instance.AllBrowsersEnabled3();
+			AllBrowsers.IsChecked = AntSingleton<AntConfigManager>.Instance.GetAllBrowsersEnabled();
 		}
 
 		private void Hyperlink_RequestNavigate(object sender, RequestNavigateEventArgs e) {
@@ -60,7 +60,7 @@ namespace lanlevex {
 		}
 
 		private void AllBrowsers_Click(object sender, RoutedEventArgs e) {
-			AntSingleton<AntConfigManager>.Instance.AllBrowsersEnabled2(AllBrowsers.IsChecked.Value);
+			AntSingleton<AntConfigManager>.Instance.SetAllBrowsersEnabled(AllBrowsers.IsChecked.Value);
 		}
 
 		/// <summary>

@@ -102,9 +102,9 @@ namespace lanlevex
             request.RemoveAll = removeAll;
             request.Guids = guids;
             request.RetryCount = retryCount;
-            Singleton<ant.download.api.AntConfigManager>.GetInstance().ShredData2(request.RemoveAll);
-            Singleton<ant.download.api.AntConfigManager>.GetInstance().DeleteData2(request.RemoveFiles);
-            Singleton<ant.download.api.AntConfigManager>.GetInstance().ShredPasses3(request.RetryCount);
+            Singleton<ant.download.api.AntConfigManager>.GetInstance().SetShredData(request.RemoveAll);
+            Singleton<ant.download.api.AntConfigManager>.GetInstance().SetDeleteData(request.RemoveFiles);
+            Singleton<ant.download.api.AntConfigManager>.GetInstance().SetShredPasses(request.RetryCount);
             string message = LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412749053));
             if (request.RemoveAll)
             {
@@ -135,13 +135,13 @@ namespace lanlevex
                     this.typeCombo.SelectedValue = StringTable.vw(-1412748914);
                     break;
             }
-            this.retryCountCombo.SelectedValue = Singleton<ant.download.api.AntConfigManager>.GetInstance().ShredPasses2().ToString();
+            this.retryCountCombo.SelectedValue = Singleton<ant.download.api.AntConfigManager>.GetInstance().GetShredPasses().ToString();
             if (this.retryCountCombo.SelectedValue == null)
             {
                 this.retryCountCombo.SelectedValue = StringTable.vw(-1412748898);
             }
             this.removeFilesCheck.IsChecked = new bool?(false);
-            bool? isChecked = new bool?(Singleton<ant.download.api.AntConfigManager>.GetInstance().ShredData3());
+            bool? isChecked = new bool?(Singleton<ant.download.api.AntConfigManager>.GetInstance().GetShredData());
             this.removeDataCheck.IsChecked = isChecked;
             if (messageArgs.DownloadDetails != null)
             {

@@ -66,7 +66,7 @@ namespace lanlevex
             Misc.SetupTextAsNumeric(ServerTimeoutRetry);
             // The log-window box is filled here from the configuration. Load does not touch it,
             // and SetLogWindowVisible updates it afterwards.
-            ShowLogWindow.IsChecked = AntSingleton<AntConfigManager>.Instance.LogWindowVisible3();
+            ShowLogWindow.IsChecked = AntSingleton<AntConfigManager>.Instance.GetLogWindowVisible();
         }
 
         private void MaxDownloadsCombo_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -83,9 +83,9 @@ namespace lanlevex
                 // Load assigns the stored value, which raises this handler. The comparison keeps
                 // that from being pushed again to AntDownloadManager. A real change goes to both
                 // the configuration and the running manager.
-                if (AntSingleton<AntConfigManager>.Instance.MaxConcurrentDownloads2() != max)
+                if (AntSingleton<AntConfigManager>.Instance.GetMaxConcurrentDownloads() != max)
                 {
-                    AntSingleton<AntConfigManager>.Instance.MaxConcurrentDownloads3(max);
+                    AntSingleton<AntConfigManager>.Instance.SetMaxConcurrentDownloads(max);
                     AntDownloadManager.Instance.MaxDownloads = max;
                 }
             }
@@ -111,10 +111,10 @@ namespace lanlevex
             else
                 Misc.UnSetAutoStart("lanlevex");
 
-            AntSingleton<AntConfigManager>.Instance.AutoFillDownloadFromClipboard2(AutofillClipboard.IsChecked.Value);
-            AntSingleton<AntConfigManager>.Instance.MonitorClipboard2(MonitorClipboard.IsChecked.Value);
-            AntSingleton<AntConfigManager>.Instance.ShowAlertsForDownloads2(AlertWhenDownloadsFinish.IsChecked.Value);
-            AntSingleton<AntConfigManager>.Instance.StartMinimized2(StartMinimized.IsChecked.Value);
+            AntSingleton<AntConfigManager>.Instance.SetAutoFillDownloadFromClipboard(AutofillClipboard.IsChecked.Value);
+            AntSingleton<AntConfigManager>.Instance.SetMonitorClipboard(MonitorClipboard.IsChecked.Value);
+            AntSingleton<AntConfigManager>.Instance.SetShowAlertsForDownloads(AlertWhenDownloadsFinish.IsChecked.Value);
+            AntSingleton<AntConfigManager>.Instance.SetStartMinimized(StartMinimized.IsChecked.Value);
 
             //download rate, rate required; an invalid rate is not stored, the other settings still are
             bool rateValid = !(Settings_DownloadRate.Enabled && Settings_DownloadRate.DownloadRate == 0);
@@ -125,24 +125,24 @@ namespace lanlevex
             else
             {
                 AntSingleton<AntConfigManager>.Instance.MaxDownloadRateEnabled(Settings_DownloadRate.Enabled);
-                AntSingleton<AntConfigManager>.Instance.MaxDownloadRate3(Settings_DownloadRate.DownloadRate);
+                AntSingleton<AntConfigManager>.Instance.SetMaxDownloadRate(Settings_DownloadRate.DownloadRate);
             }
-            AntSingleton<AntConfigManager>.Instance.ProxyConfig3(Settings_ProxySettings.Get());
-            AntSingleton<AntConfigManager>.Instance.AutoRemoveCompletedDownloads2(AutoRemoveCompletedDownloads.IsChecked.Value);
-            AntSingleton<AntConfigManager>.Instance.ClipboardMonitorExtensions3(Misc.CleanExtensions(MonitorClipboardExtensions.Text));
-            AntSingleton<AntConfigManager>.Instance.ClipboardMediaSites3(Misc.CleanWebsites(MonitorClipboardMediaSites.Text));
-            AntSingleton<AntConfigManager>.Instance.MonitorIgnoreExtensions3(Misc.CleanExtensions(MonitorIgnoreExtensions.Text));
-            AntSingleton<AntConfigManager>.Instance.MonitorIgnoreWebsites3(Misc.CleanWebsites(MonitorIgnoreSites.Text));
-            AntSingleton<AntConfigManager>.Instance.HideNonCompletedDownloadFiles2(HideNonCompletedDownloadFiles.IsChecked.Value);
-            AntSingleton<AntConfigManager>.Instance.CheckUpdatesOnStartup2(CheckUpdatesOnStartup.IsChecked.Value);
-            AntSingleton<AntConfigManager>.Instance.OfferBetaUpgrades2(OfferBetaUpgrades.IsChecked.Value);
-            AntSingleton<AntConfigManager>.Instance.VirusScannerProgram3(Settings_VirusScanner.Text);
-            AntSingleton<AntConfigManager>.Instance.VirusScannerParams3(Settings_VirusParams.Text);
-            AntSingleton<AntConfigManager>.Instance.EnableMediaParsing2(Settings_EnableMediaParsing.IsChecked.Value);
-            AntSingleton<AntConfigManager>.Instance.ShowDownloadComplete3(Settings_ShowDownloadComplete.IsChecked.Value);
-            AntSingleton<AntConfigManager>.Instance.UseLastModifiedDate2(Settings_UseLastModifiedDate.IsChecked.Value);
-            AntSingleton<AntConfigManager>.Instance.LogWindowVisible2(ShowLogWindow.IsChecked.Value);
-            AntSingleton<AntConfigManager>.Instance.ShowGettingStarted2(ShowGettingStarted.IsChecked.Value);
+            AntSingleton<AntConfigManager>.Instance.SetProxyConfig(Settings_ProxySettings.Get());
+            AntSingleton<AntConfigManager>.Instance.SetAutoRemoveCompletedDownloads(AutoRemoveCompletedDownloads.IsChecked.Value);
+            AntSingleton<AntConfigManager>.Instance.SetClipboardMonitorExtensions(Misc.CleanExtensions(MonitorClipboardExtensions.Text));
+            AntSingleton<AntConfigManager>.Instance.SetClipboardMediaSites(Misc.CleanWebsites(MonitorClipboardMediaSites.Text));
+            AntSingleton<AntConfigManager>.Instance.SetMonitorIgnoreExtensions(Misc.CleanExtensions(MonitorIgnoreExtensions.Text));
+            AntSingleton<AntConfigManager>.Instance.SetMonitorIgnoreWebsites(Misc.CleanWebsites(MonitorIgnoreSites.Text));
+            AntSingleton<AntConfigManager>.Instance.SetHideNonCompletedDownloadFiles(HideNonCompletedDownloadFiles.IsChecked.Value);
+            AntSingleton<AntConfigManager>.Instance.SetCheckUpdatesOnStartup(CheckUpdatesOnStartup.IsChecked.Value);
+            AntSingleton<AntConfigManager>.Instance.SetOfferBetaUpgrades(OfferBetaUpgrades.IsChecked.Value);
+            AntSingleton<AntConfigManager>.Instance.SetVirusScannerProgram(Settings_VirusScanner.Text);
+            AntSingleton<AntConfigManager>.Instance.SetVirusScannerParams(Settings_VirusParams.Text);
+            AntSingleton<AntConfigManager>.Instance.SetEnableMediaParsing(Settings_EnableMediaParsing.IsChecked.Value);
+            AntSingleton<AntConfigManager>.Instance.SetShowDownloadComplete(Settings_ShowDownloadComplete.IsChecked.Value);
+            AntSingleton<AntConfigManager>.Instance.SetUseLastModifiedDate(Settings_UseLastModifiedDate.IsChecked.Value);
+            AntSingleton<AntConfigManager>.Instance.SetLogWindowVisible(ShowLogWindow.IsChecked.Value);
+            AntSingleton<AntConfigManager>.Instance.SetShowGettingStarted(ShowGettingStarted.IsChecked.Value);
             // Reads EnableMediaParsing from the configuration, not from the check box, so it must
             // run after that value is stored above.
             SetMediaEnabled();
@@ -150,14 +150,14 @@ namespace lanlevex
             // Stays null until an item is picked or matched, and then the stored action is left
             // unchanged.
             if (DefaultBrowserAddAction.SelectedValue != null)
-                AntSingleton<AntConfigManager>.Instance.DefaultAddDownloadAction3((DefaultAddDownloadMode)DefaultBrowserAddAction.SelectedValue);
+                AntSingleton<AntConfigManager>.Instance.SetDefaultAddDownloadAction((DefaultAddDownloadMode)DefaultBrowserAddAction.SelectedValue);
             return rateValid;
         }
 
         public void SetMediaEnabled()
         {
             var v = Visibility.Collapsed;
-            if (AntSingleton<AntConfigManager>.Instance.EnableMediaParsing3())
+            if (AntSingleton<AntConfigManager>.Instance.GetEnableMediaParsing())
                 v = Visibility.Visible;
 
             this.MonitorMediaSettings.Visibility = v;
@@ -171,7 +171,7 @@ namespace lanlevex
             if (this.MainWindow != null)
                 MainWindow.Topmost = AlwaysOnTop.IsChecked.Value;
 
-            AntSingleton<AntConfigManager>.Instance.MainAlwaysOnTop2(AlwaysOnTop.IsChecked.Value);
+            AntSingleton<AntConfigManager>.Instance.SetMainAlwaysOnTop(AlwaysOnTop.IsChecked.Value);
         }
 
         public void Load()
@@ -182,40 +182,40 @@ namespace lanlevex
             SetupCombos();
             //general
             StartWithWindows.IsChecked = Misc.IsAutoStart();
-            AlwaysOnTop.IsChecked = AntSingleton<AntConfigManager>.Instance.MainAlwaysOnTop3();
-            ShowGettingStarted.IsChecked = AntSingleton<AntConfigManager>.Instance.ShowGettingStarted3();
-            MonitorClipboard.IsChecked = AntSingleton<AntConfigManager>.Instance.MonitorClipboard3();
-            AlertWhenDownloadsFinish.IsChecked = AntSingleton<AntConfigManager>.Instance.ShowAlertsForDownloads3();
-            StartMinimized.IsChecked = AntSingleton<AntConfigManager>.Instance.StartMinimized3();
-            AutofillClipboard.IsChecked = AntSingleton<AntConfigManager>.Instance.AutoFillDownloadFromClipboard3();
-            ShowDropBox.IsChecked = AntSingleton<AntConfigManager>.Instance.DropWindowVisible3();
-            DropTransparency.Value = AntSingleton<AntConfigManager>.Instance.DropWindowOpacity2();
-            SummaryTransparency.Value = AntSingleton<AntConfigManager>.Instance.SummaryWindowOpacity2();
-            ShowSummary.IsChecked = AntSingleton<AntConfigManager>.Instance.SummaryWindowVisible3();
+            AlwaysOnTop.IsChecked = AntSingleton<AntConfigManager>.Instance.GetMainAlwaysOnTop();
+            ShowGettingStarted.IsChecked = AntSingleton<AntConfigManager>.Instance.GetShowGettingStarted();
+            MonitorClipboard.IsChecked = AntSingleton<AntConfigManager>.Instance.GetMonitorClipboard();
+            AlertWhenDownloadsFinish.IsChecked = AntSingleton<AntConfigManager>.Instance.GetShowAlertsForDownloads();
+            StartMinimized.IsChecked = AntSingleton<AntConfigManager>.Instance.GetStartMinimized();
+            AutofillClipboard.IsChecked = AntSingleton<AntConfigManager>.Instance.GetAutoFillDownloadFromClipboard();
+            ShowDropBox.IsChecked = AntSingleton<AntConfigManager>.Instance.GetDropWindowVisible();
+            DropTransparency.Value = AntSingleton<AntConfigManager>.Instance.GetDropWindowOpacity();
+            SummaryTransparency.Value = AntSingleton<AntConfigManager>.Instance.GetSummaryWindowOpacity();
+            ShowSummary.IsChecked = AntSingleton<AntConfigManager>.Instance.GetSummaryWindowVisible();
 
             //speed
-            MaxDownloadsCombo.SelectedValue = AntSingleton<AntConfigManager>.Instance.MaxConcurrentDownloads2().ToString();
-            MaxConnectionsCombo.SelectedValue = AntSingleton<AntConfigManager>.Instance.MaxConnections2().ToString();
+            MaxDownloadsCombo.SelectedValue = AntSingleton<AntConfigManager>.Instance.GetMaxConcurrentDownloads().ToString();
+            MaxConnectionsCombo.SelectedValue = AntSingleton<AntConfigManager>.Instance.GetMaxConnections().ToString();
 
             // Setting Text raises TextChanged, which parses this same number and writes it back to
             // the configuration, so loading does not change the value.
-            ServerTimeout.Text = AntSingleton<AntConfigManager>.Instance.ServerTimeout2().ToString();
-            ConnectionTimeout.Text = AntSingleton<AntConfigManager>.Instance.ConnectionTimeout2().ToString();
+            ServerTimeout.Text = AntSingleton<AntConfigManager>.Instance.GetServerTimeout().ToString();
+            ConnectionTimeout.Text = AntSingleton<AntConfigManager>.Instance.GetConnectionTimeout().ToString();
 
-            ServerTimeoutRetry.Text = AntSingleton<AntConfigManager>.Instance.ServerTimeoutRetry2().ToString();
-            ConnectionTimeoutRetry.Text = AntSingleton<AntConfigManager>.Instance.ConnectionTimeoutRetry2().ToString();
+            ServerTimeoutRetry.Text = AntSingleton<AntConfigManager>.Instance.GetServerTimeoutRetry().ToString();
+            ConnectionTimeoutRetry.Text = AntSingleton<AntConfigManager>.Instance.GetConnectionTimeoutRetry().ToString();
 
             Settings_DownloadRate.Enabled = AntSingleton<AntConfigManager>.Instance.MaxDownloadRateEnabled();
-            Settings_DownloadRate.DownloadRate = AntSingleton<AntConfigManager>.Instance.MaxDownloadRate2();
+            Settings_DownloadRate.DownloadRate = AntSingleton<AntConfigManager>.Instance.GetMaxDownloadRate();
 
-            Settings_ProxySettings.Load(AntSingleton<AntConfigManager>.Instance.ProxyConfig2());
+            Settings_ProxySettings.Load(AntSingleton<AntConfigManager>.Instance.GetProxyConfig());
 
-            AutoRemoveCompletedDownloads.IsChecked = AntSingleton<AntConfigManager>.Instance.AutoRemoveCompletedDownloads3();
-            this.MonitorClipboardExtensions.Text = Misc.CleanExtensions(AntSingleton<AntConfigManager>.Instance.ClipboardMonitorExtensions2());
-            this.MonitorClipboardMediaSites.Text = Misc.CleanWebsites(AntSingleton<AntConfigManager>.Instance.ClipboardMediaSites2());
-            this.MonitorIgnoreExtensions.Text = Misc.CleanExtensions(AntSingleton<AntConfigManager>.Instance.MonitorIgnoreExtensions2());
-            this.MonitorIgnoreSites.Text = Misc.CleanWebsites(AntSingleton<AntConfigManager>.Instance.MonitorIgnoreWebsites2());
-            this.HideNonCompletedDownloadFiles.IsChecked = AntSingleton<AntConfigManager>.Instance.HideNonCompletedDownloadFiles3();
+            AutoRemoveCompletedDownloads.IsChecked = AntSingleton<AntConfigManager>.Instance.GetAutoRemoveCompletedDownloads();
+            this.MonitorClipboardExtensions.Text = Misc.CleanExtensions(AntSingleton<AntConfigManager>.Instance.GetClipboardMonitorExtensions());
+            this.MonitorClipboardMediaSites.Text = Misc.CleanWebsites(AntSingleton<AntConfigManager>.Instance.GetClipboardMediaSites());
+            this.MonitorIgnoreExtensions.Text = Misc.CleanExtensions(AntSingleton<AntConfigManager>.Instance.GetMonitorIgnoreExtensions());
+            this.MonitorIgnoreSites.Text = Misc.CleanWebsites(AntSingleton<AntConfigManager>.Instance.GetMonitorIgnoreWebsites());
+            this.HideNonCompletedDownloadFiles.IsChecked = AntSingleton<AntConfigManager>.Instance.GetHideNonCompletedDownloadFiles();
 
             // ItemsSource is filled before SelectedValue, because a value can only match items
             // that already exist.
@@ -223,22 +223,22 @@ namespace lanlevex
             this.Settings_Language.SelectedValue = LanguageEngine.GetInstance().GetSelectedGuid();
 
             this.Settings_Theme.ItemsSource = ThemeChanger.Instance.List();
-            this.DefaultBrowserAddAction.SelectedValue = AntSingleton<AntConfigManager>.Instance.DefaultAddDownloadAction2();
-            CheckUpdatesOnStartup.IsChecked = AntSingleton<AntConfigManager>.Instance.CheckUpdatesOnStartup3();
-            OfferBetaUpgrades.IsChecked = AntSingleton<AntConfigManager>.Instance.OfferBetaUpgrades3();
-            this.Settings_VirusScanner.Text = AntSingleton<AntConfigManager>.Instance.VirusScannerProgram2();
-            this.Settings_VirusParams.Text = AntSingleton<AntConfigManager>.Instance.VirusScannerParams2();
-            this.Settings_EnableMediaParsing.IsChecked = AntSingleton<AntConfigManager>.Instance.EnableMediaParsing3();
-            this.DisableDNKeys.SetConfig(AntSingleton<AntConfigManager>.Instance.DisableDNKeys2());
-            this.ForceDNKeys.SetConfig(AntSingleton<AntConfigManager>.Instance.ForceDNKeys3());
-            this.ReverseDefaultAddKeys.SetConfig(AntSingleton<AntConfigManager>.Instance.ReverseDefaultDownloadActionKeys2());
-            this.Settings_ShowDownloadComplete.IsChecked = AntSingleton<AntConfigManager>.Instance.ShowDownloadComplete2();
-            this.MaxChecksumFailRestarts.SelectedValue = AntSingleton<AntConfigManager>.Instance.MaxChecksumFailRestarts2().ToString();
+            this.DefaultBrowserAddAction.SelectedValue = AntSingleton<AntConfigManager>.Instance.GetDefaultAddDownloadAction();
+            CheckUpdatesOnStartup.IsChecked = AntSingleton<AntConfigManager>.Instance.GetCheckUpdatesOnStartup();
+            OfferBetaUpgrades.IsChecked = AntSingleton<AntConfigManager>.Instance.GetOfferBetaUpgrades();
+            this.Settings_VirusScanner.Text = AntSingleton<AntConfigManager>.Instance.GetVirusScannerProgram();
+            this.Settings_VirusParams.Text = AntSingleton<AntConfigManager>.Instance.GetVirusScannerParams();
+            this.Settings_EnableMediaParsing.IsChecked = AntSingleton<AntConfigManager>.Instance.GetEnableMediaParsing();
+            this.DisableDNKeys.SetConfig(AntSingleton<AntConfigManager>.Instance.GetDisableDNKeys());
+            this.ForceDNKeys.SetConfig(AntSingleton<AntConfigManager>.Instance.GetForceDNKeys());
+            this.ReverseDefaultAddKeys.SetConfig(AntSingleton<AntConfigManager>.Instance.GetReverseDefaultDownloadActionKeys());
+            this.Settings_ShowDownloadComplete.IsChecked = AntSingleton<AntConfigManager>.Instance.GetShowDownloadComplete();
+            this.MaxChecksumFailRestarts.SelectedValue = AntSingleton<AntConfigManager>.Instance.GetMaxChecksumFailRestarts().ToString();
             Settings_Theme.SelectedValue = ThemeChanger.Instance.CurrentGuid;
-            this.DuplicateDownloadAction.SelectedValue = AntSingleton<AntConfigManager>.Instance.DownloadExistsAction2();
-            this.ChecksumFailAction.SelectedValue = AntSingleton<AntConfigManager>.Instance.ChecksumFailOption2();
-            DoubleClickAction.SelectedValue = AntSingleton<AntConfigManager>.Instance.DoubleClickAction2();
-            this.Settings_UseLastModifiedDate.IsChecked = AntSingleton<AntConfigManager>.Instance.UseLastModifiedDate3();
+            this.DuplicateDownloadAction.SelectedValue = AntSingleton<AntConfigManager>.Instance.GetDownloadExistsAction();
+            this.ChecksumFailAction.SelectedValue = AntSingleton<AntConfigManager>.Instance.GetChecksumFailOption();
+            DoubleClickAction.SelectedValue = AntSingleton<AntConfigManager>.Instance.GetDoubleClickAction();
+            this.Settings_UseLastModifiedDate.IsChecked = AntSingleton<AntConfigManager>.Instance.GetUseLastModifiedDate();
             _settingsLoading = false;
         }
 
@@ -261,20 +261,20 @@ namespace lanlevex
             DoubleClickAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.GetInstance().TranslationByKey("General_DoubleClick_OpenFolder"), Tag = DoubleClickActionEnum.OpenFolder });
             DoubleClickAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.GetInstance().TranslationByKey("General_DoubleClick_ExecuteIfFinished"), Tag = DoubleClickActionEnum.ExecuteFile });
             DoubleClickAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.GetInstance().TranslationByKey("General_DoubleClick_ShowProperties"), Tag = DoubleClickActionEnum.ShowProperties });
-            DoubleClickAction.SelectedValue = AntSingleton<AntConfigManager>.Instance.DoubleClickAction2();
+            DoubleClickAction.SelectedValue = AntSingleton<AntConfigManager>.Instance.GetDoubleClickAction();
 
             ChecksumFailAction.Items.Clear();
             ChecksumFailAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.GetInstance().TranslationByKey("General_ChecksumAction_Ask"), Tag = ChecksumFailOptionsEnum.Ask });
             ChecksumFailAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.GetInstance().TranslationByKey("General_ChecksumAction_Nothing"), Tag = ChecksumFailOptionsEnum.Nothing });
             ChecksumFailAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.GetInstance().TranslationByKey("General_ChecksumAction_Restart"), Tag = ChecksumFailOptionsEnum.Restart });
-            ChecksumFailAction.SelectedValue = AntSingleton<AntConfigManager>.Instance.ChecksumFailOption2();
+            ChecksumFailAction.SelectedValue = AntSingleton<AntConfigManager>.Instance.GetChecksumFailOption();
 
             DuplicateDownloadAction.Items.Clear();
             DuplicateDownloadAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.GetInstance().TranslationByKey("Download_Duplicate_Ask"), Tag = DownloadExistsActionEnum.Ask });
             DuplicateDownloadAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.GetInstance().TranslationByKey("Download_Duplicate_Add"), Tag = DownloadExistsActionEnum.AddNew });
             DuplicateDownloadAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.GetInstance().TranslationByKey("Menu_ExecuteFile"), Tag = DownloadExistsActionEnum.Execute });
             DuplicateDownloadAction.Items.Add(new ComboBoxItem() { Content = LanguageEngine.GetInstance().TranslationByKey("Download_Duplicate_Restart"), Tag = DownloadExistsActionEnum.Restart });
-            DuplicateDownloadAction.SelectedValue = AntSingleton<AntConfigManager>.Instance.DownloadExistsAction2();
+            DuplicateDownloadAction.SelectedValue = AntSingleton<AntConfigManager>.Instance.GetDownloadExistsAction();
         }
 
         /// <summary>
@@ -282,7 +282,7 @@ namespace lanlevex
         /// </summary>
         private void SummaryTransparency_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            AntSingleton<AntConfigManager>.Instance.SummaryWindowOpacity3((int)SummaryTransparency.Value);
+            AntSingleton<AntConfigManager>.Instance.SetSummaryWindowOpacity((int)SummaryTransparency.Value);
             if (this.MainWindow != null)
                 MainWindow.SetSummaryWindowOpacity();
         }
@@ -291,7 +291,7 @@ namespace lanlevex
         {
             // Same range and truncation as the summary slider. The drop box picks up the new
             // opacity immediately.
-            AntSingleton<AntConfigManager>.Instance.DropWindowOpacity3((int)DropTransparency.Value);
+            AntSingleton<AntConfigManager>.Instance.SetDropWindowOpacity((int)DropTransparency.Value);
             if (this.MainWindow != null)
                 MainWindow.SetDropBoxOpacity();
         }
@@ -304,9 +304,9 @@ namespace lanlevex
         {
             int t = 0;
             if (int.TryParse(this.ServerTimeout.Text, out t) && t >= 0)
-                AntSingleton<AntConfigManager>.Instance.ServerTimeout3(t);
+                AntSingleton<AntConfigManager>.Instance.SetServerTimeout(t);
             else
-                AntSingleton<AntConfigManager>.Instance.ServerTimeout3(0);
+                AntSingleton<AntConfigManager>.Instance.SetServerTimeout(0);
 
             AntConfigManager.ApplyNetworkTimeouts();
         }
@@ -318,9 +318,9 @@ namespace lanlevex
         {
             int t = 0;
             if (int.TryParse(this.ServerTimeoutRetry.Text, out t) && t >= 0)
-                AntSingleton<AntConfigManager>.Instance.ServerTimeoutRetry3(t);
+                AntSingleton<AntConfigManager>.Instance.SetServerTimeoutRetry(t);
             else
-                AntSingleton<AntConfigManager>.Instance.ServerTimeoutRetry3(0);
+                AntSingleton<AntConfigManager>.Instance.SetServerTimeoutRetry(0);
 
             AntConfigManager.ApplyNetworkTimeouts();
         }
@@ -332,9 +332,9 @@ namespace lanlevex
         {
             int t = 0;
             if (int.TryParse(this.ConnectionTimeout.Text, out t) && t >= 0)
-                AntSingleton<AntConfigManager>.Instance.ConnectionTimeout3(t);
+                AntSingleton<AntConfigManager>.Instance.SetConnectionTimeout(t);
             else
-                AntSingleton<AntConfigManager>.Instance.ConnectionTimeout3(0);
+                AntSingleton<AntConfigManager>.Instance.SetConnectionTimeout(0);
 
             AntConfigManager.ApplyNetworkTimeouts();
         }
@@ -346,9 +346,9 @@ namespace lanlevex
         {
             int t = 0;
             if (int.TryParse(this.ConnectionTimeoutRetry.Text, out t) && t >= 0)
-                AntSingleton<AntConfigManager>.Instance.ConnectionTimeoutRetry3(t);
+                AntSingleton<AntConfigManager>.Instance.SetConnectionTimeoutRetry(t);
             else
-                AntSingleton<AntConfigManager>.Instance.ConnectionTimeoutRetry3(0);
+                AntSingleton<AntConfigManager>.Instance.SetConnectionTimeoutRetry(0);
 
             AntConfigManager.ApplyNetworkTimeouts();
         }
@@ -368,7 +368,7 @@ namespace lanlevex
             // The Tag holds the enum value set in SetupCombos, so it is cast directly.
             var v = e.AddedItems[0] as ComboBoxItem;
             if (v != null)
-                AntSingleton<AntConfigManager>.Instance.DoubleClickAction3((DoubleClickActionEnum)v.Tag);
+                AntSingleton<AntConfigManager>.Instance.SetDoubleClickAction((DoubleClickActionEnum)v.Tag);
         }
 
         public void ReloadLocations()
@@ -404,9 +404,9 @@ namespace lanlevex
             int ma = 0;
             if (int.TryParse(max, out ma))
             {
-                if (AntSingleton<AntConfigManager>.Instance.MaxConnections2() != ma)
+                if (AntSingleton<AntConfigManager>.Instance.GetMaxConnections() != ma)
                 {
-                    AntSingleton<AntConfigManager>.Instance.MaxConnections3(ma);
+                    AntSingleton<AntConfigManager>.Instance.SetMaxConnections(ma);
                     AntDownloadManager.Instance.MaxConnections = ma;
                 }
             }
@@ -420,7 +420,7 @@ namespace lanlevex
 
             var v = e.AddedItems[0] as ComboBoxItem;
             if (v != null)
-                AntSingleton<AntConfigManager>.Instance.ChecksumFailOption3((ChecksumFailOptionsEnum)v.Tag);
+                AntSingleton<AntConfigManager>.Instance.SetChecksumFailOption((ChecksumFailOptionsEnum)v.Tag);
         }
 
         private void MaxChecksumFailRestarts_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -435,7 +435,7 @@ namespace lanlevex
                 // The XAML Tags are strings ("1" to "5"), so they are parsed instead of cast. A
                 // Tag that does not parse leaves the stored count unchanged.
                 if (int.TryParse(v.Tag as string, out max))
-                    AntSingleton<AntConfigManager>.Instance.MaxChecksumFailRestarts3(max);
+                    AntSingleton<AntConfigManager>.Instance.SetMaxChecksumFailRestarts(max);
             }
         }
 
@@ -449,7 +449,7 @@ namespace lanlevex
 
             string g = this.Settings_Theme.SelectedValue as string;
             ThemeChanger.Instance.SetTheme(g);
-            AntSingleton<AntConfigManager>.Instance.CurrentTheme3(g);
+            AntSingleton<AntConfigManager>.Instance.SetCurrentTheme(g);
         }
 
         private void Settings_Language_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -459,7 +459,7 @@ namespace lanlevex
             string g = (sender as ComboBox).SelectedValue as string;
             if (g != null)
             {
-                AntSingleton<AntConfigManager>.Instance.LanguageGuid3(g);
+                AntSingleton<AntConfigManager>.Instance.SetLanguageGuid(g);
                 LanguageEngine.GetInstance().SelectLanguage(g);
             }
         }
@@ -509,19 +509,19 @@ namespace lanlevex
         /// </summary>
         private void ShowGettingStartedChecked_Click(object sender, RoutedEventArgs e)
         {
-            AntSingleton<AntConfigManager>.Instance.ShowGettingStarted2((sender as CheckBox).IsChecked.Value);
+            AntSingleton<AntConfigManager>.Instance.SetShowGettingStarted((sender as CheckBox).IsChecked.Value);
         }
 
         private void ShowDropBox_Click(object sender, RoutedEventArgs e)
         {
-            AntSingleton<AntConfigManager>.Instance.DropWindowVisible2((sender as CheckBox).IsChecked.Value);
+            AntSingleton<AntConfigManager>.Instance.SetDropWindowVisible((sender as CheckBox).IsChecked.Value);
             if (this.MainWindow != null)
                 MainWindow.ShowHideDropBox();
         }
 
         private void ShowSummary_Click(object sender, RoutedEventArgs e)
         {
-            AntSingleton<AntConfigManager>.Instance.SummaryWindowVisible2((sender as CheckBox).IsChecked.Value);
+            AntSingleton<AntConfigManager>.Instance.SetSummaryWindowVisible((sender as CheckBox).IsChecked.Value);
             if (this.MainWindow != null)
                 MainWindow.ShowHideSummary();
         }
@@ -576,7 +576,7 @@ namespace lanlevex
 
             var v = e.AddedItems[0] as ComboBoxItem;
             if (v != null)
-                AntSingleton<AntConfigManager>.Instance.DownloadExistsAction3((DownloadExistsActionEnum)v.Tag);
+                AntSingleton<AntConfigManager>.Instance.SetDownloadExistsAction((DownloadExistsActionEnum)v.Tag);
         }
     }
 }

@@ -30,7 +30,7 @@ namespace lanlevex
         {
             VersionNumber.Text = string.Format("{0} ({1})", Misc.AppVersionFull, Misc.Platform);
 
-            ShowGettingStartedChecked.IsChecked = AntSingleton<AntConfigManager>.Instance.ShowGettingStarted3();
+            ShowGettingStartedChecked.IsChecked = AntSingleton<AntConfigManager>.Instance.GetShowGettingStarted();
             Welcome_Language.ItemsSource = LanguageEngine.GetInstance().GetLanguages();
             // Setting SelectedValue raises SelectionChanged, so each load writes the current guid
             // back to the config and reapplies the language.
@@ -60,7 +60,7 @@ namespace lanlevex
             // then.
             if (guid != null)
             {
-                AntSingleton<AntConfigManager>.Instance.LanguageGuid3(guid);
+                AntSingleton<AntConfigManager>.Instance.SetLanguageGuid(guid);
                 LanguageEngine.GetInstance().SelectLanguage(guid);
             }
         }
@@ -68,7 +68,7 @@ namespace lanlevex
         private void ShowGettingStartedChecked_Click(object sender, RoutedEventArgs e)
         {
             // Click fires only on user toggles, not on the IsChecked assignment at load.
-            AntSingleton<AntConfigManager>.Instance.ShowGettingStarted2((sender as CheckBox).IsChecked.Value);
+            AntSingleton<AntConfigManager>.Instance.SetShowGettingStarted((sender as CheckBox).IsChecked.Value);
         }
 
         private void Button_CheckForUpdates(object sender, EventArgs e)
@@ -82,7 +82,7 @@ namespace lanlevex
                     var controller = p2.Result;
                     controller.SetCancelText(LanguageEngine.GetInstance().TranslationByKey("Button_Cancel"));
 
-                    AutoUpdateChecker.VersionInfo version = AutoUpdateChecker.GetLatestVersion(AntSingleton<AntConfigManager>.Instance.AppVersion2());
+                    AutoUpdateChecker.VersionInfo version = AutoUpdateChecker.GetLatestVersion(AntSingleton<AntConfigManager>.Instance.GetAppVersion());
 
                     controller.CloseAsync();
 

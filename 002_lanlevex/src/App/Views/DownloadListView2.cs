@@ -63,7 +63,7 @@ namespace App.Views {
         /// event when nobody subscribes.
         /// </summary>
         protected void RunDefaultAction(string guid) {
-            switch (Singleton<AntConfigManager>.GetInstance().DoubleClickAction2()) {
+            switch (Singleton<AntConfigManager>.GetInstance().GetDoubleClickAction()) {
                 case ContextAction.ShowProperties: {
                         if (this.PropertiesRequested != null) {
                             this.PropertiesRequested(this, new PropertiesEventArgs {

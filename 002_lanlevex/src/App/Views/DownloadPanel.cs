@@ -237,7 +237,7 @@ namespace App.Views
 
                     // The clipboard URL is used only when no save path was supplied. A supplied
                     // path wins in the next step anyway.
-                    if (SingletonHolder<AntConfigManager>.GetInstance().AutoFillDownloadFromClipboard3())
+                    if (SingletonHolder<AntConfigManager>.GetInstance().GetAutoFillDownloadFromClipboard())
                     {
                         if (GetSavePath() == null || GetSavePath().Length == 0)
                         {

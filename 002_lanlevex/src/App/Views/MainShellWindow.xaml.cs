@@ -29,7 +29,7 @@ namespace App.Views
             e.Cancel = true;
             this.Visibility = System.Windows.Visibility.Hidden;
             if (!Singleton<AntConfigManager>.GetInstance().Loaded())
-                Singleton<AntConfigManager>.GetInstance().SummaryWindowVisible2(false);
+                Singleton<AntConfigManager>.GetInstance().SetSummaryWindowVisible(false);
         }
 
         private void MainShellWindow_MouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)

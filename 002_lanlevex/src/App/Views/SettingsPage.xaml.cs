@@ -43,7 +43,7 @@ namespace App.Views
             easy.vpn.BO.Misc.SetupIntegerNumericTextBox(maxDownloadsBox);
             easy.vpn.BO.Misc.SetupIntegerNumericTextBox(maxConnectionsBox);
 
-            startupCheckBox.IsChecked = Singleton<AntConfigManager>.GetInstance().LogWindowVisible3();
+            startupCheckBox.IsChecked = Singleton<AntConfigManager>.GetInstance().GetLogWindowVisible();
         }
 
         /// <summary>
@@ -62,9 +62,9 @@ namespace App.Views
                 // The manager is only told when the value differs from the stored one. Reselecting
                 // the same count, including the assignment in LoadSettings, causes no
                 // reconfiguration.
-                if (Singleton<AntConfigManager>.GetInstance().MaxConcurrentDownloads2() != value)
+                if (Singleton<AntConfigManager>.GetInstance().GetMaxConcurrentDownloads() != value)
                 {
-                    Singleton<AntConfigManager>.GetInstance().MaxConcurrentDownloads3(value);
+                    Singleton<AntConfigManager>.GetInstance().SetMaxConcurrentDownloads(value);
                     AntDownloadManager.GetManager().SetMaxConcurrentDownloads(value);
                 }
             }
@@ -95,10 +95,10 @@ namespace App.Views
             else
                 easy.vpn.BO.Misc.RemoveStartup(StringTable.Get(-1412736483));
 
-            Singleton<AntConfigManager>.GetInstance().AutoFillDownloadFromClipboard2(verifyCheckBox.IsChecked.Value);
-            Singleton<AntConfigManager>.GetInstance().MonitorClipboard2(compressCheckBox.IsChecked.Value);
-            Singleton<AntConfigManager>.GetInstance().ShowAlertsForDownloads2(skipExistingCheckBox.IsChecked.Value);
-            Singleton<AntConfigManager>.GetInstance().StartMinimized2(confirmDeleteCheckBox.IsChecked.Value);
+            Singleton<AntConfigManager>.GetInstance().SetAutoFillDownloadFromClipboard(verifyCheckBox.IsChecked.Value);
+            Singleton<AntConfigManager>.GetInstance().SetMonitorClipboard(compressCheckBox.IsChecked.Value);
+            Singleton<AntConfigManager>.GetInstance().SetShowAlertsForDownloads(skipExistingCheckBox.IsChecked.Value);
+            Singleton<AntConfigManager>.GetInstance().SetStartMinimized(confirmDeleteCheckBox.IsChecked.Value);
 
             // This check comes after the startup and clipboard settings above. Those are already
             // stored even when the save is rejected here.
@@ -111,30 +111,30 @@ namespace App.Views
             // The enabled flag and the rate are stored together, so a rate of 0 is never stored
             // alongside an enabled limiter by this method.
             Singleton<AntConfigManager>.GetInstance().MaxDownloadRateEnabled(rateLimiter.Enabled);
-            Singleton<AntConfigManager>.GetInstance().MaxDownloadRate3(rateLimiter.DownloadRate);
-            Singleton<AntConfigManager>.GetInstance().ProxyConfig3(shortcutEditor.GetProxyConfig());
-            Singleton<AntConfigManager>.GetInstance().AutoRemoveCompletedDownloads2(useProxyCheckBox.IsChecked.Value);
-            Singleton<AntConfigManager>.GetInstance().ClipboardMonitorExtensions3(easy.vpn.BO.Misc.FormatExtensionList(speedLimitBox.Text));
-            Singleton<AntConfigManager>.GetInstance().ClipboardMediaSites3(easy.vpn.BO.Misc.FormatHostList(uploadLimitBox.Text));
-            Singleton<AntConfigManager>.GetInstance().MonitorIgnoreExtensions3(easy.vpn.BO.Misc.FormatExtensionList(speedLimitUnitBox.Text));
-            Singleton<AntConfigManager>.GetInstance().MonitorIgnoreWebsites3(easy.vpn.BO.Misc.FormatHostList(uploadLimitUnitBox.Text));
-            Singleton<AntConfigManager>.GetInstance().HideNonCompletedDownloadFiles2(hidePartialFilesCheckBox.IsChecked.Value);
-            Singleton<AntConfigManager>.GetInstance().CheckUpdatesOnStartup2(retryCheckBox.IsChecked.Value);
-            Singleton<AntConfigManager>.GetInstance().OfferBetaUpgrades2(resumeCheckBox.IsChecked.Value);
-            Singleton<AntConfigManager>.GetInstance().VirusScannerProgram3(this.pathTextBox.Text);
-            Singleton<AntConfigManager>.GetInstance().VirusScannerParams3(this.tempPathTextBox.Text);
-            Singleton<AntConfigManager>.GetInstance().EnableMediaParsing2(this.pauseCheckBox.IsChecked.Value);
-            Singleton<AntConfigManager>.GetInstance().ShowDownloadComplete3(this.sortCheckBox.IsChecked.Value);
-            Singleton<AntConfigManager>.GetInstance().UseLastModifiedDate2(this.hideCheckBox.IsChecked.Value);
+            Singleton<AntConfigManager>.GetInstance().SetMaxDownloadRate(rateLimiter.DownloadRate);
+            Singleton<AntConfigManager>.GetInstance().SetProxyConfig(shortcutEditor.GetProxyConfig());
+            Singleton<AntConfigManager>.GetInstance().SetAutoRemoveCompletedDownloads(useProxyCheckBox.IsChecked.Value);
+            Singleton<AntConfigManager>.GetInstance().SetClipboardMonitorExtensions(easy.vpn.BO.Misc.FormatExtensionList(speedLimitBox.Text));
+            Singleton<AntConfigManager>.GetInstance().SetClipboardMediaSites(easy.vpn.BO.Misc.FormatHostList(uploadLimitBox.Text));
+            Singleton<AntConfigManager>.GetInstance().SetMonitorIgnoreExtensions(easy.vpn.BO.Misc.FormatExtensionList(speedLimitUnitBox.Text));
+            Singleton<AntConfigManager>.GetInstance().SetMonitorIgnoreWebsites(easy.vpn.BO.Misc.FormatHostList(uploadLimitUnitBox.Text));
+            Singleton<AntConfigManager>.GetInstance().SetHideNonCompletedDownloadFiles(hidePartialFilesCheckBox.IsChecked.Value);
+            Singleton<AntConfigManager>.GetInstance().SetCheckUpdatesOnStartup(retryCheckBox.IsChecked.Value);
+            Singleton<AntConfigManager>.GetInstance().SetOfferBetaUpgrades(resumeCheckBox.IsChecked.Value);
+            Singleton<AntConfigManager>.GetInstance().SetVirusScannerProgram(this.pathTextBox.Text);
+            Singleton<AntConfigManager>.GetInstance().SetVirusScannerParams(this.tempPathTextBox.Text);
+            Singleton<AntConfigManager>.GetInstance().SetEnableMediaParsing(this.pauseCheckBox.IsChecked.Value);
+            Singleton<AntConfigManager>.GetInstance().SetShowDownloadComplete(this.sortCheckBox.IsChecked.Value);
+            Singleton<AntConfigManager>.GetInstance().SetUseLastModifiedDate(this.hideCheckBox.IsChecked.Value);
 
-            // This must run after EnableMediaParsing2 above, because it reads the value back from
+            // This must run after SetEnableMediaParsing above, because it reads the value back from
             // the configuration rather than from the check box.
             UpdateWarningVisibility();
 
             // With nothing selected, the stored default add action is left unchanged. The combo
             // uses SelectedValuePath="Tag", so the value is the AddMode placed in the item's Tag.
             if (verifyActionBox.SelectedValue != null)
-                Singleton<AntConfigManager>.GetInstance().DefaultAddDownloadAction3((AddMode)verifyActionBox.SelectedValue);
+                Singleton<AntConfigManager>.GetInstance().SetDefaultAddDownloadAction((AddMode)verifyActionBox.SelectedValue);
 
             return true;
         }
@@ -145,7 +145,7 @@ namespace App.Views
         public void UpdateWarningVisibility()
         {
             Visibility visibility = Visibility.Collapsed;
-            if (Singleton<AntConfigManager>.GetInstance().EnableMediaParsing3())
+            if (Singleton<AntConfigManager>.GetInstance().GetEnableMediaParsing())
                 visibility = Visibility.Visible;
 
             warningPanel.Visibility = visibility;
@@ -160,7 +160,7 @@ namespace App.Views
             if (GetMainWindow() != null)
                 GetMainWindow().SetAlwaysOnTop(notifyCheckBox.IsChecked.Value);
 
-            Singleton<AntConfigManager>.GetInstance().MainAlwaysOnTop2(notifyCheckBox.IsChecked.Value);
+            Singleton<AntConfigManager>.GetInstance().SetMainAlwaysOnTop(notifyCheckBox.IsChecked.Value);
         }
 
         /// <summary>
@@ -181,37 +181,37 @@ namespace App.Views
             SetLoading(true);
 
             desktopShortcutCheckBox.IsChecked = easy.vpn.BO.Misc.GetStartup();
-            notifyCheckBox.IsChecked = Singleton<AntConfigManager>.GetInstance().MainAlwaysOnTop3();
-            compressCheckBox.IsChecked = Singleton<AntConfigManager>.GetInstance().MonitorClipboard3();
-            skipExistingCheckBox.IsChecked = Singleton<AntConfigManager>.GetInstance().ShowAlertsForDownloads3();
-            confirmDeleteCheckBox.IsChecked = Singleton<AntConfigManager>.GetInstance().StartMinimized3();
-            verifyCheckBox.IsChecked = Singleton<AntConfigManager>.GetInstance().AutoFillDownloadFromClipboard3();
-            showTrayCheckBox.IsChecked = Singleton<AntConfigManager>.GetInstance().DropWindowVisible3();
-            uploadSlider.Value = Singleton<AntConfigManager>.GetInstance().DropWindowOpacity2();
-            downloadSlider.Value = Singleton<AntConfigManager>.GetInstance().SummaryWindowOpacity2();
-            minimizeCheckBox.IsChecked = Singleton<AntConfigManager>.GetInstance().SummaryWindowVisible3();
+            notifyCheckBox.IsChecked = Singleton<AntConfigManager>.GetInstance().GetMainAlwaysOnTop();
+            compressCheckBox.IsChecked = Singleton<AntConfigManager>.GetInstance().GetMonitorClipboard();
+            skipExistingCheckBox.IsChecked = Singleton<AntConfigManager>.GetInstance().GetShowAlertsForDownloads();
+            confirmDeleteCheckBox.IsChecked = Singleton<AntConfigManager>.GetInstance().GetStartMinimized();
+            verifyCheckBox.IsChecked = Singleton<AntConfigManager>.GetInstance().GetAutoFillDownloadFromClipboard();
+            showTrayCheckBox.IsChecked = Singleton<AntConfigManager>.GetInstance().GetDropWindowVisible();
+            uploadSlider.Value = Singleton<AntConfigManager>.GetInstance().GetDropWindowOpacity();
+            downloadSlider.Value = Singleton<AntConfigManager>.GetInstance().GetSummaryWindowOpacity();
+            minimizeCheckBox.IsChecked = Singleton<AntConfigManager>.GetInstance().GetSummaryWindowVisible();
 
             // The counts are stored as integers but the combo values are strings, so ToString() is
             // needed for SelectedValue to match an item.
-            themeBox.SelectedValue = Singleton<AntConfigManager>.GetInstance().MaxConcurrentDownloads2().ToString();
-            fontSizeBox.SelectedValue = Singleton<AntConfigManager>.GetInstance().MaxConnections2().ToString();
+            themeBox.SelectedValue = Singleton<AntConfigManager>.GetInstance().GetMaxConcurrentDownloads().ToString();
+            fontSizeBox.SelectedValue = Singleton<AntConfigManager>.GetInstance().GetMaxConnections().ToString();
             // Setting Text raises TextChanged, which stores the value again and calls
             // ApplyTimeouts. These handlers do not check IsLoading.
-            maxDownloadsBox.Text = Singleton<AntConfigManager>.GetInstance().ServerTimeout2().ToString();
-            timeoutBox.Text = Singleton<AntConfigManager>.GetInstance().ConnectionTimeout2().ToString();
-            maxConnectionsBox.Text = Singleton<AntConfigManager>.GetInstance().ServerTimeoutRetry2().ToString();
-            retriesBox.Text = Singleton<AntConfigManager>.GetInstance().ConnectionTimeoutRetry2().ToString();
+            maxDownloadsBox.Text = Singleton<AntConfigManager>.GetInstance().GetServerTimeout().ToString();
+            timeoutBox.Text = Singleton<AntConfigManager>.GetInstance().GetConnectionTimeout().ToString();
+            maxConnectionsBox.Text = Singleton<AntConfigManager>.GetInstance().GetServerTimeoutRetry().ToString();
+            retriesBox.Text = Singleton<AntConfigManager>.GetInstance().GetConnectionTimeoutRetry().ToString();
 
             rateLimiter.Enabled = Singleton<AntConfigManager>.GetInstance().MaxDownloadRateEnabled();
-            rateLimiter.DownloadRate = Singleton<AntConfigManager>.GetInstance().MaxDownloadRate2();
+            rateLimiter.DownloadRate = Singleton<AntConfigManager>.GetInstance().GetMaxDownloadRate();
 
-            shortcutEditor.LoadProxyConfig(Singleton<AntConfigManager>.GetInstance().ProxyConfig2());
-            useProxyCheckBox.IsChecked = Singleton<AntConfigManager>.GetInstance().AutoRemoveCompletedDownloads3();
-            speedLimitBox.Text = easy.vpn.BO.Misc.FormatExtensionList(Singleton<AntConfigManager>.GetInstance().ClipboardMonitorExtensions2());
-            uploadLimitBox.Text = easy.vpn.BO.Misc.FormatHostList(Singleton<AntConfigManager>.GetInstance().ClipboardMediaSites2());
-            speedLimitUnitBox.Text = easy.vpn.BO.Misc.FormatExtensionList(Singleton<AntConfigManager>.GetInstance().MonitorIgnoreExtensions2());
-            uploadLimitUnitBox.Text = easy.vpn.BO.Misc.FormatHostList(Singleton<AntConfigManager>.GetInstance().MonitorIgnoreWebsites2());
-            hidePartialFilesCheckBox.IsChecked = Singleton<AntConfigManager>.GetInstance().HideNonCompletedDownloadFiles3();
+            shortcutEditor.LoadProxyConfig(Singleton<AntConfigManager>.GetInstance().GetProxyConfig());
+            useProxyCheckBox.IsChecked = Singleton<AntConfigManager>.GetInstance().GetAutoRemoveCompletedDownloads();
+            speedLimitBox.Text = easy.vpn.BO.Misc.FormatExtensionList(Singleton<AntConfigManager>.GetInstance().GetClipboardMonitorExtensions());
+            uploadLimitBox.Text = easy.vpn.BO.Misc.FormatHostList(Singleton<AntConfigManager>.GetInstance().GetClipboardMediaSites());
+            speedLimitUnitBox.Text = easy.vpn.BO.Misc.FormatExtensionList(Singleton<AntConfigManager>.GetInstance().GetMonitorIgnoreExtensions());
+            uploadLimitUnitBox.Text = easy.vpn.BO.Misc.FormatHostList(Singleton<AntConfigManager>.GetInstance().GetMonitorIgnoreWebsites());
+            hidePartialFilesCheckBox.IsChecked = Singleton<AntConfigManager>.GetInstance().GetHideNonCompletedDownloadFiles();
 
             // ItemsSource is assigned before SelectedValue, because a selection can only match an
             // item that is already in the list.
@@ -221,25 +221,25 @@ namespace App.Views
             // Only the list is filled at this point. The current entry is selected further down,
             // after the other settings.
             downloadFolderBox.ItemsSource = ThemeProvider.GetManager().GetThemes();
-            verifyActionBox.SelectedValue = Singleton<AntConfigManager>.GetInstance().DefaultAddDownloadAction2();
+            verifyActionBox.SelectedValue = Singleton<AntConfigManager>.GetInstance().GetDefaultAddDownloadAction();
 
-            retryCheckBox.IsChecked = Singleton<AntConfigManager>.GetInstance().CheckUpdatesOnStartup3();
-            resumeCheckBox.IsChecked = Singleton<AntConfigManager>.GetInstance().OfferBetaUpgrades3();
-            pathTextBox.Text = Singleton<AntConfigManager>.GetInstance().VirusScannerProgram2();
-            tempPathTextBox.Text = Singleton<AntConfigManager>.GetInstance().VirusScannerParams2();
-            pauseCheckBox.IsChecked = Singleton<AntConfigManager>.GetInstance().EnableMediaParsing3();
+            retryCheckBox.IsChecked = Singleton<AntConfigManager>.GetInstance().GetCheckUpdatesOnStartup();
+            resumeCheckBox.IsChecked = Singleton<AntConfigManager>.GetInstance().GetOfferBetaUpgrades();
+            pathTextBox.Text = Singleton<AntConfigManager>.GetInstance().GetVirusScannerProgram();
+            tempPathTextBox.Text = Singleton<AntConfigManager>.GetInstance().GetVirusScannerParams();
+            pauseCheckBox.IsChecked = Singleton<AntConfigManager>.GetInstance().GetEnableMediaParsing();
 
-            firstFolderList.LoadSettings(Singleton<AntConfigManager>.GetInstance().DisableDNKeys2());
-            secondFolderList.LoadSettings(Singleton<AntConfigManager>.GetInstance().ForceDNKeys3());
-            thirdFolderList.LoadSettings(Singleton<AntConfigManager>.GetInstance().ReverseDefaultDownloadActionKeys2());
+            firstFolderList.LoadSettings(Singleton<AntConfigManager>.GetInstance().GetDisableDNKeys());
+            secondFolderList.LoadSettings(Singleton<AntConfigManager>.GetInstance().GetForceDNKeys());
+            thirdFolderList.LoadSettings(Singleton<AntConfigManager>.GetInstance().GetReverseDefaultDownloadActionKeys());
 
-            sortCheckBox.IsChecked = Singleton<AntConfigManager>.GetInstance().ShowDownloadComplete2();
-            sortModeBox.SelectedValue = Singleton<AntConfigManager>.GetInstance().MaxChecksumFailRestarts2();
+            sortCheckBox.IsChecked = Singleton<AntConfigManager>.GetInstance().GetShowDownloadComplete();
+            sortModeBox.SelectedValue = Singleton<AntConfigManager>.GetInstance().GetMaxChecksumFailRestarts();
             downloadFolderBox.SelectedValue = ThemeProvider.GetManager().GetCurrentTheme();
-            processActionBox.SelectedValue = Singleton<AntConfigManager>.GetInstance().DownloadExistsAction2();
-            exitActionBox.SelectedValue = Singleton<AntConfigManager>.GetInstance().ChecksumFailOption2();
-            completionActionBox.SelectedValue = Singleton<AntConfigManager>.GetInstance().DoubleClickAction2();
-            hideCheckBox.IsChecked = Singleton<AntConfigManager>.GetInstance().UseLastModifiedDate3();
+            processActionBox.SelectedValue = Singleton<AntConfigManager>.GetInstance().GetDownloadExistsAction();
+            exitActionBox.SelectedValue = Singleton<AntConfigManager>.GetInstance().GetChecksumFailOption();
+            completionActionBox.SelectedValue = Singleton<AntConfigManager>.GetInstance().GetDoubleClickAction();
+            hideCheckBox.IsChecked = Singleton<AntConfigManager>.GetInstance().GetUseLastModifiedDate();
 
             SetLoading(false);
         }
@@ -266,20 +266,20 @@ namespace App.Views
             completionActionBox.Items.Add(new ComboBoxItem() { Content = LanguageEngine.GetManager().GetLocalizedString(StringTable.Get(-1412747296)), Tag = ContextAction.OpenFolder });
             completionActionBox.Items.Add(new ComboBoxItem() { Content = LanguageEngine.GetManager().GetLocalizedString(StringTable.Get(-1412747321)), Tag = ContextAction.ExecuteFile });
             completionActionBox.Items.Add(new ComboBoxItem() { Content = LanguageEngine.GetManager().GetLocalizedString(StringTable.Get(-1412747725)), Tag = ContextAction.ShowProperties });
-            completionActionBox.SelectedValue = Singleton<AntConfigManager>.GetInstance().DoubleClickAction2();
+            completionActionBox.SelectedValue = Singleton<AntConfigManager>.GetInstance().GetDoubleClickAction();
 
             exitActionBox.Items.Clear();
             exitActionBox.Items.Add(new ComboBoxItem() { Content = LanguageEngine.GetManager().GetLocalizedString(StringTable.Get(-1412747750)), Tag = RestartChoice.Ask });
             exitActionBox.Items.Add(new ComboBoxItem() { Content = LanguageEngine.GetManager().GetLocalizedString(StringTable.Get(-1412747651)), Tag = RestartChoice.Nothing });
             exitActionBox.Items.Add(new ComboBoxItem() { Content = LanguageEngine.GetManager().GetLocalizedString(StringTable.Get(-1412747616)), Tag = RestartChoice.Restart });
-            exitActionBox.SelectedValue = Singleton<AntConfigManager>.GetInstance().ChecksumFailOption2();
+            exitActionBox.SelectedValue = Singleton<AntConfigManager>.GetInstance().GetChecksumFailOption();
 
             processActionBox.Items.Clear();
             processActionBox.Items.Add(new ComboBoxItem() { Content = LanguageEngine.GetManager().GetLocalizedString(StringTable.Get(-1412747641)), Tag = PromptAction.Ask });
             processActionBox.Items.Add(new ComboBoxItem() { Content = LanguageEngine.GetManager().GetLocalizedString(StringTable.Get(-1412747550)), Tag = PromptAction.AddNew });
             processActionBox.Items.Add(new ComboBoxItem() { Content = LanguageEngine.GetManager().GetLocalizedString(StringTable.Get(-1412747583)), Tag = PromptAction.Execute });
             processActionBox.Items.Add(new ComboBoxItem() { Content = LanguageEngine.GetManager().GetLocalizedString(StringTable.Get(-1412747562)), Tag = PromptAction.Restart });
-            processActionBox.SelectedValue = Singleton<AntConfigManager>.GetInstance().DownloadExistsAction2();
+            processActionBox.SelectedValue = Singleton<AntConfigManager>.GetInstance().GetDownloadExistsAction();
         }
 
         /// <summary>
@@ -288,14 +288,14 @@ namespace App.Views
         /// </summary>
         private void SummaryOpacityChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            Singleton<AntConfigManager>.GetInstance().SummaryWindowOpacity3((int)downloadSlider.Value);
+            Singleton<AntConfigManager>.GetInstance().SetSummaryWindowOpacity((int)downloadSlider.Value);
             if (GetMainWindow() != null)
                 GetMainWindow().UpdateSummaryWindowOpacity();
         }
 
         private void DropOpacityChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            Singleton<AntConfigManager>.GetInstance().DropWindowOpacity3((int)uploadSlider.Value);
+            Singleton<AntConfigManager>.GetInstance().SetDropWindowOpacity((int)uploadSlider.Value);
             if (GetMainWindow() != null)
                 GetMainWindow().UpdateDropWindowOpacity();
         }
@@ -308,9 +308,9 @@ namespace App.Views
         {
             int value = 0;
             if (int.TryParse(maxDownloadsBox.Text, out value) && value >= 0)
-                Singleton<AntConfigManager>.GetInstance().ServerTimeout3(value);
+                Singleton<AntConfigManager>.GetInstance().SetServerTimeout(value);
             else
-                Singleton<AntConfigManager>.GetInstance().ServerTimeout3(0);
+                Singleton<AntConfigManager>.GetInstance().SetServerTimeout(0);
 
             easy.vpn.BO.Misc.ApplyTimeouts();
         }
@@ -319,9 +319,9 @@ namespace App.Views
         {
             int value = 0;
             if (int.TryParse(maxConnectionsBox.Text, out value) && value >= 0)
-                Singleton<AntConfigManager>.GetInstance().ServerTimeoutRetry3(value);
+                Singleton<AntConfigManager>.GetInstance().SetServerTimeoutRetry(value);
             else
-                Singleton<AntConfigManager>.GetInstance().ServerTimeoutRetry3(0);
+                Singleton<AntConfigManager>.GetInstance().SetServerTimeoutRetry(0);
 
             easy.vpn.BO.Misc.ApplyTimeouts();
         }
@@ -330,9 +330,9 @@ namespace App.Views
         {
             int value = 0;
             if (int.TryParse(timeoutBox.Text, out value) && value >= 0)
-                Singleton<AntConfigManager>.GetInstance().ConnectionTimeout3(value);
+                Singleton<AntConfigManager>.GetInstance().SetConnectionTimeout(value);
             else
-                Singleton<AntConfigManager>.GetInstance().ConnectionTimeout3(0);
+                Singleton<AntConfigManager>.GetInstance().SetConnectionTimeout(0);
 
             easy.vpn.BO.Misc.ApplyTimeouts();
         }
@@ -341,9 +341,9 @@ namespace App.Views
         {
             int value = 0;
             if (int.TryParse(retriesBox.Text, out value) && value >= 0)
-                Singleton<AntConfigManager>.GetInstance().ConnectionTimeoutRetry3(value);
+                Singleton<AntConfigManager>.GetInstance().SetConnectionTimeoutRetry(value);
             else
-                Singleton<AntConfigManager>.GetInstance().ConnectionTimeoutRetry3(0);
+                Singleton<AntConfigManager>.GetInstance().SetConnectionTimeoutRetry(0);
 
             easy.vpn.BO.Misc.ApplyTimeouts();
         }
@@ -371,7 +371,7 @@ namespace App.Views
                 return;
 
             // Assumes the item's Tag holds a ContextAction, as set in PopulateActionLists.
-            Singleton<AntConfigManager>.GetInstance().DoubleClickAction3((ContextAction)item.Tag);
+            Singleton<AntConfigManager>.GetInstance().SetDoubleClickAction((ContextAction)item.Tag);
         }
 
         public void RefreshSaveLocations()
@@ -405,9 +405,9 @@ namespace App.Views
             int count = 0;
             if (int.TryParse(value, out count))
             {
-                if (Singleton<AntConfigManager>.GetInstance().MaxConnections2() != count)
+                if (Singleton<AntConfigManager>.GetInstance().GetMaxConnections() != count)
                 {
-                    Singleton<AntConfigManager>.GetInstance().MaxConnections3(count);
+                    Singleton<AntConfigManager>.GetInstance().SetMaxConnections(count);
                     AntDownloadManager.GetManager().SetMaxConnections(count);
                 }
             }
@@ -422,7 +422,7 @@ namespace App.Views
             if (item == null)
                 return;
 
-            Singleton<AntConfigManager>.GetInstance().ChecksumFailOption3((RestartChoice)item.Tag);
+            Singleton<AntConfigManager>.GetInstance().SetChecksumFailOption((RestartChoice)item.Tag);
         }
 
         /// <summary>
@@ -440,7 +440,7 @@ namespace App.Views
 
             int enumValue = 0;
             if (int.TryParse(item.Tag as string, out enumValue))
-                Singleton<AntConfigManager>.GetInstance().MaxChecksumFailRestarts3(enumValue);
+                Singleton<AntConfigManager>.GetInstance().SetMaxChecksumFailRestarts(enumValue);
         }
 
         /// <summary>
@@ -454,7 +454,7 @@ namespace App.Views
 
             string _dir = saveLocation as string;
             ThemeProvider.GetManager().SetCurrentTheme(_dir);
-            Singleton<AntConfigManager>.GetInstance().CurrentTheme3(_dir);
+            Singleton<AntConfigManager>.GetInstance().SetCurrentTheme(_dir);
         }
 
         /// <summary>
@@ -466,7 +466,7 @@ namespace App.Views
             string newLanguage = (sender as ComboBox).SelectedValue as string;
             if (newLanguage != null)
             {
-                Singleton<AntConfigManager>.GetInstance().LanguageGuid3(newLanguage);
+                Singleton<AntConfigManager>.GetInstance().SetLanguageGuid(newLanguage);
                 LanguageEngine.GetManager().LoadLanguage(newLanguage);
             }
         }
@@ -512,19 +512,19 @@ namespace App.Views
 
         private void ScanCompletedDownloadsClick(object sender, System.Windows.RoutedEventArgs e)
         {
-            Singleton<AntConfigManager>.GetInstance().ShowGettingStarted2((sender as System.Windows.Controls.CheckBox).IsChecked.Value);
+            Singleton<AntConfigManager>.GetInstance().SetShowGettingStarted((sender as System.Windows.Controls.CheckBox).IsChecked.Value);
         }
 
         private void CaptureVideoChanged(object sender, System.Windows.RoutedEventArgs e)
         {
-            Singleton<AntConfigManager>.GetInstance().DropWindowVisible2((sender as System.Windows.Controls.CheckBox).IsChecked.Value);
+            Singleton<AntConfigManager>.GetInstance().SetDropWindowVisible((sender as System.Windows.Controls.CheckBox).IsChecked.Value);
             if (GetMainWindow() != null)
                 GetMainWindow().UpdateDropWindowVisibility();
         }
 
         private void CaptureWebChanged(object sender, System.Windows.RoutedEventArgs e)
         {
-            Singleton<AntConfigManager>.GetInstance().SummaryWindowVisible2((sender as System.Windows.Controls.CheckBox).IsChecked.Value);
+            Singleton<AntConfigManager>.GetInstance().SetSummaryWindowVisible((sender as System.Windows.Controls.CheckBox).IsChecked.Value);
             if (GetMainWindow() != null)
                 GetMainWindow().UpdateSummaryWindowVisibility();
         }
@@ -603,7 +603,7 @@ namespace App.Views
             if (item == null)
                 return;
 
-            Singleton<AntConfigManager>.GetInstance().DownloadExistsAction3((PromptAction)item.Tag);
+            Singleton<AntConfigManager>.GetInstance().SetDownloadExistsAction((PromptAction)item.Tag);
         }
     }
 }

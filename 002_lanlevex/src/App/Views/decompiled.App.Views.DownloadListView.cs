@@ -148,7 +148,7 @@ namespace App.Views {
     }
 
     private static Dictionary<string, GridColumn> LoadColumnSettings() {
-      Dictionary<string, GridColumn> dictionary = Singleton<AntConfigManager>.GetInstance().GridColumns2();
+      Dictionary<string, GridColumn> dictionary = Singleton<AntConfigManager>.GetInstance().GetGridColumns();
       // With no saved settings, all seven columns are shown at their default widths.
       if (dictionary == null || dictionary.Count == 0) {
         dictionary = new Dictionary<string, GridColumn>();
@@ -193,7 +193,7 @@ namespace App.Views {
         }
       }
 
-      Singleton<AntConfigManager>.GetInstance().GridColumns3(conf);
+      Singleton<AntConfigManager>.GetInstance().SetGridColumns(conf);
     }
 
     private void ListView_SelectionChanged(object sender, SelectionChangedEventArgs e) {

@@ -42,7 +42,7 @@ namespace lanlevex.BO
         {
             try
             {
-                string url = string.Format("{2}?version={0}&build={1}", guid, Assembly.GetExecutingAssembly().GetName().Version, AntConfigManager.GetInstance().UpdateServer2());
+                string url = string.Format("{2}?version={0}&build={1}", guid, Assembly.GetExecutingAssembly().GetName().Version, AntConfigManager.GetInstance().GetUpdateServer());
 
                 WebClient wc = new WebClient();
                 string content = wc.DownloadString(url);
@@ -59,7 +59,7 @@ namespace lanlevex.BO
                 };
 
                 // Offer beta upgrade?
-                if (AntConfigManager.GetInstance().OfferBetaUpgrades3() && updateInfo.betaRelease > updateInfo.stableRelease && updateInfo.betaVersion > currentBetaVersion)
+                if (AntConfigManager.GetInstance().GetOfferBetaUpgrades() && updateInfo.betaRelease > updateInfo.stableRelease && updateInfo.betaVersion > currentBetaVersion)
                 {
                     UpdateInformation = new VersionInfo()
                     {

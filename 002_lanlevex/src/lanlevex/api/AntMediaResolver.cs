@@ -101,7 +101,7 @@ namespace lanlevex.api
             };
             youtubeDL.AddProgressHandler(value);
             youtubeDL.SetExecutableDirectory(YoutubeDL.GetApplicationDirectory());
-            ProxyConfiguration proxy = Singleton<AntConfigManager>.GetInstance().ProxyConfig2();
+            ProxyConfiguration proxy = Singleton<AntConfigManager>.GetInstance().GetProxyConfig();
             // With no proxy configuration, no proxy call is made and the tool's own default
             // applies.
             if (proxy != null)

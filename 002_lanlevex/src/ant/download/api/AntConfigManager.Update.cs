@@ -3,12 +3,12 @@ namespace ant.download.api
     public sealed partial class AntConfigManager
     {
         /// <summary>Address of the update server's version query (AutoUpdateChecker).</summary>
-        public string UpdateServer2()
+        public string GetUpdateServer()
         {
             lock (syncRoot) { return settings.UpdateServer; }
         }
 
-        public void UpdateServer3(string value)
+        public void SetUpdateServer(string value)
         {
             lock (syncRoot) { settings.UpdateServer = value; Save(); }
         }

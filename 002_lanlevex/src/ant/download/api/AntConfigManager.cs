@@ -62,12 +62,12 @@ namespace ant.download.api
         {
             // The pairing is not by name: ConnectionTimeout feeds the data timeout and
             // ServerTimeout feeds the write timeout.
-            NetworkTimeouts.SetDataTimeout(GetInstance().ConnectionTimeout2() * 1000);
-            NetworkTimeouts.SetWriteTimeout(GetInstance().ServerTimeout2() * 1000);
+            NetworkTimeouts.SetDataTimeout(GetInstance().GetConnectionTimeout() * 1000);
+            NetworkTimeouts.SetWriteTimeout(GetInstance().GetServerTimeout() * 1000);
             // ConnectionTimeoutRetry feeds the connection timeout and ServerTimeoutRetry feeds the
             // socket live duration. Keep this mapping if the setting names change.
-            NetworkTimeouts.SetConnectionTimeout(GetInstance().ConnectionTimeoutRetry2() * 1000);
-            NetworkTimeouts.SetSocketLiveDuration(GetInstance().ServerTimeoutRetry2() * 1000);
+            NetworkTimeouts.SetConnectionTimeout(GetInstance().GetConnectionTimeoutRetry() * 1000);
+            NetworkTimeouts.SetSocketLiveDuration(GetInstance().GetServerTimeoutRetry() * 1000);
         }
 
 
@@ -86,46 +86,46 @@ namespace ant.download.api
         }
 
 
-        public bool HideNonCompletedDownloadFiles3()
+        public bool GetHideNonCompletedDownloadFiles()
         {
             lock (syncRoot) { return settings.HideNonCompletedDownloadFiles; }
         }
 
-        public void HideNonCompletedDownloadFiles2(bool value)
+        public void SetHideNonCompletedDownloadFiles(bool value)
         {
             lock (syncRoot) { settings.HideNonCompletedDownloadFiles = value; Save(); }
         }
 
 
-        public string LanguageGuid2()
+        public string GetLanguageGuid()
         {
             lock (syncRoot) { return settings.LanguageGuid; }
         }
 
-        public void LanguageGuid3(string value)
+        public void SetLanguageGuid(string value)
         {
             lock (syncRoot) { settings.LanguageGuid = value; Save(); }
         }
 
 
 
-        public bool CheckUpdatesOnStartup3()
+        public bool GetCheckUpdatesOnStartup()
         {
             lock (syncRoot) { return settings.CheckUpdatesOnStartup; }
         }
 
-        public void CheckUpdatesOnStartup2(bool value)
+        public void SetCheckUpdatesOnStartup(bool value)
         {
             lock (syncRoot) { settings.CheckUpdatesOnStartup = value; Save(); }
         }
 
 
-        public bool OfferBetaUpgrades3()
+        public bool GetOfferBetaUpgrades()
         {
             lock (syncRoot) { return settings.OfferBetaUpgrades; }
         }
 
-        public void OfferBetaUpgrades2(bool value)
+        public void SetOfferBetaUpgrades(bool value)
         {
             lock (syncRoot) { settings.OfferBetaUpgrades = value; Save(); }
         }
@@ -141,209 +141,209 @@ namespace ant.download.api
             lock (syncRoot) { settings.MaxDownloadRate.Enabled = value; Save(); }
         }
 
-        public string MonitorIgnoreWebsites2()
+        public string GetMonitorIgnoreWebsites()
         {
             lock (syncRoot) { return settings.MonitorIgnoreWebsites; }
         }
 
-        public void MonitorIgnoreWebsites3(string value)
+        public void SetMonitorIgnoreWebsites(string value)
         {
             lock (syncRoot) { settings.MonitorIgnoreWebsites = value; Save(); }
         }
 
-        public string MonitorIgnoreExtensions2()
+        public string GetMonitorIgnoreExtensions()
         {
             lock (syncRoot) { return settings.MonitorIgnoreExtensions; }
         }
 
-        public void MonitorIgnoreExtensions3(string value)
+        public void SetMonitorIgnoreExtensions(string value)
         {
             lock (syncRoot) { settings.MonitorIgnoreExtensions = value; Save(); }
         }
 
 
-        public string ClipboardMonitorExtensions2()
+        public string GetClipboardMonitorExtensions()
         {
             lock (syncRoot) { return settings.ClipboardMonitorExtensions; }
         }
 
-        public void ClipboardMonitorExtensions3(string value)
+        public void SetClipboardMonitorExtensions(string value)
         {
             lock (syncRoot) { settings.ClipboardMonitorExtensions = value; Save(); }
         }
 
 
-        public string ClipboardMediaSites2()
+        public string GetClipboardMediaSites()
         {
             lock (syncRoot) { return settings.ClipboardMediaSites; }
         }
 
-        public void ClipboardMediaSites3(string value)
+        public void SetClipboardMediaSites(string value)
         {
             lock (syncRoot) { settings.ClipboardMediaSites = value; Save(); }
         }
 
 
 
-        public int MaxDownloadRate2()
+        public int GetMaxDownloadRate()
         {
             lock (syncRoot) { return settings.MaxDownloadRate.Rate; }
         }
 
-        public void MaxDownloadRate3(int value)
+        public void SetMaxDownloadRate(int value)
         {
             lock (syncRoot) { settings.MaxDownloadRate.Rate = value; Save(); }
         }
 
 
-        public bool AutoRemoveCompletedDownloads3()
+        public bool GetAutoRemoveCompletedDownloads()
         {
             lock (syncRoot) { return settings.AutoRemoveCompletedDownloads; }
         }
 
-        public void AutoRemoveCompletedDownloads2(bool value)
+        public void SetAutoRemoveCompletedDownloads(bool value)
         {
             lock (syncRoot) { settings.AutoRemoveCompletedDownloads = value; Save(); }
         }
 
 
-        public bool StartMinimized3()
+        public bool GetStartMinimized()
         {
             lock (syncRoot) { return settings.StartMinimized; }
         }
 
-        public void StartMinimized2(bool value)
+        public void SetStartMinimized(bool value)
         {
             lock (syncRoot) { settings.StartMinimized = value; Save(); }
         }
 
 
-        public int ConnectionTimeout2()
+        public int GetConnectionTimeout()
         {
             lock (syncRoot) { return settings.ConnectionTimeout; }
         }
 
-        public void ConnectionTimeout3(int value)
+        public void SetConnectionTimeout(int value)
         {
             lock (syncRoot) { settings.ConnectionTimeout = value; Save(); }
         }
 
 
-        public int ConnectionTimeoutRetry2()
+        public int GetConnectionTimeoutRetry()
         {
             lock (syncRoot) { return settings.ConnectionTimeoutRetry; }
         }
 
-        public void ConnectionTimeoutRetry3(int value)
+        public void SetConnectionTimeoutRetry(int value)
         {
             lock (syncRoot) { settings.ConnectionTimeoutRetry = value; Save(); }
         }
 
 
-        public int ServerTimeout2()
+        public int GetServerTimeout()
         {
             lock (syncRoot) { return settings.ServerTimeout; }
         }
 
-        public void ServerTimeout3(int value)
+        public void SetServerTimeout(int value)
         {
             lock (syncRoot) { settings.ServerTimeout = value; Save(); }
         }
 
 
-        public int ServerTimeoutRetry2()
+        public int GetServerTimeoutRetry()
         {
             lock (syncRoot) { return settings.ServerTimeoutRetry; }
         }
 
-        public void ServerTimeoutRetry3(int value)
+        public void SetServerTimeoutRetry(int value)
         {
             lock (syncRoot) { settings.ServerTimeoutRetry = value; Save(); }
         }
 
-        public bool DeleteData3()
+        public bool GetDeleteData()
         {
             lock (syncRoot) { return settings.DeleteData; }
         }
 
-        public void DeleteData2(bool value)
+        public void SetDeleteData(bool value)
         {
             lock (syncRoot) { settings.DeleteData = value; Save(); }
         }
 
-        public bool ShowDownloadComplete2()
+        public bool GetShowDownloadComplete()
         {
             lock (syncRoot) { return settings.ShowDownloadComplete; }
         }
 
-        public void ShowDownloadComplete3(bool value)
+        public void SetShowDownloadComplete(bool value)
         {
             lock (syncRoot) { settings.ShowDownloadComplete = value; Save(); }
         }
 
-        public bool ShowGettingStarted3()
+        public bool GetShowGettingStarted()
         {
             lock (syncRoot) { return settings.ShowGettingStarted; }
         }
 
-        public void ShowGettingStarted2(bool value)
+        public void SetShowGettingStarted(bool value)
         {
             lock (syncRoot) { settings.ShowGettingStarted = value; Save(); }
         }
 
 
 
-        public bool ShredData3()
+        public bool GetShredData()
         {
             lock (syncRoot) { return settings.ShredData; }
         }
 
-        public void ShredData2(bool value)
+        public void SetShredData(bool value)
         {
             lock (syncRoot) { settings.ShredData = value; Save(); }
         }
 
 
 
-        public string UserAgent2()
+        public string GetUserAgent()
         {
             lock (syncRoot) { return settings.UserAgent; }
         }
 
-        public void UserAgent3(string value)
+        public void SetUserAgent(string value)
         {
             lock (syncRoot) { settings.UserAgent = value; Save(); }
         }
 
 
-        public int ShredPasses2()
+        public int GetShredPasses()
         {
             lock (syncRoot) { return settings.ShredPasses; }
         }
 
-        public void ShredPasses3(int value)
+        public void SetShredPasses(int value)
         {
             lock (syncRoot) { settings.ShredPasses = value; Save(); }
         }
 
 
-        public bool MainAlwaysOnTop3()
+        public bool GetMainAlwaysOnTop()
         {
             lock (syncRoot) { return settings.MainAlwaysOnTop; }
         }
 
-        public void MainAlwaysOnTop2(bool value)
+        public void SetMainAlwaysOnTop(bool value)
         {
             lock (syncRoot) { settings.MainAlwaysOnTop = value; Save(); }
         }
 
 
-        public bool LogWindowVisible3()
+        public bool GetLogWindowVisible()
         {
             lock (syncRoot) { return settings.LogWindowVisible; }
         }
 
-        public void LogWindowVisible2(bool value)
+        public void SetLogWindowVisible(bool value)
         {
             lock (syncRoot) { settings.LogWindowVisible = value; Save(); }
         }
@@ -358,90 +358,90 @@ namespace ant.download.api
             lock (syncRoot) { settings.LogAlwaywsOnTop = value; Save(); }
         }
 
-        public bool QueueRunning3()
+        public bool GetQueueRunning()
         {
             lock (syncRoot) { return settings.QueueRunning; }
         }
 
-        public void QueueRunning2(bool value)
+        public void SetQueueRunning(bool value)
         {
             lock (syncRoot) { settings.QueueRunning = value; Save(); }
         }
 
 
-        public bool ShowAlertsForDownloads3()
+        public bool GetShowAlertsForDownloads()
         {
             lock (syncRoot) { return settings.ShowAlertsForDownloads; }
         }
 
-        public void ShowAlertsForDownloads2(bool value)
+        public void SetShowAlertsForDownloads(bool value)
         {
             lock (syncRoot) { settings.ShowAlertsForDownloads = value; Save(); }
         }
 
 
 
-        public bool AutoFillDownloadFromClipboard3()
+        public bool GetAutoFillDownloadFromClipboard()
         {
             lock (syncRoot) { return settings.AutoFillDownloadFromClipboard; }
         }
 
-        public void AutoFillDownloadFromClipboard2(bool value)
+        public void SetAutoFillDownloadFromClipboard(bool value)
         {
             lock (syncRoot) { settings.AutoFillDownloadFromClipboard = value; Save(); }
         }
 
-        public bool MonitorClipboard3()
+        public bool GetMonitorClipboard()
         {
             lock (syncRoot) { return settings.MonitorClipboard; }
         }
 
-        public void MonitorClipboard2(bool value)
+        public void SetMonitorClipboard(bool value)
         {
             lock (syncRoot) { settings.MonitorClipboard = value; Save(); }
         }
 
-        public int MaxConcurrentDownloads2()
+        public int GetMaxConcurrentDownloads()
         {
             lock (syncRoot) { return settings.MaxConcurrentDownloads; }
         }
 
-        public void MaxConcurrentDownloads3(int value)
+        public void SetMaxConcurrentDownloads(int value)
         {
             lock (syncRoot) { settings.MaxConcurrentDownloads = value; Save(); }
         }
 
 
-        public int MaxConnections2()
+        public int GetMaxConnections()
         {
             lock (syncRoot) { return settings.MaxConnections; }
         }
 
-        public void MaxConnections3(int value)
+        public void SetMaxConnections(int value)
         {
             lock (syncRoot) { settings.MaxConnections = value; Save(); }
         }
 
 
-        public bool SupressHideWindowMessage3()
+        public bool GetSupressHideWindowMessage()
         {
             lock (syncRoot) { return settings.SupressHideWindowMessage; }
         }
 
-        public void SupressHideWindowMessage2(bool value)
+        public void SetSupressHideWindowMessage(bool value)
         {
             lock (syncRoot) { settings.SupressHideWindowMessage = value; Save(); }
         }
 
 
-        public ProxyConfiguration ProxyConfig2()
+        public ProxyConfiguration GetProxyConfig()
         {
             // A copy is returned so that callers cannot change the stored proxy settings without
             // going through the setter and its Save.
             lock (syncRoot) { return new ProxyConfiguration(settings.ProxyConfig); }
         }
 
-        public void ProxyConfig3(ProxyConfiguration value)
+        public void SetProxyConfig(ProxyConfiguration value)
         {
             // The incoming object is copied, so later changes the caller makes to its own instance
             // do not reach the stored settings.
@@ -452,87 +452,87 @@ namespace ant.download.api
         /// Returns the stored instance itself, without the lock. Changes a caller makes to it reach
         /// the file only when some later Save runs.
         /// </summary>
-        public AntConfigManager.WindowRect MainWindow2()
+        public AntConfigManager.WindowRect GetMainWindow()
         {
             return settings.MainWindow;
         }
 
-        public AntConfigManager.WindowRect LogWindow2()
+        public AntConfigManager.WindowRect GetLogWindow()
         {
             return settings.LogWindow;
         }
 
-        public AntConfigManager.WindowRect DropWindow2()
+        public AntConfigManager.WindowRect GetDropWindow()
         {
             return settings.DropWindow;
         }
 
-        public bool DropWindowVisible3()
+        public bool GetDropWindowVisible()
         {
             lock (syncRoot) { return settings.DropWindowVisible; }
         }
 
-        public void DropWindowVisible2(bool value)
+        public void SetDropWindowVisible(bool value)
         {
             lock (syncRoot) { settings.DropWindowVisible = value; Save(); }
         }
 
-        public int DropWindowOpacity2()
+        public int GetDropWindowOpacity()
         {
             lock (syncRoot) { return settings.DropWindowOpacity; }
         }
 
-        public void DropWindowOpacity3(int value)
+        public void SetDropWindowOpacity(int value)
         {
             lock (syncRoot) { settings.DropWindowOpacity = value; Save(); }
         }
 
 
-        public AntConfigManager.WindowRect SummaryWindow2()
+        public AntConfigManager.WindowRect GetSummaryWindow()
         {
             return settings.SummaryWindow;
         }
 
-        public bool SummaryWindowVisible3()
+        public bool GetSummaryWindowVisible()
         {
             lock (syncRoot) { return settings.SummaryWindowVisible; }
         }
 
-        public void SummaryWindowVisible2(bool value)
+        public void SetSummaryWindowVisible(bool value)
         {
             lock (syncRoot) { settings.SummaryWindowVisible = value; Save(); }
         }
 
-        public int SummaryWindowOpacity2()
+        public int GetSummaryWindowOpacity()
         {
             lock (syncRoot) { return settings.SummaryWindowOpacity; }
         }
 
-        public void SummaryWindowOpacity3(int value)
+        public void SetSummaryWindowOpacity(int value)
         {
             lock (syncRoot) { settings.SummaryWindowOpacity = value; Save(); }
         }
 
 
-        public string AppVersion2()
+        public string GetAppVersion()
         {
             lock (syncRoot) { return settings.AppVersion; }
         }
 
-        public void AppVersion3(string value)
+        public void SetAppVersion(string value)
         {
             lock (syncRoot) { settings.AppVersion = value; Save(); }
         }
 
 
-        public string DownloadFolder2()
+        public string GetDownloadFolder()
         {
             // Formatting with "{0}" turns a null into an empty string, so this getter hands out a
             // string even if the folder resolves to null.
             lock (syncRoot) { return String.Format("{0}", settings.DownloadFolder); }
         }
 
-        public void DownloadFolder3(string value)
+        public void SetDownloadFolder(string value)
         {
             // A null value is stored as an empty string. On the next read, the ConfigData getter
             // turns an empty value into the system Downloads folder.
@@ -965,7 +965,7 @@ namespace ant.download.api
         }
 
 
-        public bool AllBrowsersEnabled3()
+        public bool GetAllBrowsersEnabled()
         {
             lock (syncRoot)
             {
@@ -978,7 +978,7 @@ namespace ant.download.api
         /// This setter does not call Save. The value reaches the file only with the next save made
         /// by another setter.
         /// </summary>
-        public void AllBrowsersEnabled2(bool isEnabled)
+        public void SetAllBrowsersEnabled(bool isEnabled)
         {
             lock (syncRoot)
             {
@@ -1154,12 +1154,12 @@ namespace ant.download.api
         }
 
 
-        public AddMode DefaultAddDownloadAction2()
+        public AddMode GetDefaultAddDownloadAction()
         {
             lock (syncRoot) { return this.settings.DefaultAddDownloadAction; }
         }
 
-        public void DefaultAddDownloadAction3(AddMode value)
+        public void SetDefaultAddDownloadAction(AddMode value)
         {
             lock (syncRoot) { this.settings.DefaultAddDownloadAction = value; }
 
@@ -1229,34 +1229,34 @@ namespace ant.download.api
         }
 
 
-        public bool EnableMediaParsing3()
+        public bool GetEnableMediaParsing()
         {
             lock (syncRoot) { return settings.EnableMediaParsing; }
         }
 
-        public void EnableMediaParsing2(bool value)
+        public void SetEnableMediaParsing(bool value)
         {
             lock (syncRoot) { settings.EnableMediaParsing = value; Save(); }
         }
 
 
-        public string VirusScannerProgram2()
+        public string GetVirusScannerProgram()
         {
             lock (syncRoot) { return settings.VirusScannerProgram; }
         }
 
-        public void VirusScannerProgram3(string value)
+        public void SetVirusScannerProgram(string value)
         {
             lock (syncRoot) { settings.VirusScannerProgram = value; Save(); }
         }
 
 
-        public string VirusScannerParams2()
+        public string GetVirusScannerParams()
         {
             lock (syncRoot) { return settings.VirusScannerParams; }
         }
 
-        public void VirusScannerParams3(string value)
+        public void SetVirusScannerParams(string value)
         {
             lock (syncRoot) { settings.VirusScannerParams = value; Save(); }
         }
@@ -1281,12 +1281,12 @@ namespace ant.download.api
         }
 
 
-        public RestartChoice ChecksumFailOption2()
+        public RestartChoice GetChecksumFailOption()
         {
             lock (syncRoot) { return settings.ChecksumFailOption; }
         }
 
-        public void ChecksumFailOption3(RestartChoice value)
+        public void SetChecksumFailOption(RestartChoice value)
         {
             lock (syncRoot)
             {
@@ -1298,18 +1298,18 @@ namespace ant.download.api
         }
 
 
-        public bool UseLastModifiedDate3()
+        public bool GetUseLastModifiedDate()
         {
             lock (syncRoot) { return settings.UseLastModifiedDate; }
         }
 
-        public void UseLastModifiedDate2(bool value)
+        public void SetUseLastModifiedDate(bool value)
         {
             lock (syncRoot) { settings.UseLastModifiedDate = value; Save(); }
         }
 
 
-        public List<string> RecentFolders2()
+        public List<string> GetRecentFolders()
         {
             lock (syncRoot)
             {
@@ -1348,7 +1348,7 @@ namespace ant.download.api
         }
 
 
-        public PromptAction DownloadExistsAction2()
+        public PromptAction GetDownloadExistsAction()
         {
             lock (syncRoot)
             {
@@ -1356,7 +1356,7 @@ namespace ant.download.api
             }
         }
 
-        public void DownloadExistsAction3(PromptAction value)
+        public void SetDownloadExistsAction(PromptAction value)
         {
             lock (syncRoot)
             {
@@ -1367,23 +1367,23 @@ namespace ant.download.api
 
 
 
-        public int MaxChecksumFailRestarts2()
+        public int GetMaxChecksumFailRestarts()
         {
             lock (syncRoot) { return settings.MaxChecksumFailRestarts; }
         }
 
-        public void MaxChecksumFailRestarts3(int value)
+        public void SetMaxChecksumFailRestarts(int value)
         {
             lock (syncRoot) { settings.MaxChecksumFailRestarts = value; Save(); }
         }
 
 
-        public string CurrentTheme2()
+        public string GetCurrentTheme()
         {
             lock (syncRoot) { return this.settings.CurrentTheme; }
         }
 
-        public void CurrentTheme3(string value)
+        public void SetCurrentTheme(string value)
         {
             lock (syncRoot)
             {
@@ -1398,7 +1398,7 @@ namespace ant.download.api
         /// <summary>
         /// Returns the live dictionary, which may be null because the default is null.
         /// </summary>
-        public Dictionary<string, GridColumn> GridColumns2()
+        public Dictionary<string, GridColumn> GetGridColumns()
         {
             lock (syncRoot)
             {
@@ -1406,7 +1406,7 @@ namespace ant.download.api
             }
         }
 
-        public void GridColumns3(Dictionary<string, GridColumn> value)
+        public void SetGridColumns(Dictionary<string, GridColumn> value)
         {
             lock (syncRoot)
             {
@@ -1418,12 +1418,12 @@ namespace ant.download.api
         }
 
 
-        public ContextAction DoubleClickAction2()
+        public ContextAction GetDoubleClickAction()
         {
             lock (syncRoot) { return settings.DoubleClickAction; }
         }
 
-        public void DoubleClickAction3(ContextAction value)
+        public void SetDoubleClickAction(ContextAction value)
         {
             lock (syncRoot)
             {
@@ -1435,12 +1435,12 @@ namespace ant.download.api
         }
 
 
-        public KeyBinding ReverseDefaultDownloadActionKeys2()
+        public KeyBinding GetReverseDefaultDownloadActionKeys()
         {
             lock (syncRoot) { return this.settings.ReverseDefaultDownloadActionKeys; }
         }
 
-        public void ReverseDefaultDownloadActionKeys3(KeyBinding value)
+        public void SetReverseDefaultDownloadActionKeys(KeyBinding value)
         {
             lock (syncRoot)
             {
@@ -1451,12 +1451,12 @@ namespace ant.download.api
         }
 
 
-        public KeyBinding DisableDNKeys2()
+        public KeyBinding GetDisableDNKeys()
         {
             lock (syncRoot) { return this.settings.DisableDNKeys; }
         }
 
-        public void DisableDNKeys3(KeyBinding value)
+        public void SetDisableDNKeys(KeyBinding value)
         {
             lock (syncRoot)
             {
@@ -1467,12 +1467,12 @@ namespace ant.download.api
             }
         }
 
-        public KeyBinding ForceDNKeys3()
+        public KeyBinding GetForceDNKeys()
         {
             lock (syncRoot) { return this.settings.ForceDNKeys; }
         }
 
-        public void ForceDNKeys2(KeyBinding value)
+        public void SetForceDNKeys(KeyBinding value)
         {
             lock (syncRoot)
             {

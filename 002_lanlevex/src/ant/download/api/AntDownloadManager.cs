@@ -114,9 +114,9 @@ namespace ant.download.api
         {
             _file = Path.Combine(dataFolder, "downloads.json");
             var cfg = AntSingleton<AntConfigManager>.Instance;
-            MaxDownloads = cfg.MaxConcurrentDownloads2();
-            MaxConnections = cfg.MaxConnections2();
-            TimeoutMilliseconds = cfg.ConnectionTimeout2() > 0 ? cfg.ConnectionTimeout2() * 1000 : 30000;
+            MaxDownloads = cfg.GetMaxConcurrentDownloads();
+            MaxConnections = cfg.GetMaxConnections();
+            TimeoutMilliseconds = cfg.GetConnectionTimeout() > 0 ? cfg.GetConnectionTimeout() * 1000 : 30000;
             AntConfigManager.ApplyNetworkTimeouts();
             UserAgent = DefaultUserAgent;
             Load();
@@ -134,7 +134,7 @@ namespace ant.download.api
             get
             {
                 var cfg = AntSingleton<AntConfigManager>.Instance;
-                return new AntMaxDownloadRate { Enabled = cfg.MaxDownloadRateEnabled(), Rate = cfg.MaxDownloadRate2() };
+                return new AntMaxDownloadRate { Enabled = cfg.MaxDownloadRateEnabled(), Rate = cfg.GetMaxDownloadRate() };
             }
         }
 
@@ -144,7 +144,7 @@ namespace ant.download.api
             get
             {
                 var cfg = AntSingleton<AntConfigManager>.Instance;
-                return cfg.ShredData3() ? Math.Max(1, cfg.ShredPasses2()) : 0;
+                return cfg.GetShredData() ? Math.Max(1, cfg.GetShredPasses()) : 0;
             }
         }
 
@@ -645,16 +645,16 @@ namespace ant.download.api
             {
                 // A mismatch restarts the download as often as the settings allow, or asks.
                 var cfg = AntSingleton<AntConfigManager>.Instance;
-                if (cfg.ChecksumFailOption2() == ChecksumFailOptionsEnum.Restart && e.GetRetryCount() < cfg.MaxChecksumFailRestarts2())
+                if (cfg.GetChecksumFailOption() == ChecksumFailOptionsEnum.Restart && e.GetRetryCount() < cfg.GetMaxChecksumFailRestarts())
                 {
                     Restart(e.Guid);
                     return;
                 }
-                if (cfg.ChecksumFailOption2() == ChecksumFailOptionsEnum.Ask)
+                if (cfg.GetChecksumFailOption() == ChecksumFailOptionsEnum.Ask)
                     Raise(OnChecksumFailed, new DownloadEventArgs { Guid = e.Guid, Entry = e });
             }
             // A finished download leaves the list when the settings say so, unless a combine waits for it.
-            if (e.Completed && e.Error == null && AntSingleton<AntConfigManager>.Instance.AutoRemoveCompletedDownloads3())
+            if (e.Completed && e.Error == null && AntSingleton<AntConfigManager>.Instance.GetAutoRemoveCompletedDownloads())
                 lock (_sync)
                     if (e.Combine == null && !_downloads.Any(d => d.CombineItems != null && d.CombineItems.Contains(e.Guid))) _downloads.Remove(e);
             Save();

@@ -115,7 +115,7 @@ namespace ant.download.api
                 Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(_entry.Destination)));
                 var chunks = Plan();
                 _file = new FileStream(PartPath(_entry), FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite);
-                if (AntSingleton<AntConfigManager>.Instance.HideNonCompletedDownloadFiles3())
+                if (AntSingleton<AntConfigManager>.Instance.GetHideNonCompletedDownloadFiles())
                     File.SetAttributes(PartPath(_entry), File.GetAttributes(PartPath(_entry)) | FileAttributes.Hidden);
                 if (chunks.Count == 1 && chunks[0].End < 0) _file.SetLength(0);
 
@@ -335,7 +335,7 @@ namespace ant.download.api
             File.Move(PartPath(_entry), _entry.Destination);
             File.SetAttributes(_entry.Destination, File.GetAttributes(_entry.Destination) & ~FileAttributes.Hidden);
             var cfg = AntSingleton<AntConfigManager>.Instance;
-            if (cfg.UseLastModifiedDate3() && _lastModified != null) File.SetLastWriteTime(_entry.Destination, _lastModified.Value);
+            if (cfg.GetUseLastModifiedDate() && _lastModified != null) File.SetLastWriteTime(_entry.Destination, _lastModified.Value);
             _entry.Completed = true;
 
             if (!string.IsNullOrEmpty(_entry.MD5))
@@ -347,9 +347,9 @@ namespace ant.download.api
                 if (!_entry.Verified) _entry.Error = string.Format("Checksum mismatch: expected {0}, got {1}", _entry.MD5.Trim(), sum);
             }
             // The virus scanner of the settings is started on the file, after its parameters.
-            if (_entry.Error == null && !string.IsNullOrEmpty(cfg.VirusScannerProgram2()))
+            if (_entry.Error == null && !string.IsNullOrEmpty(cfg.GetVirusScannerProgram()))
             {
-                try { System.Diagnostics.Process.Start(cfg.VirusScannerProgram2(), (cfg.VirusScannerParams2() + " \"" + _entry.Destination + "\"").Trim()); }
+                try { System.Diagnostics.Process.Start(cfg.GetVirusScannerProgram(), (cfg.GetVirusScannerParams() + " \"" + _entry.Destination + "\"").Trim()); }
                 catch (Exception) { }
             }
         }

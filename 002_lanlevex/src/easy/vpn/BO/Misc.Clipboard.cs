@@ -21,14 +21,14 @@ namespace easy.vpn.BO
             AntConfigManager config = AntSingleton<AntConfigManager>.Instance;
             url = GetUrl(text);
             Uri uri;
-            if (!config.MonitorClipboard3() || url == string.Empty || !Uri.TryCreate(url, UriKind.Absolute, out uri))
+            if (!config.GetMonitorClipboard() || url == string.Empty || !Uri.TryCreate(url, UriKind.Absolute, out uri))
                 return ClipboardLink.None;
 
             string link = url;
             string extension = Path.GetExtension(uri.AbsolutePath).TrimStart('.');
-            if (config.EnableMediaParsing3() && InList(config.ClipboardMediaSites2(), site => link.IndexOf(site, StringComparison.OrdinalIgnoreCase) >= 0))
+            if (config.GetEnableMediaParsing() && InList(config.GetClipboardMediaSites(), site => link.IndexOf(site, StringComparison.OrdinalIgnoreCase) >= 0))
                 return ClipboardLink.AddMedia;
-            if (InList(config.ClipboardMonitorExtensions2(), ext => StringContains(extension, ext)))
+            if (InList(config.GetClipboardMonitorExtensions(), ext => StringContains(extension, ext)))
                 return ClipboardLink.AddDownload;
             return ClipboardLink.None;
         }

@@ -29,7 +29,7 @@ namespace easy.vpn.BO
             if (existing == null)
                 return null;
 
-            DownloadExistsActionEnum action = AntSingleton<AntConfigManager>.Instance.DownloadExistsAction2();
+            DownloadExistsActionEnum action = AntSingleton<AntConfigManager>.Instance.GetDownloadExistsAction();
             if (action == DownloadExistsActionEnum.Ask)
             {
                 LanguageEngine lang = LanguageEngine.GetInstance();
