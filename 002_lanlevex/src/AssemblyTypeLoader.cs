@@ -43,7 +43,7 @@ public sealed class AssemblyTypeLoader
         });
         if (parts.Length != 0)
         {
-            type = this.assembly.GetType(this.namespacePrefix + StringTable.vw(-1412728690) + parts[0]);
+            type = this.assembly.GetType(this.namespacePrefix + StringTable.Get(-1412728690) + parts[0]);
         }
         for (int row = 1; row < parts.Length; row++)
         {

@@ -2,7 +2,7 @@ using System.Globalization;
 
 /// <summary>
 /// The program's hidden string table. Its data is not part of the sources, so a lookup answers the
-/// key's own number as text; the three names are the call forms the callers use.
+/// key's own number as text; the two names are the call forms the callers use.
 /// </summary>
 public static class StringTable
 {
@@ -15,11 +15,6 @@ public static class StringTable
 	{
 		return Get(id);
 	}
-
-	public static string vw(int id)
-	{
-		return Get(id);
-	}
 }
 
 /// <summary>
@@ -28,11 +23,6 @@ public static class StringTable
 public static class StringLookup
 {
 	public static string Get(int id)
-	{
-		return StringTable.Get(id);
-	}
-
-	public static string vw(int id)
 	{
 		return StringTable.Get(id);
 	}

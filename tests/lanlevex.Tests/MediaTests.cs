@@ -207,7 +207,7 @@ namespace lanlevex.Tests
     {
         // The resolver's tokens come from the program's string table: the URL prefix a stream
         // must have, and the codec name youtube-dl gives a missing stream.
-        static readonly string P = StringTable.vw(-1412744354), None = StringTable.vw(-1412744277);
+        static readonly string P = StringTable.Get(-1412744354), None = StringTable.Get(-1412744277);
 
         static string Format(string id, string ext, int height, string v, string a, int abr, long size)
         {

@@ -57,7 +57,7 @@ namespace lanlevex
                 return;
             }
             this.contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri(StringTable.vw(-1412745964), System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri(StringTable.Get(-1412745964), System.UriKind.Relative);
             System.Windows.Application.LoadComponent(this, resourceLocater);
         }
 

@@ -17,9 +17,9 @@ namespace lanlevex
             internal void csd(Task<ProgressDialogController> shown)
             {
                 AntDownloadManager manager = AntDownloadManager.Instance;
-                if (this.Target == StringTable.vw(-1412748873))
+                if (this.Target == StringTable.Get(-1412748873))
                     manager.DeleteAll(this.RemoveFiles);
-                else if (this.Target == StringTable.vw(-1412748914))
+                else if (this.Target == StringTable.Get(-1412748914))
                     manager.DeleteAllCompleted(this.RemoveFiles);
                 else
                     manager.Delete(new List<string>(this.Guids), this.RemoveFiles);

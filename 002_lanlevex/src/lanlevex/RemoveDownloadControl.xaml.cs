@@ -105,13 +105,13 @@ namespace lanlevex
             Singleton<ant.download.api.AntConfigManager>.GetInstance().SetShredData(request.RemoveAll);
             Singleton<ant.download.api.AntConfigManager>.GetInstance().SetDeleteData(request.RemoveFiles);
             Singleton<ant.download.api.AntConfigManager>.GetInstance().SetShredPasses(request.RetryCount);
-            string message = LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412749053));
+            string message = LanguageEngine.GetInstance().TranslationByKey(StringTable.Get(-1412749053));
             if (request.RemoveAll)
             {
-                message = LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412749031));
+                message = LanguageEngine.GetInstance().TranslationByKey(StringTable.Get(-1412749031));
             }
-            Task<MahApps.Metro.Controls.Dialogs.ProgressDialogController> task = MahApps.Metro.Controls.Dialogs.MetroWindowDialogExtensions.ShowProgressAsync(this.GetParentMetroWindow(), LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412739261)), message, false, null);
-            LoggingBO.Instance.Log(string.Format(StringTable.vw(-1412748946), request.Target, request.RemoveFiles, request.RemoveAll, LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412748962))), 1);
+            Task<MahApps.Metro.Controls.Dialogs.ProgressDialogController> task = MahApps.Metro.Controls.Dialogs.MetroWindowDialogExtensions.ShowProgressAsync(this.GetParentMetroWindow(), LanguageEngine.GetInstance().TranslationByKey(StringTable.Get(-1412739261)), message, false, null);
+            LoggingBO.Instance.Log(string.Format(StringTable.Get(-1412748946), request.Target, request.RemoveFiles, request.RemoveAll, LanguageEngine.GetInstance().TranslationByKey(StringTable.Get(-1412748962))), 1);
             task.ContinueWith(new Action<Task<MahApps.Metro.Controls.Dialogs.ProgressDialogController>>(request.csd));
         }
 
@@ -126,19 +126,19 @@ namespace lanlevex
             switch (request.Type)
             {
                 case DeleteDownloadEventArgs.DeleteType.All:
-                    this.typeCombo.SelectedValue = StringTable.vw(-1412748873);
+                    this.typeCombo.SelectedValue = StringTable.Get(-1412748873);
                     break;
                 case DeleteDownloadEventArgs.DeleteType.Single:
-                    this.typeCombo.SelectedValue = StringTable.vw(-1412748924);
+                    this.typeCombo.SelectedValue = StringTable.Get(-1412748924);
                     break;
                 case DeleteDownloadEventArgs.DeleteType.Completed:
-                    this.typeCombo.SelectedValue = StringTable.vw(-1412748914);
+                    this.typeCombo.SelectedValue = StringTable.Get(-1412748914);
                     break;
             }
             this.retryCountCombo.SelectedValue = Singleton<ant.download.api.AntConfigManager>.GetInstance().GetShredPasses().ToString();
             if (this.retryCountCombo.SelectedValue == null)
             {
-                this.retryCountCombo.SelectedValue = StringTable.vw(-1412748898);
+                this.retryCountCombo.SelectedValue = StringTable.Get(-1412748898);
             }
             this.removeFilesCheck.IsChecked = new bool?(false);
             bool? isChecked = new bool?(Singleton<ant.download.api.AntConfigManager>.GetInstance().GetShredData());
@@ -163,7 +163,7 @@ namespace lanlevex
                 return;
             }
             this.contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri(StringTable.vw(-1412748823), System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri(StringTable.Get(-1412748823), System.UriKind.Relative);
             System.Windows.Application.LoadComponent(this, resourceLocater);
         }
 

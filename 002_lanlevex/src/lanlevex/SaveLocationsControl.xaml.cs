@@ -276,7 +276,7 @@ namespace lanlevex
             {
                 list.Insert(0, new AntConfigManager.SaveLocation
                 {
-                    Name = LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412749192)),
+                    Name = LanguageEngine.GetInstance().TranslationByKey(StringTable.Get(-1412749192)),
                     Location = string.Empty,
                     Guid = null
                 });
@@ -383,7 +383,7 @@ namespace lanlevex
                 return;
             }
             this.contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri(StringTable.vw(-1412749225), System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri(StringTable.Get(-1412749225), System.UriKind.Relative);
             System.Windows.Application.LoadComponent(this, resourceLocater);
         }
 

@@ -57,7 +57,7 @@ namespace App.Views
 
 		private void OnLoaded(object sender, RoutedEventArgs e)
 		{
-			Title = ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe("wait2s");
+			Title = ninja.LanguageEngine.GetInstance().TranslationByKey("wait2s");
 			timer.Tick += OnTimerTick;
 			timer.Interval = new TimeSpan(0, 0, 0, 0, 50);
 			timer.Start();

@@ -73,11 +73,11 @@ namespace App.Views {
                         break;
                     }
                 case ContextAction.OpenFolder: {
-                        AntDownloadManager.bmp().bmw(guid);
+                        AntDownloadManager.GetInstance().bmw(guid);
                         break;
                     }
                 case ContextAction.ExecuteFile: {
-                        AntDownloadManager.bmp().bmr(guid, false);
+                        AntDownloadManager.GetInstance().bmr(guid, false);
                         break;
                     }
             }
@@ -159,7 +159,7 @@ namespace App.Views {
             // reverse selection order, unlike DeleteSelected.
             for (int i = this.SelectedDownloads.Count - 1; i >= 0; i--) {
                 guids.Add(this.SelectedDownloads[i].Guid);
-                AntDownloadManager.bmp().bmu(this.SelectedDownloads[i].Guid);
+                AntDownloadManager.GetInstance().bmu(this.SelectedDownloads[i].Guid);
             }
             if (this.Changed != null) {
                 this.Changed(this, null);
@@ -182,7 +182,7 @@ namespace App.Views {
             var guids = new List<string>();
             foreach (var download in this.SelectedDownloads) {
                 guids.Add(download.Guid);
-                AntDownloadManager.bmp().bmv(download.Guid);
+                AntDownloadManager.GetInstance().bmv(download.Guid);
             }
             if (this.Changed != null) {
                 this.Changed(this, null);
@@ -193,13 +193,13 @@ namespace App.Views {
             if (this.SelectedDownloads.Count != 1) {
                 return;
             }
-            AntDownloadManager.bmp().bmw(this.SelectedDownloads[0].Guid);
+            AntDownloadManager.GetInstance().bmw(this.SelectedDownloads[0].Guid);
         }
         protected void ResumeSelected(object sender, RoutedEventArgs e) {
             if (this.SelectedDownloads.Count != 1) {
                 return;
             }
-            AntDownloadManager.bmp().bmr(this.SelectedDownloads[0].Guid, false);
+            AntDownloadManager.GetInstance().bmr(this.SelectedDownloads[0].Guid, false);
         }
         /// <summary>
         /// Acts only on exactly one selected download, and only after the confirmation is accepted.
@@ -208,11 +208,11 @@ namespace App.Views {
             if (this.SelectedDownloads.Count != 1) {
                 return;
             }
-            string message = string.Format(StringTable.GetString(-1412731857), LanguageEngine.GetInstance().__n0d5734d27de6c546c9dcabbe(StringTable.GetString(-1412746300)), LanguageEngine.GetInstance().__n0d5734d27de6c546c9dcabbe(StringTable.GetString(-1412746718)));
-            if (!this.RequestConfirmation(LanguageEngine.GetInstance().__n0d5734d27de6c546c9dcabbe(StringTable.GetString(-1412731834)), message)) {
+            string message = string.Format(StringTable.GetString(-1412731857), LanguageEngine.GetInstance().TranslationByKey(StringTable.GetString(-1412746300)), LanguageEngine.GetInstance().TranslationByKey(StringTable.GetString(-1412746718)));
+            if (!this.RequestConfirmation(LanguageEngine.GetInstance().TranslationByKey(StringTable.GetString(-1412731834)), message)) {
                 return;
             }
-            AntDownloadManager.bmp().bmq(this.SelectedDownloads[0].Guid);
+            AntDownloadManager.GetInstance().bmq(this.SelectedDownloads[0].Guid);
         }
         /// <summary>
         /// One confirmation covers the whole selection. An empty selection returns before asking.
@@ -221,11 +221,11 @@ namespace App.Views {
             if (this.SelectedDownloads.Count == 0) {
                 return;
             }
-            if (!this.RequestConfirmation(LanguageEngine.GetInstance().__n0d5734d27de6c546c9dcabbe(StringTable.GetString(-1412731834)), LanguageEngine.GetInstance().__n0d5734d27de6c546c9dcabbe(StringTable.GetString(-1412746752)))) {
+            if (!this.RequestConfirmation(LanguageEngine.GetInstance().TranslationByKey(StringTable.GetString(-1412731834)), LanguageEngine.GetInstance().TranslationByKey(StringTable.GetString(-1412746752)))) {
                 return;
             }
             foreach (var download in this.SelectedDownloads) {
-                AntDownloadManager.bmp().bmr(download.Guid);
+                AntDownloadManager.GetInstance().bmr(download.Guid);
             }
         }
         protected void RaiseDetailsRequested(object sender, RoutedEventArgs e) {
@@ -256,11 +256,11 @@ namespace App.Views {
             if (this.SelectedDownloads.Count == 0) {
                 return;
             }
-            if (!this.RequestConfirmation(LanguageEngine.GetInstance().__n0d5734d27de6c546c9dcabbe(StringTable.GetString(-1412731834)), LanguageEngine.GetInstance().__n0d5734d27de6c546c9dcabbe(StringTable.GetString(-1412746726)))) {
+            if (!this.RequestConfirmation(LanguageEngine.GetInstance().TranslationByKey(StringTable.GetString(-1412731834)), LanguageEngine.GetInstance().TranslationByKey(StringTable.GetString(-1412746726)))) {
                 return;
             }
             foreach (var download in this.SelectedDownloads) {
-                AntDownloadManager.bmp().bms(download.Guid, false);
+                AntDownloadManager.GetInstance().bms(download.Guid, false);
             }
             if (this.Changed != null) {
                 this.Changed(this, null);
@@ -271,37 +271,37 @@ namespace App.Views {
         /// asks first and raises Changed only when accepted.
         /// </summary>
         protected void EnableQueue(object sender, RoutedEventArgs e) {
-            if (!this.RequestConfirmation(LanguageEngine.GetInstance().__n0d5734d27de6c546c9dcabbe(StringTable.GetString(-1412731834)), LanguageEngine.GetInstance().__n0d5734d27de6c546c9dcabbe(StringTable.GetString(-1412746635)))) {
+            if (!this.RequestConfirmation(LanguageEngine.GetInstance().TranslationByKey(StringTable.GetString(-1412731834)), LanguageEngine.GetInstance().TranslationByKey(StringTable.GetString(-1412746635)))) {
                 return;
             }
-            AntDownloadManager.bmp().bms(true);
+            AntDownloadManager.GetInstance().bms(true);
             if (this.Changed != null) {
                 this.Changed(this, null);
             }
         }
         protected void DisableQueue(object sender, RoutedEventArgs e) {
-            if (!this.RequestConfirmation(LanguageEngine.GetInstance().__n0d5734d27de6c546c9dcabbe(StringTable.GetString(-1412731834)), LanguageEngine.GetInstance().__n0d5734d27de6c546c9dcabbe(StringTable.GetString(-1412746673)))) {
+            if (!this.RequestConfirmation(LanguageEngine.GetInstance().TranslationByKey(StringTable.GetString(-1412731834)), LanguageEngine.GetInstance().TranslationByKey(StringTable.GetString(-1412746673)))) {
                 return;
             }
-            AntDownloadManager.bmp().bms(false);
+            AntDownloadManager.GetInstance().bms(false);
             if (this.Changed != null) {
                 this.Changed(this, null);
             }
         }
         protected void StartAll(object sender, RoutedEventArgs e) {
-            if (!this.RequestConfirmation(LanguageEngine.GetInstance().__n0d5734d27de6c546c9dcabbe(StringTable.GetString(-1412731834)), LanguageEngine.GetInstance().__n0d5734d27de6c546c9dcabbe(StringTable.GetString(-1412746583)))) {
+            if (!this.RequestConfirmation(LanguageEngine.GetInstance().TranslationByKey(StringTable.GetString(-1412731834)), LanguageEngine.GetInstance().TranslationByKey(StringTable.GetString(-1412746583)))) {
                 return;
             }
-            AntDownloadManager.bmp().bmr(true);
+            AntDownloadManager.GetInstance().bmr(true);
             if (this.Changed != null) {
                 this.Changed(this, null);
             }
         }
         protected void StopAll(object sender, RoutedEventArgs e) {
-            if (!this.RequestConfirmation(LanguageEngine.GetInstance().__n0d5734d27de6c546c9dcabbe(StringTable.GetString(-1412731834)), LanguageEngine.GetInstance().__n0d5734d27de6c546c9dcabbe(StringTable.GetString(-1412746621)))) {
+            if (!this.RequestConfirmation(LanguageEngine.GetInstance().TranslationByKey(StringTable.GetString(-1412731834)), LanguageEngine.GetInstance().TranslationByKey(StringTable.GetString(-1412746621)))) {
                 return;
             }
-            AntDownloadManager.bmp().bmr(false);
+            AntDownloadManager.GetInstance().bmr(false);
             if (this.Changed != null) {
                 this.Changed(this, null);
             }
@@ -313,14 +313,14 @@ namespace App.Views {
             if (this.SelectedDownloads.Count == 0) {
                 return;
             }
-            if (!this.RequestConfirmation(LanguageEngine.GetInstance().__n0d5734d27de6c546c9dcabbe(StringTable.GetString(-1412731834)), LanguageEngine.GetInstance().__n0d5734d27de6c546c9dcabbe(StringTable.GetString(-1412746595)))) {
+            if (!this.RequestConfirmation(LanguageEngine.GetInstance().TranslationByKey(StringTable.GetString(-1412731834)), LanguageEngine.GetInstance().TranslationByKey(StringTable.GetString(-1412746595)))) {
                 return;
             }
             var guids = new List<string>();
             foreach (var download in this.SelectedDownloads) {
                 guids.Add(download.Guid);
             }
-            AntDownloadManager.bmp().bmp(guids, true);
+            AntDownloadManager.GetInstance().bmp(guids, true);
             if (this.Changed != null) {
                 this.Changed(this, null);
             }
@@ -347,7 +347,7 @@ namespace App.Views {
         /// A value that is not a string is passed on as null.
         /// </summary>
         protected object ConvertLookupString(CultureInfo culture, CultureInfo uiCulture, object value) {
-            return LanguageEngine.GetInstance().__n0d5734d27de6c546c9dcabbe(value as string);
+            return LanguageEngine.GetInstance().TranslationByKey(value as string);
         }
         /// <summary>
         /// Same request as RequestDeleteAction, with agc(true) applied as well.
@@ -397,17 +397,17 @@ namespace App.Views {
         /// </summary>
         protected void ResetSelectedRate(object sender, RoutedEventArgs e) {
             foreach (var download in this.SelectedDownloads) {
-                AntDownloadManager.bmp().bmp(download.Guid, default(bool?));
+                AntDownloadManager.GetInstance().bmp(download.Guid, default(bool?));
             }
         }
         protected void EnableSelectedRate(object sender, RoutedEventArgs e) {
             foreach (var download in this.SelectedDownloads) {
-                AntDownloadManager.bmp().bmp(download.Guid, new bool?(true));
+                AntDownloadManager.GetInstance().bmp(download.Guid, new bool?(true));
             }
         }
         protected void DisableSelectedRate(object sender, RoutedEventArgs e) {
             foreach (var download in this.SelectedDownloads) {
-                AntDownloadManager.bmp().bmp(download.Guid, new bool?(false));
+                AntDownloadManager.GetInstance().bmp(download.Guid, new bool?(false));
             }
         }
         /// <summary>
@@ -459,7 +459,7 @@ namespace App.Views {
             if (this.SelectedDownloads.Count == 0) {
                 return;
             }
-            var download = AntDownloadManager.bmp().dla(this.SelectedDownloads[0].Guid);
+            var download = AntDownloadManager.GetInstance().Get(this.SelectedDownloads[0].Guid);
             if (download == null) {
                 return;
             }
@@ -468,7 +468,7 @@ namespace App.Views {
             // The mixed-priority marker is -1: selected priorities 2, 3, 3 give -1, while 2, 2, 2
             // keep 2. The first item is compared with itself, so it never changes the value.
             foreach (var item in this.SelectedDownloads) {
-                var dlentry = AntDownloadManager.bmp().dla(item.Guid);
+                var dlentry = AntDownloadManager.GetInstance().Get(item.Guid);
                 if (dlentry == null) {
                     continue;
                 }
@@ -485,7 +485,7 @@ namespace App.Views {
             // Cleared on each opening so items and their Click handlers are rebuilt, not piled up
             // on top of earlier ones.
             menuItem.Items.Clear();
-            var queues = AntDownloadManager.bmp().dkx();
+            var queues = AntDownloadManager.GetInstance().ListQueues();
             foreach (var queue in queues) {
                 var mi = new MenuItem();
                 // A queue is checked only when every selected download belongs to it. Starting
@@ -526,7 +526,7 @@ namespace App.Views {
                 Rate = 0
             });
             foreach (var download in this.SelectedDownloads) {
-                AntDownloadManager.bmp().bmp(download.Guid, settings);
+                AntDownloadManager.GetInstance().bmp(download.Guid, settings);
             }
             return true;
         }
@@ -540,7 +540,7 @@ namespace App.Views {
                 Rate = rate
             });
             foreach (var download in this.SelectedDownloads) {
-                AntDownloadManager.bmp().bmp(download.Guid, settings);
+                AntDownloadManager.GetInstance().bmp(download.Guid, settings);
             }
             return true;
         }

@@ -65,7 +65,7 @@ namespace App.Views
 			if (SelectedEntry != null && !isStarting)
 			{
 				isStarting = true;
-				if (password != null && password.Length > 0 && !ConfirmCredentials(ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe("Login"), ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe("BaiDu_Password_Missing"), MessageDialog.DialogMode.Question))
+				if (password != null && password.Length > 0 && !ConfirmCredentials(ninja.LanguageEngine.GetInstance().TranslationByKey("Login"), ninja.LanguageEngine.GetInstance().TranslationByKey("BaiDu_Password_Missing"), MessageDialog.DialogMode.Question))
 				{
 					isStarting = false;
 					return;
@@ -80,7 +80,7 @@ namespace App.Views
 				}
 				if (!Misc.dqh(PathBox.Text))
 				{
-					ConfirmCredentials(ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe("Login"), ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe("Enter_BaiDu_Password"), MessageDialog.DialogMode.OK);
+					ConfirmCredentials(ninja.LanguageEngine.GetInstance().TranslationByKey("Login"), ninja.LanguageEngine.GetInstance().TranslationByKey("Enter_BaiDu_Password"), MessageDialog.DialogMode.OK);
 					isStarting = false;
 					return;
 				}

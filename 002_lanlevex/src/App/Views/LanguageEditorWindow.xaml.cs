@@ -37,7 +37,7 @@ namespace App.Views
 		#endregion
 		#region Constants
 
-		protected static string SearchPlaceholder = StringLookup.vw(-1412745796);
+		protected static string SearchPlaceholder = StringLookup.Get(-1412745796);
 
 		#endregion
 
@@ -149,7 +149,7 @@ namespace App.Views
 			}
 
 			EntriesListView.ItemsSource = itemsSource;
-			MatchCountTextBlock.Text = string.Format(StringLookup.vw(-1412745836), matchCount);
+			MatchCountTextBlock.Text = string.Format(StringLookup.Get(-1412745836), matchCount);
 		}
 
 		private void UpdateEntryVisibility(string searchText, TextEntryItem item)
@@ -215,8 +215,8 @@ namespace App.Views
 
 			SaveFileDialog saveFileDialog = new SaveFileDialog();
 			saveFileDialog.FileName = language.Name;
-			saveFileDialog.DefaultExt = StringLookup.vw(-1412745756);
-			saveFileDialog.Filter = StringLookup.vw(-1412745744);
+			saveFileDialog.DefaultExt = StringLookup.Get(-1412745756);
+			saveFileDialog.Filter = StringLookup.Get(-1412745744);
 
 			bool? result = saveFileDialog.ShowDialog();
 
@@ -246,7 +246,7 @@ namespace App.Views
 			}
 			catch (System.Exception ex)
 			{
-				System.Windows.MessageBox.Show(ex.Message, StringLookup.vw(-1412745772), System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
+				System.Windows.MessageBox.Show(ex.Message, StringLookup.Get(-1412745772), System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
 			}
 		}
 
@@ -279,7 +279,7 @@ namespace App.Views
 				return;
 			}
 
-			MessageBoxResult result = System.Windows.MessageBox.Show(StringLookup.vw(-1412746200), StringLookup.vw(-1412746210), System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Question);
+			MessageBoxResult result = System.Windows.MessageBox.Show(StringLookup.Get(-1412746200), StringLookup.Get(-1412746210), System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Question);
 			if (result != MessageBoxResult.Yes)
 			{
 				return;
@@ -427,7 +427,7 @@ namespace App.Views
 
 							List<System.Windows.Controls.TextBox> textBoxes;
 							ListViewItem container = EntriesListView.ItemContainerGenerator.ContainerFromIndex(targetIndex) as ListViewItem;
-							textBoxes = FindVisualChildren<TextBox>(container, StringLookup.vw(-1412746124));
+							textBoxes = FindVisualChildren<TextBox>(container, StringLookup.Get(-1412746124));
 
 							if (textBoxes.Count > 0)
 							{
@@ -538,7 +538,7 @@ namespace App.Views
 					isActive = value;
 					if (PropertyChanged != null)
 					{
-						PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(StringLookup.vw(-1412729569)));
+						PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(StringLookup.Get(-1412729569)));
 					}
 				}
 			}

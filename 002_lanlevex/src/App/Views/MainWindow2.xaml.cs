@@ -19,7 +19,7 @@ namespace App.Views
 
             // Sets the title once here so it shows before any language change arrives; the same
             // lookup is repeated in cq_LanguageChanged so both places must use the same key.
-            this.Title = LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(StringLookup.vw(-1412748660));
+            this.Title = LanguageEngine.GetInstance().TranslationByKey(StringLookup.Get(-1412748660));
         }
 
         /// <summary>
@@ -33,19 +33,19 @@ namespace App.Views
 
         void cq_LanguageChanged(object sender, LanguageEngine.LanguageChangedArgs e)
         {
-            this.Title = LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(StringLookup.vw(-1412748660));
+            this.Title = LanguageEngine.GetInstance().TranslationByKey(StringLookup.Get(-1412748660));
         }
 
         private void on_Loaded(object sender, RoutedEventArgs e)
         {
             // Subscribes on Loaded and unsubscribes on Unloaded so the language engine holds no
             // reference to this window after it leaves the tree.
-            LanguageEngine.dqu().cyl(new EventHandler<LanguageEngine.LanguageChangedArgs>(cq_LanguageChanged));
+            LanguageEngine.GetInstance().AddLanguageChanged(new EventHandler<LanguageEngine.LanguageChangedArgs>(cq_LanguageChanged));
         }
 
         private void on_Unloaded(object sender, RoutedEventArgs e)
         {
-            LanguageEngine.dqu().cym(new EventHandler<LanguageEngine.LanguageChangedArgs>(cq_LanguageChanged));
+            LanguageEngine.GetInstance().RemoveLanguageChanged(new EventHandler<LanguageEngine.LanguageChangedArgs>(cq_LanguageChanged));
         }
     }
 }

@@ -114,7 +114,7 @@ namespace App.Views
 
         private object TranslateCallback(System.Globalization.CultureInfo culture, System.Globalization.CultureInfo targetCulture, object value)
         {
-            return ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(value as string);
+            return ninja.LanguageEngine.GetInstance().TranslationByKey(value as string);
         }
     }
 }

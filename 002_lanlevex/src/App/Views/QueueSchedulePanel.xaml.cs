@@ -113,7 +113,7 @@ namespace App.Views
 		/// </summary>
 		private object TranslateCallback(System.Globalization.CultureInfo culture, System.Globalization.CultureInfo targetCulture, object value)
         {
-            return ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(value as string);
+            return ninja.LanguageEngine.GetInstance().TranslationByKey(value as string);
         }
 
 	}

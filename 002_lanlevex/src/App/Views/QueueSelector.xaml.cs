@@ -115,7 +115,7 @@ namespace App.Views {
     /// Populates the combobox with current queues.
     /// </summary>
     public void PopulateQueue(string initialValue) {
-      List<AntQueueInfo> queues = AntDownloadManager.bmp().dkx();
+      List<AntQueueInfo> queues = AntDownloadManager.GetInstance().ListQueues();
 
       List<QueueItem> items = new List<QueueItem>();
 

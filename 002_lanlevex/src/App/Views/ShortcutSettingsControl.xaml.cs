@@ -28,13 +28,13 @@ namespace App.Views
 
         private void OnUnloaded(object sender, RoutedEventArgs e)
         {
-            ninja.LanguageEngine.dqu().cym(new EventHandler<ninja.LanguageEngine.LanguageChangedArgs>(OnLanguageChanged));
+            ninja.LanguageEngine.GetInstance().RemoveLanguageChanged(new EventHandler<ninja.LanguageEngine.LanguageChangedArgs>(OnLanguageChanged));
         }
 		private void OnLoaded(object sender, RoutedEventArgs e)
         {
             // ResourceKey must be set before load because it picks the localized header text.
-            this.HeaderText.Text = ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(this.ResourceKey);
-            ninja.LanguageEngine.dqu().cyl(new EventHandler<ninja.LanguageEngine.LanguageChangedArgs>(OnLanguageChanged));
+            this.HeaderText.Text = ninja.LanguageEngine.GetInstance().TranslationByKey(this.ResourceKey);
+            ninja.LanguageEngine.GetInstance().AddLanguageChanged(new EventHandler<ninja.LanguageEngine.LanguageChangedArgs>(OnLanguageChanged));
         }
         /// <summary>
         /// A null binding shows everything unchecked, and clicks are then ignored.
@@ -65,7 +65,7 @@ namespace App.Views
 		
 		private void OnLanguageChanged(object sender, ninja.LanguageEngine.LanguageChangedArgs e)
         { 
-            this.HeaderText.Text = ninja.LanguageEngine.dqu().__n0d5734d27de6c546c9dcabbe(this.ResourceKey);
+            this.HeaderText.Text = ninja.LanguageEngine.GetInstance().TranslationByKey(this.ResourceKey);
         }
 
         /// <summary>

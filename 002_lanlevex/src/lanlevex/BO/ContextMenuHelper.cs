@@ -19,7 +19,7 @@ namespace lanlevex.BO
             MenuItem menuItem = null;
             items.Clear();
             menuItem = new MenuItem();
-            menuItem.Header = Misc.Format(global::ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412743839)));
+            menuItem.Header = Misc.Format(global::ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.Get(-1412743839)));
             menuItem.Click += delegate
             {
                 isEnabledCallback();
@@ -50,11 +50,11 @@ namespace lanlevex.BO
             foreach (int item in list)
             {
                 menuItem = new MenuItem();
-                string text = string.Format(StringTable.vw(-1412743813), item);
+                string text = string.Format(StringTable.Get(-1412743813), item);
                 // Values from 1024 up are shown divided by 1024, so 2048 is formatted as 2.
                 if (item >= 1024)
                 {
-                    text = string.Format(StringTable.vw(-1412743864), (double)item / 1024.0);
+                    text = string.Format(StringTable.Get(-1412743864), (double)item / 1024.0);
                 }
                 menuItem.Header = text;
                 // The Tag carries the limit so the single shared click handler knows which value

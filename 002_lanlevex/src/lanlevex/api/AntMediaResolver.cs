@@ -55,20 +55,20 @@ namespace lanlevex.api
                     case YoutubeDL.ResultStatus.Success:
                         return BuildEntries(result, flatList, URL, callback);
                     case YoutubeDL.ResultStatus.Warning:
-                        LoggingBO.Instance.Log(Misc.Format(global::ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412741909)), URL), 3, null);
+                        LoggingBO.Instance.Log(Misc.Format(global::ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.Get(-1412741909)), URL), 3, null);
                         break;
                     case YoutubeDL.ResultStatus.NotSupported:
-                        LoggingBO.Instance.Log(Misc.Format(global::ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412741947)), URL), 3, null);
+                        LoggingBO.Instance.Log(Misc.Format(global::ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.Get(-1412741947)), URL), 3, null);
                         break;
                     case YoutubeDL.ResultStatus.Error:
-                        LoggingBO.Instance.Log(Misc.Format(global::ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412741923)), URL), 3, null);
+                        LoggingBO.Instance.Log(Misc.Format(global::ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.Get(-1412741923)), URL), 3, null);
                         break;
                 }
                 // list is never assigned in this method, so every non-success status reaches this
                 // branch and returns an empty list.
                 if (list == null || list.Count == 0)
                 {
-                    LoggingBO.Instance.Log(Misc.Format(global::ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412744393)), URL), 1, null);
+                    LoggingBO.Instance.Log(Misc.Format(global::ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.Get(-1412744393)), URL), 1, null);
                     return new List<AntMediaEntry>();
                 }
                 // Not reached while list stays null above.
@@ -122,16 +122,16 @@ namespace lanlevex.api
                         // credentials are included in the proxy string.
                         if (proxy.Username == null || proxy.Username.Length <= 0)
                         {
-                            youtubeDL.SetExtraArguments(string.Format(StringTable.vw(-1412744338), proxy.Address, proxy.Port));
+                            youtubeDL.SetExtraArguments(string.Format(StringTable.Get(-1412744338), proxy.Address, proxy.Port));
                         }
                         else
                         {
-                            youtubeDL.SetExtraArguments(string.Format(StringTable.vw(-1412744429), proxy.Address, proxy.Port, proxy.Username, proxy.Password));
+                            youtubeDL.SetExtraArguments(string.Format(StringTable.Get(-1412744429), proxy.Address, proxy.Port, proxy.Username, proxy.Password));
                         }
                         break;
                 }
             }
-            LoggingBO.Instance.Log(Misc.Format(global::ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412744379)), URL), 1, null);
+            LoggingBO.Instance.Log(Misc.Format(global::ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.Get(-1412744379)), URL), 1, null);
             YoutubeDL.YoutubeResult result = youtubeDL.FetchMediaInfo(URL, firstArgument, secondArgument);
             return result;
         }
@@ -151,18 +151,18 @@ namespace lanlevex.api
                     case YoutubeDL.ResultStatus.Success:
                         return BuildEntries(result, flatList, URL, callback);
                     case YoutubeDL.ResultStatus.Warning:
-                        LoggingBO.Instance.Log(Misc.Format(global::ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412741909)), URL), 3, null);
+                        LoggingBO.Instance.Log(Misc.Format(global::ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.Get(-1412741909)), URL), 3, null);
                         break;
                     case YoutubeDL.ResultStatus.NotSupported:
-                        LoggingBO.Instance.Log(Misc.Format(global::ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412741947)), URL), 3, null);
+                        LoggingBO.Instance.Log(Misc.Format(global::ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.Get(-1412741947)), URL), 3, null);
                         break;
                     case YoutubeDL.ResultStatus.Error:
-                        LoggingBO.Instance.Log(Misc.Format(global::ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412741923)), URL), 3, null);
+                        LoggingBO.Instance.Log(Misc.Format(global::ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.Get(-1412741923)), URL), 3, null);
                         break;
                 }
                 if (list == null || list.Count == 0)
                 {
-                    LoggingBO.Instance.Log(Misc.Format(global::ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.vw(-1412744393)), URL), 1, null);
+                    LoggingBO.Instance.Log(Misc.Format(global::ninja.LanguageEngine.GetInstance().TranslationByKey(StringTable.Get(-1412744393)), URL), 1, null);
                     return new List<AntMediaEntry>();
                 }
                 return (from x in list
@@ -191,7 +191,7 @@ namespace lanlevex.api
                 string mediaGuid = System.Guid.NewGuid().ToString();
                 if (!flatList)
                 {
-                    string text = string.Format(StringTable.vw(-1412727710), media.Title, media.Extension);
+                    string text = string.Format(StringTable.Get(-1412727710), media.Title, media.Extension);
                     text = Misc.SafeFilename(text);
                     long? num = null;
                     if (media.Formats != null)
@@ -238,16 +238,16 @@ namespace lanlevex.api
                     {
                         // Formats without a URL, or whose URL lacks the expected prefix, are
                         // dropped.
-                        if (item2.Url == null || !item2.Url.ToLower().StartsWith(StringTable.vw(-1412744354)))
+                        if (item2.Url == null || !item2.Url.ToLower().StartsWith(StringTable.Get(-1412744354)))
                         {
                             continue;
                         }
-                        string Filename = string.Format(StringTable.vw(-1412727710), media.Title, item2.Extension);
+                        string Filename = string.Format(StringTable.Get(-1412727710), media.Title, item2.Extension);
                         Filename = Misc.SafeFilename(Filename);
-                        bool videoOnly = item2.AudioCodec != null && (item2.AudioCodec == StringTable.vw(-1412744277));
-                        bool audioOnly = item2.VideoCodec != null && (item2.VideoCodec == StringTable.vw(-1412744277));
+                        bool videoOnly = item2.AudioCodec != null && (item2.AudioCodec == StringTable.Get(-1412744277));
+                        bool audioOnly = item2.VideoCodec != null && (item2.VideoCodec == StringTable.Get(-1412744277));
                         bool flag = false;
-                        if (item2.FormatNote != null && item2.FormatNote.ToLower().Contains(StringTable.vw(-1412744268)))
+                        if (item2.FormatNote != null && item2.FormatNote.ToLower().Contains(StringTable.Get(-1412744268)))
                         {
                             flag = true;
                         }
@@ -322,7 +322,7 @@ namespace lanlevex.api
                         antMediaEntry3.IsDefault = true;
                         continue;
                     }
-                    string Filename2 = string.Format(StringTable.vw(-1412727710), media.Title, media.Extension);
+                    string Filename2 = string.Format(StringTable.Get(-1412727710), media.Title, media.Extension);
                     Filename2 = Misc.SafeFilename(Filename2);
                     list.Add(new AntMediaEntry
                     {
@@ -382,7 +382,7 @@ namespace lanlevex.api
             }
             catch (Exception ex)
             {
-                LoggingBO.Instance.Log(StringTable.vw(-1412744257) + ex.ToString(), ex);
+                LoggingBO.Instance.Log(StringTable.Get(-1412744257) + ex.ToString(), ex);
             }
             return null;
         }

@@ -98,35 +98,35 @@ namespace lanlevex.api
             // Internet Explorer has no install link.
             BrowserInfo internetExplorer = new BrowserInfo
             {
-                Name = StringTable.vw(-1412744535),
+                Name = StringTable.Get(-1412744535),
                 Browser = BrowserKind.InternetExplorer,
                 InstallLink = null
             };
-            internetExplorer.SetArguments(StringTable.vw(-1412744575));
+            internetExplorer.SetArguments(StringTable.Get(-1412744575));
             list.Add(internetExplorer);
             BrowserInfo chrome = new BrowserInfo
             {
-                Name = StringTable.vw(-1412744558),
+                Name = StringTable.Get(-1412744558),
                 Browser = BrowserKind.Chrome,
-                InstallLink = StringTable.vw(-1412744474)
+                InstallLink = StringTable.Get(-1412744474)
             };
-            chrome.SetArguments(StringTable.vw(-1412744948));
+            chrome.SetArguments(StringTable.Get(-1412744948));
             list.Add(chrome);
             BrowserInfo firefox = new BrowserInfo
             {
-                Name = StringTable.vw(-1412744929),
+                Name = StringTable.Get(-1412744929),
                 Browser = BrowserKind.Firefox,
-                InstallLink = StringTable.vw(-1412744843)
+                InstallLink = StringTable.Get(-1412744843)
             };
-            firefox.SetArguments(StringTable.vw(-1412744824));
+            firefox.SetArguments(StringTable.Get(-1412744824));
             list.Add(firefox);
             BrowserInfo opera = new BrowserInfo
             {
-                Name = StringTable.vw(-1412744806),
+                Name = StringTable.Get(-1412744806),
                 Browser = BrowserKind.Opera,
-                InstallLink = StringTable.vw(-1412744730)
+                InstallLink = StringTable.Get(-1412744730)
             };
-            opera.SetArguments(StringTable.vw(-1412745157));
+            opera.SetArguments(StringTable.Get(-1412745157));
             list.Add(opera);
             return list;
         }
