@@ -9,16 +9,16 @@ namespace App.Views
 	public sealed class CommandArgs : EventArgs
 	{
 		private DownloadExistsActionEnum state;
-		private bool busy;
+		private bool remember;
 
-		public void agf(DownloadExistsActionEnum action)
+		public void SetState(DownloadExistsActionEnum action)
 		{
 			state = action;
 		}
 
-		public void agf(bool remember)
+		public void SetRemember(bool remember)
 		{
-			busy = remember;
+			this.remember = remember;
 		}
 
 		public DownloadExistsActionEnum GetState()
@@ -26,9 +26,9 @@ namespace App.Views
 			return state;
 		}
 
-		public bool GetBusy()
+		public bool GetRemember()
 		{
-			return busy;
+			return remember;
 		}
 	}
 }

@@ -53,8 +53,8 @@ namespace App.Views
 			if (commandHandler != null)
 			{
 				CommandArgs args = new CommandArgs();
-				args.agf(ProcessAction.Execute);
-				args.agf(OptionCheckBox.IsChecked.Value);
+				args.SetState(ProcessAction.Execute);
+				args.SetRemember(OptionCheckBox.IsChecked.Value);
 				commandHandler(this, args);
 			}
 		}
@@ -64,8 +64,8 @@ namespace App.Views
 			if (commandHandler != null)
 			{
 				CommandArgs args = new CommandArgs();
-				args.agf(ProcessAction.Restart);
-				args.agf(OptionCheckBox.IsChecked.Value);
+				args.SetState(ProcessAction.Restart);
+				args.SetRemember(OptionCheckBox.IsChecked.Value);
 				commandHandler(this, args);
 			}
 		}
@@ -75,8 +75,8 @@ namespace App.Views
 			if (commandHandler != null)
 			{
 				CommandArgs args = new CommandArgs();
-				args.agf(ProcessAction.AddNew);
-				args.agf(OptionCheckBox.IsChecked.Value);
+				args.SetState(ProcessAction.AddNew);
+				args.SetRemember(OptionCheckBox.IsChecked.Value);
 				commandHandler(this, args);
 			}
 		}
@@ -86,8 +86,8 @@ namespace App.Views
 			if (commandHandler != null)
 			{
 				CommandArgs args = new CommandArgs();
-				args.agf(ProcessAction.Cancel);
-				args.agf(OptionCheckBox.IsChecked.Value);
+				args.SetState(ProcessAction.Cancel);
+				args.SetRemember(OptionCheckBox.IsChecked.Value);
 				commandHandler(this, args);
 			}
 		}

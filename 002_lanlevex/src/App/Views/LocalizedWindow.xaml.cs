@@ -12,7 +12,7 @@ namespace App.Views
     public sealed partial class LocalizedWindow : MetroWindow, IComponentConnector
     {
         private ShellState _viewModel;
-        private bool _isBusy = false;
+        private bool _remember = false;
         internal CommandPanel transferManager;
         private bool _contentLoaded;
 
@@ -29,7 +29,7 @@ namespace App.Views
         void LocalizedWindow_onCommand(object sender, CommandArgs e)
         {
             SetViewModel(e.GetState());
-            SetBusy(e.GetBusy());
+            SetRemember(e.GetRemember());
             this.Close();
         }
 
@@ -59,14 +59,14 @@ namespace App.Views
             this._viewModel = vm;
         }
 
-        public bool GetBusy()
+        public bool GetRemember()
         {
-            return this._isBusy;
+            return this._remember;
         }
         
-        public void SetBusy(bool l)
+        public void SetRemember(bool remember)
         {
-            this._isBusy = l;
+            this._remember = remember;
         }
 
 

@@ -389,7 +389,7 @@ namespace lanlevex.api
 
         private static DownloadRecord ProbeDownload(string url, string referer, EventHandler<AntMediaResolverCallbackArgs> callback)
         {
-            DownloadRecord record = Downloader.nq(url, string.Empty, string.Empty, referer, null, delegate(object a, Downloader.ar b)
+            DownloadRecord record = Downloader.GetInfo(url, string.Empty, string.Empty, referer, null, delegate(object a, Downloader.ProgressEventArgs b)
             {
                 if (callback != null)
                 {

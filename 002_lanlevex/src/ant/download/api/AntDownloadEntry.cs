@@ -31,13 +31,13 @@ namespace ant.download.api
             SetHashAlgorithm(ChecksumAlgoEnum.md5);
         }
 
-        private AntDownloadProcess.it sessionInfo;
+        private AntDownloadProcess.SessionInfo sessionInfo;
 
-        public AntDownloadProcess.it GetSessionInfo() {
+        public AntDownloadProcess.SessionInfo GetSessionInfo() {
             return sessionInfo;
         }
 
-        public void SetSessionInfo(AntDownloadProcess.it value) {
+        public void SetSessionInfo(AntDownloadProcess.SessionInfo value) {
             sessionInfo = value;
         }
 
@@ -269,13 +269,13 @@ namespace ant.download.api
             errorMessage = value;
         }
 
-        private AntDownloadProcess.iv proxySettings;
+        private AntDownloadProcess.ProxySettings proxySettings;
 
-        public AntDownloadProcess.iv GetProxySettings() {
+        public AntDownloadProcess.ProxySettings GetProxySettings() {
             return proxySettings;
         }
 
-        public void SetProxySettings(AntDownloadProcess.iv value) {
+        public void SetProxySettings(AntDownloadProcess.ProxySettings value) {
             proxySettings = value;
         }
 
@@ -363,13 +363,13 @@ namespace ant.download.api
             priority = value;
         }
 
-        private AntDownloadProcess.ir retryPolicy;
+        private AntDownloadProcess.RetryPolicy retryPolicy;
 
-        public AntDownloadProcess.ir GetRetryPolicy() {
+        public AntDownloadProcess.RetryPolicy GetRetryPolicy() {
             return retryPolicy;
         }
 
-        public void SetRetryPolicy(AntDownloadProcess.ir value) {
+        public void SetRetryPolicy(AntDownloadProcess.RetryPolicy value) {
             retryPolicy = value;
         }
 

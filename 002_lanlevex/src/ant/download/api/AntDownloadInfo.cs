@@ -162,17 +162,17 @@ namespace ant.download.api
     public static class Downloader
     {
         /// <summary>Progress of a probe.</summary>
-        public class ar : EventArgs
+        public class ProgressEventArgs : EventArgs
         {
         }
 
         /// <summary>Checks a URL (see AntDownloadInfo.GetInfoAsync); progress is called while waiting.</summary>
-        public static DownloadRecord nq(string url, string username, string password, string referer,
-            Dictionary<string, string> headers, EventHandler<ar> progress)
+        public static DownloadRecord GetInfo(string url, string username, string password, string referer,
+            Dictionary<string, string> headers, EventHandler<ProgressEventArgs> progress)
         {
             var stub = AntDownloadInfo.GetInfoAsync(url, username, password, referer, headers, delegate(object s, AntDownloadInfo.GetInfoAsyncEventArgs a)
             {
-                if (progress != null) progress(s, new ar());
+                if (progress != null) progress(s, new ProgressEventArgs());
             });
             if (stub == null) return null;
             return new DownloadRecord { Stub = stub, Info = stub.Info };

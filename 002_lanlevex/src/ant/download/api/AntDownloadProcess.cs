@@ -23,13 +23,13 @@ namespace ant.download.api
     public sealed class AntDownloadProcess
     {
         /// <summary>Session details of a download (cookies handed over by the browser).</summary>
-        public sealed class it
+        public sealed class SessionInfo
         {
             public string Cookies { get; set; }
         }
 
         /// <summary>Proxy for a download.</summary>
-        public sealed class iv
+        public sealed class ProxySettings
         {
             public string Address { get; set; }
             public int Port { get; set; }
@@ -38,7 +38,7 @@ namespace ant.download.api
         }
 
         /// <summary>How often and how soon a failed connection is tried again.</summary>
-        public sealed class ir
+        public sealed class RetryPolicy
         {
             public int MaxRetries { get; set; }
             public int DelayMilliseconds { get; set; }
@@ -195,7 +195,7 @@ namespace ant.download.api
 
         void Fetch(AntDownloadEntry.Chunk chunk)
         {
-            var policy = _entry.GetRetryPolicy() ?? new ir { MaxRetries = 2, DelayMilliseconds = 500 };
+            var policy = _entry.GetRetryPolicy() ?? new RetryPolicy { MaxRetries = 2, DelayMilliseconds = 500 };
             for (int attempt = 0; !_stop && !_fatal; attempt++)
             {
                 string failure = FetchOnce(chunk);
