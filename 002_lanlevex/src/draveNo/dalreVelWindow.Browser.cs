@@ -78,7 +78,7 @@ namespace draveNo
 
             string extension = Path.GetExtension(string.IsNullOrEmpty(link.filename) ? uri.AbsolutePath : link.filename).TrimStart('.');
             return Misc.InList(Config.GetMonitorIgnoreWebsites(), site => Misc.IsSubDomain(uri.Host, site))
-                || Misc.InList(Config.GetMonitorIgnoreExtensions(), ext => Misc.StringContains(extension, ext));
+                || Misc.InList(Config.GetMonitorIgnoreExtensions(), ext => Misc.MatchesKeyword(extension, ext));
         }
     }
 }

@@ -1105,7 +1105,7 @@ namespace ant.download.api
 
         /// <summary>
         /// Splits the keyword string on spaces, commas and semicolons and tests each keyword in
-        /// turn. Domain mode uses Misc.IsSubDomain and extension mode uses Misc.StringContains.
+        /// turn. Domain mode uses Misc.IsSubDomain and extension mode uses Misc.MatchesKeyword.
         /// </summary>
         protected bool MatchesFilterList(string stringToSearch, string stringOfSearchKeyWords, bool useDomain)
         {
@@ -1138,7 +1138,7 @@ namespace ant.download.api
                 }
                 else
                 {
-                    if (easy.vpn.BO.Misc.StringContains(stringToSearch, searchKeyWord) == true)
+                    if (easy.vpn.BO.Misc.MatchesKeyword(stringToSearch, searchKeyWord) == true)
                     {
                         return true;
                     }

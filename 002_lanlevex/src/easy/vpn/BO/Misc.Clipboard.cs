@@ -28,7 +28,7 @@ namespace easy.vpn.BO
             string extension = Path.GetExtension(uri.AbsolutePath).TrimStart('.');
             if (config.GetEnableMediaParsing() && InList(config.GetClipboardMediaSites(), site => link.IndexOf(site, StringComparison.OrdinalIgnoreCase) >= 0))
                 return ClipboardLink.AddMedia;
-            if (InList(config.GetClipboardMonitorExtensions(), ext => StringContains(extension, ext)))
+            if (InList(config.GetClipboardMonitorExtensions(), ext => MatchesKeyword(extension, ext)))
                 return ClipboardLink.AddDownload;
             return ClipboardLink.None;
         }

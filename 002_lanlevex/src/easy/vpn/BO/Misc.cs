@@ -96,7 +96,7 @@ namespace easy.vpn.BO
 
         /// <summary>True when s is the keyword of a filter list ("mp3", ".mp3" and "*.mp3" all match "mp3");
         /// a part of a keyword does not match ("rar" is not "ra").</summary>
-        public static bool StringContains(string s, string keyword)
+        public static bool MatchesKeyword(string s, string keyword)
         {
             if (s == null || keyword == null)
                 return false;
