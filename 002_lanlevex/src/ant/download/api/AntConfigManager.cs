@@ -624,17 +624,6 @@ namespace ant.download.api
 
                 }
             }
-            catch (System.IO.FileNotFoundException)
-            {
-                lock (syncRoot)
-                {
-                    CheckForDefaultKeys();
-                    if (this.settings.BrowsersEnabled == null)
-                    {
-                        this.settings.BrowsersEnabled = new Dictionary<BrowserEnum, Boolean>();
-                    }
-                }
-            }
             catch (Exception)
             {
                 lock (syncRoot)
