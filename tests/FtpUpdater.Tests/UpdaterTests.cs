@@ -79,6 +79,20 @@ namespace FtpUpdater.Tests
         }
 
         [Fact]
+        public void A_file_that_fails_to_download_prints_error_status()
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(ftp.Catalog, "old.php"));
+            ftp.StartServer();
+            try
+            {
+                var run = ftp.RunUpdater();
+                Assert.Equal(1, run.Exit);
+                Assert.Contains("Status:0", run.Output);
+            }
+            finally { ftp.StopServer(); folder.Delete(); }
+        }
+
+        [Fact]
         public void Without_server_prints_error_status_and_exits()
         {
             var run = ftp.RunUpdater();

@@ -107,6 +107,7 @@ namespace download
                 catch (Exception ex)
                 {
                     Console.WriteLine("Error uploading file: " + ex.Message);
+                    Console.WriteLine(string.Format("Message:{0},Status:{1}", ex.Message, "0"));
                 }
             }
             Environment.Exit(1);
