@@ -200,8 +200,8 @@ public sealed partial class HttpDownloader : IDisposable
     }
 
     /// <summary>
-    /// Any failure is swallowed, including an error status reported as WebException. ResponseReady
-    /// then stays false, so the poller never sees a response.
+    /// A failure also sets ResponseReady, with EndOfStream, so the poller stops waiting. An error
+    /// status keeps its ResponseInfo; with no answer at all, ResponseInfo stays null.
     /// </summary>
     private void OnResponse(IAsyncResult result)
     {
@@ -216,11 +216,17 @@ public sealed partial class HttpDownloader : IDisposable
         catch (WebException ex)
         {
             Console.WriteLine(ex.ToString());
+            if (ex.Response is HttpWebResponse)
+                SetResponseInfo(BuildResponseInfo((HttpWebResponse)ex.Response));
             if (ex.Response != null)
                 ex.Response.Close();
+            SetEndOfStream(true);
+            SetResponseReady(true);
         }
         catch (Exception)
         {
+            SetEndOfStream(true);
+            SetResponseReady(true);
         }
     }
 

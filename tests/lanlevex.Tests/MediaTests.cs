@@ -224,10 +224,15 @@ namespace lanlevex.Tests
 
         static List<AntMediaEntry> Build(bool flat, params string[] lines)
         {
+            return Build(flat, null, lines);
+        }
+
+        static List<AntMediaEntry> Build(bool flat, EventHandler<AntMediaResolver.AntMediaResolverCallbackArgs> callback, params string[] lines)
+        {
             var result = new YoutubeDL.YoutubeResult();
             foreach (string line in lines) result.Media.Add(JsonConvert.DeserializeObject<YoutubeDL.MediaItem>(line));
             return (List<AntMediaEntry>)typeof(AntMediaResolver).GetMethod("BuildEntries", BindingFlags.NonPublic | BindingFlags.Static)
-                .Invoke(null, new object[] { result, flat, "http://127.0.0.1/page", null });
+                .Invoke(null, new object[] { result, flat, "http://127.0.0.1/page", callback });
         }
 
         [Fact]
@@ -265,6 +270,25 @@ namespace lanlevex.Tests
                 Assert.Same(again, again.Children.Single());
                 Assert.Single(server.RequestStarts);
             }
+        }
+
+        [Fact]
+        public void ACancelledSizeProbeStopsWaitingAndIsAskedAgainLater()
+        {
+            var silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            silent.Start();
+            try
+            {
+                string line = "{\"title\":\"Slow\",\"ext\":\"mp4\",\"url\":\"http://" + silent.LocalEndpoint + "/s.bin\"}";
+                int asked = 0;
+                EventHandler<AntMediaResolver.AntMediaResolverCallbackArgs> cancel = (s, a) => { asked++; a.SetCancelled(true); };
+                var watch = Stopwatch.StartNew();
+                Assert.Equal(0, Build(false, cancel, line).Single().Length);
+                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(10), "the probe waited " + watch.Elapsed);
+                Build(false, cancel, line);
+                Assert.Equal(2, asked);
+            }
+            finally { silent.Stop(); }
         }
 
         [Fact]

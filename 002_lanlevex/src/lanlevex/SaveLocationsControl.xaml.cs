@@ -425,6 +425,7 @@ namespace lanlevex
                     return;
                 case 7:
                     this.pathEditor = ((AntBrowseBox)(target));
+                    this.pathEditor.TextChanged += new EventHandler<TextChangedEventArgs>(this.l1lilliIililI);
                     return;
                 default:
                     this.contentLoaded = true;

@@ -290,8 +290,8 @@ namespace App.Views
         {
             ThemeProvider.GetInstance().Load(Path.Combine(AppDataPaths.GetDataFolder(),
                 StringTable.Get(-1412737638)));
-            ThemeProvider.GetInstance().Apply();
             ThemeProvider.GetInstance().AddThemeChangedHandler(OnThemeChanged);
+            ThemeProvider.GetInstance().Apply();
             base.OnStartup(e);
         }
 

@@ -92,11 +92,13 @@ namespace lanlevex.api
             youtubeDL.SetTimeout(60000);
             EventHandler<YoutubeDL.CancelRequestEventArgs> value = delegate(object a, YoutubeDL.CancelRequestEventArgs b)
             {
-                // Each progress tick hands the caller a fresh args object, so a cancel flag the
-                // caller sets on it is not read back here.
+                // Each progress tick hands the caller a fresh args object; a cancel flag the caller
+                // sets on it is passed back to the tool's runner.
                 if (callback != null)
                 {
-                    callback(a, new AntMediaResolverCallbackArgs());
+                    AntMediaResolverCallbackArgs args = new AntMediaResolverCallbackArgs();
+                    callback(a, args);
+                    b.SetCancel(args.IsCancelled());
                 }
             };
             youtubeDL.AddProgressHandler(value);
@@ -365,6 +367,11 @@ namespace lanlevex.api
                     }
                 }
                 DownloadRecord record = ProbeDownload(URL, URL2, callback);
+                // A cancelled probe gives no record and is not cached, so a later resolve asks again.
+                if (record == null)
+                {
+                    return null;
+                }
                 long? num = null;
                 // Non-positive sizes are cached as null rather than as zero.
                 if (record != null && record.Info != null && record.Info.LengthBytes > 0)
@@ -393,7 +400,9 @@ namespace lanlevex.api
             {
                 if (callback != null)
                 {
-                    callback(a, new AntMediaResolverCallbackArgs());
+                    AntMediaResolverCallbackArgs args = new AntMediaResolverCallbackArgs();
+                    callback(a, args);
+                    b.Cancelled = args.IsCancelled();
                 }
             });
             return record;

@@ -164,15 +164,19 @@ namespace ant.download.api
         /// <summary>Progress of a probe.</summary>
         public class ProgressEventArgs : EventArgs
         {
+            public bool Cancelled { get; set; }
         }
 
-        /// <summary>Checks a URL (see AntDownloadInfo.GetInfoAsync); progress is called while waiting.</summary>
+        /// <summary>Checks a URL (see AntDownloadInfo.GetInfoAsync); progress is called while waiting and may cancel.</summary>
         public static DownloadRecord GetInfo(string url, string username, string password, string referer,
             Dictionary<string, string> headers, EventHandler<ProgressEventArgs> progress)
         {
             var stub = AntDownloadInfo.GetInfoAsync(url, username, password, referer, headers, delegate(object s, AntDownloadInfo.GetInfoAsyncEventArgs a)
             {
-                if (progress != null) progress(s, new ProgressEventArgs());
+                if (progress == null) return;
+                var args = new ProgressEventArgs();
+                progress(s, args);
+                a.Cancelled = args.Cancelled;
             });
             if (stub == null) return null;
             return new DownloadRecord { Stub = stub, Info = stub.Info };
