@@ -374,7 +374,7 @@ namespace lanlevex.api
                 }
                 long? num = null;
                 // Non-positive sizes are cached as null rather than as zero.
-                if (record != null && record.Info != null && record.Info.LengthBytes > 0)
+                if (record.Info != null && record.Info.LengthBytes > 0)
                 {
                     num = record.Info.LengthBytes;
                 }
